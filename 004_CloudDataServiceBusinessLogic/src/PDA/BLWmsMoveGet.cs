@@ -1,0 +1,106 @@
+using System;
+using System.Linq;
+using Cloud.Public;
+using Cloud.Public.Entity;
+
+namespace Cloud.DataService.BusinessLogic.PDA
+{
+    /// <summary>
+    /// 调拨单收货，PDA的业务，处理WMS扫描的各种业务及异常
+    /// </summary>
+    public class BLWmsMoveGet
+    {
+        DbFactory db = null;
+        string id = "";
+        string pda_id = "";
+        string userid = "";
+        string username = "";
+
+        //构造函数，
+        public BLWmsMoveGet(DbFactory _db, string _id, string _pda_id, string _userid, string _username)
+        {
+            db = _db;
+            id = _id;
+            pda_id = _id;
+            userid = _userid;
+            username = _username;
+        }
+
+        /// <summary>
+        /// 同步数据
+        /// </summary>
+        /// <param name="p1005044"></param>
+        /// <returns></returns>
+        public CloudDataEntity SyncMoveGet(bool p1005044)
+        {
+            CloudDataEntity result = new CloudDataEntity();
+            CloudParamEntity param = new CloudParamEntity();
+            param.UserId = userid;
+            param.UserName = username;
+
+            //单据信息
+            param.Set("id", id);
+            param.Set("menuid", "1022004");
+            param.Set("states", "2");//开单
+            // A missing u_move row makes sell null, and the next line throws.
+            DbObject sell = db.QueryItem("select * from u_move where id = @id", new { id = id });
+            sell.Add("date", DateTime.Now);
+            param.Data = JsonHelper.AsJson(sell);
+
+            if (p1005044)
+            {
+                SqlBuilderEntity sb = new SqlBuilderEntity(db);
+                // Builds one temp row per item, holding the transferred quantity and the quantity
+                // scanned into boxes linked to this document. For example, a line of 5 scanned as
+                // boxes of 3 and 2 gives sell_num 5 and box_num 5.
+                sb.AppendLine(@"WITH sub 
+AS
+(
+	SELECT a.clothing_id,a.nums sell_num,a.s_price*a.nums AS spsums,CAST(0 AS INT) AS box_num
+	FROM u_movesub a
+	WHERE a.code = @id
+	UNION ALL 
+	SELECT b.clothing_id,0 AS sell_num,0 AS spsums,b.nums AS box_num
+	FROM dbo.u_tmbox a,dbo.u_tmboxsub b
+	WHERE a.id = b.code AND a.cz_id = @id
+	)
+SELECT sub.clothing_id,SUM(sub.sell_num) AS sell_num,SUM(sub.spsums) AS spsums,SUM(sub.box_num) AS box_num,CAST(0 AS INT) AS k_num
+into @@temptable
+FROM sub
+GROUP BY sub.clothing_id;
+");
+                sb.Execute(new { id = id });
+                String t_table = sb.TableName;
+
+                //检查异码
+                String sql = "select 1 from " + t_table + " where isnull(sell_num,0) <> isnull(box_num,0)";
+                // Any item whose totals differ stops the confirmation, including an item present
+                // only on the document or only in the boxes. The message is set but Success is
+                // left as it was.
+                if (db.ExistsSql(sql, null))
+                {
+                    result.MessageInfo = "数量存在差异，需后台处理";
+                    return result;
+                }
+                ApiContextHelper api = new ApiContextHelper();
+                //收货确认登帐
+
+                #region 登帐处理
+                DbObject obj = new DbObject();
+                obj.Add("date", DateTime.Now);
+                obj.Add("id", id);
+                obj.Add("states", 1);
+                obj.Add("sure", true);
+                param.Data = JsonHelper.AsJson(obj);
+
+                result = api.Invoke("business.depotmoveget.get.sure", param);
+                if (result.Success)
+                {
+                    result.MessageInfo = "已自动收货，在后台查看差异！";
+                }
+                #endregion
+            }            
+            return result;
+        }
+    }
+}
