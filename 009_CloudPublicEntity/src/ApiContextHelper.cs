@@ -14,7 +14,7 @@ namespace Cloud.Public.Entity
         /// <param name="apicode"></param>
         /// <param name="paramEntity"></param>
         /// <returns></returns>
-        public CloudDataEntity Call(string apiCode, CloudParamEntity paramEntity)
+        public CloudDataEntity Invoke(string apiCode, CloudParamEntity paramEntity)
         {
             CloudDataEntity res = new CloudDataEntity();
             using (RedisHelper redis = new RedisHelper())
@@ -30,11 +30,15 @@ namespace Cloud.Public.Entity
                     else
                     {
                         assemblyModel = ApiHelper.GetApi(apiCode);
+                        if (assemblyModel.Success)
+                        {
+                            redis.Set(apiKey, assemblyModel, 3600);
+                        }
                     }
 
                     if (assemblyModel.Success)
                     {
-                        string fileName = CloudHelper.LibraryDirectory() + "\\" + assemblyModel.DllName;
+                        string fileName = Path.Combine(CloudHelper.LibraryDirectory(), assemblyModel.DllName);
                         if (!File.Exists(fileName))
                         {
                             throw new ResultException(901, string.Format("文件{0}不存在！", fileName));

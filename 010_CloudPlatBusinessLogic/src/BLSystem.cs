@@ -867,7 +867,7 @@ WHERE a.userid = '0000' AND b.states = 1;";
                 }
                 //获取用户其它参数
                 sql = "SELECT power_id FROM plat_user_powerext WHERE USER_ID = @user_id";
-                var dt2 = db.Query(sql, new { user_id = self.Params.User_ID });
+                var dt2 = db.Query(sql, new { user_id = self.Params.User_Id });
 
                 foreach (var obj in dt2)
                 {

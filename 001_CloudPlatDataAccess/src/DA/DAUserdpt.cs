@@ -21,7 +21,7 @@ namespace Cloud.Plat.DataAccess.DA
             // Add; the check and the insert are separate statements.
             if (db.ExistsSql("select 1 from plat_userdpt where name=@name", new { name = obj.GetString("name") }))
             {
-                throw new Public.Entity.ResultException("部门名称重复！");
+                throw new ResultException("部门名称重复！");
             }
         }
 
@@ -55,7 +55,7 @@ namespace Cloud.Plat.DataAccess.DA
             // passes.
             if (db.ExistsSql("select 1 from plat_userdpt where name=@name and id <> @id", new { name = obj.GetString("name"), id = obj.GetString("id") }))
             {
-                throw new Public.Entity.ResultException("部门名称重复！");
+                throw new ResultException("部门名称重复！");
             }
         }
 
@@ -68,7 +68,7 @@ namespace Cloud.Plat.DataAccess.DA
             // Blocks deletion while any plat_user row still references this department.
             if (db.ExistsSql("select 1 from plat_user where depot_id=@id", new { id = id }))
             {
-                throw new Public.Entity.ResultException("已有用户关联部门，不允许删除！");
+                throw new ResultException("已有用户关联部门，不允许删除！");
             }
         }
 
@@ -94,7 +94,7 @@ namespace Cloud.Plat.DataAccess.DA
                 {
                     // Only a states value of -1 triggers the in-use check; any other value is
                     // written without checking.
-                    throw new Public.Entity.ResultException("部门正在使用中，不允许停用！");
+                    throw new ResultException("部门正在使用中，不允许停用！");
                 }
             }
             // Reached for every value except a blocked -1, so callers must pass only valid state

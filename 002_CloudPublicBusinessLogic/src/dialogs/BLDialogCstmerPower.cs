@@ -17,7 +17,7 @@ namespace Cloud.Public.BusinessLogic.dialogs
         {
             // Each user has their own permission table in the power database, named by appending
             // the user id. For example, UserId 12 gives power_cstmer12.
-            string tableName = CloudHelper.PowerDB_Name + ".dbo.power_cstmer" + this.self.UserId;
+            string tableName = CloudHelper.PowerDB() + ".dbo.power_cstmer" + this.self.UserId;
             using (DbBase db = this.self.GetDbBase())
             {
                 // Sync this user's permission table with the active customers (states <> 0). New
@@ -63,7 +63,7 @@ WHEN NOT MATCHED BY SOURCE THEN DELETE;";
                 // Page position comes from the request's pageindex. The data layer fills the page
                 // rows and the total RecordCount.
                 primaryRecord.PageIndex = this.self.Get("pageindex").ToInt32();
-                string tableName = CloudHelper.PowerDB_Name + ".dbo.power_cstmer" + this.self.UserId;
+                string tableName = CloudHelper.PowerDB() + ".dbo.power_cstmer" + this.self.UserId;
                 // Rows shown here are the user's customers that are not yet selected. GetRightData
                 // returns the selected ones from the same table.
                 primaryRecord = dal.GetLeftData(db, primaryRecord, tableName);
@@ -89,7 +89,7 @@ WHEN NOT MATCHED BY SOURCE THEN DELETE;";
                 DADialogCstmerPower dal = new DADialogCstmerPower();
                 DbPageTable primaryRecord = new DbPageTable();
                 primaryRecord.PageIndex = this.self.Get("pageindex").ToInt32();
-                string tableName = CloudHelper.PowerDB_Name + ".dbo.power_cstmer" + this.self.UserId;
+                string tableName = CloudHelper.PowerDB() + ".dbo.power_cstmer" + this.self.UserId;
                 primaryRecord = dal.GetRightData(db, primaryRecord, tableName);
                 result.Data = primaryRecord.ToJson();
                 result.RecordCount = primaryRecord.RecordCount;
@@ -105,7 +105,7 @@ WHEN NOT MATCHED BY SOURCE THEN DELETE;";
         {
             using (DbBase db = this.self.GetDbBase())
             {
-                string tableName = CloudHelper.PowerDB_Name + ".dbo.power_cstmer" + this.self.UserId;
+                string tableName = CloudHelper.PowerDB() + ".dbo.power_cstmer" + this.self.UserId;
                 DADialogCstmerPower dal = new DADialogCstmerPower();
                 // The request parameters are passed through unchanged. The data layer decides
                 // which customers the quick add matches.

@@ -283,7 +283,7 @@ WHERE 1=1 and a.states = 1");
 
             // All four parameters are always supplied even if the built SQL uses none of them;
             // user_id is needed only by the report015 subquery.
-            return db.QueryTable(builder.ToString(), new { merchant_id = p.UserInfo.GetString("merchant_id"), depot_id = p.Depot_Id, user_id = p.User_ID, parent_id = p.Parent_Id });
+            return db.QueryTable(builder.ToString(), new { merchant_id = p.UserInfo.GetString("merchant_id"), depot_id = p.Depot_Id, user_id = p.User_Id, parent_id = p.Parent_Id });
         }
         #endregion
 

@@ -50,7 +50,7 @@ USING
 WHEN NOT MATCHED THEN INSERT(id,user_id,data_id,selection,access)
 VALUES(dbo.func_id(),b.user_id,b.data_id,b.selection,1);
 drop table @@temptable;");
-                sb.Execute(new { user_id = p.User_ID });
+                sb.Execute(new { user_id = p.User_Id });
             }
             else
             {
@@ -67,7 +67,7 @@ USING
 WHEN NOT MATCHED THEN INSERT(id,user_id,data_id,selection,access)
 VALUES(dbo.func_id(),b.user_id,b.data_id,b.selection,1);
 drop table @@temptable;");
-                sb.Execute(new { user_id = p.User_ID });
+                sb.Execute(new { user_id = p.User_Id });
             }
         }
         /// <summary>
@@ -132,7 +132,7 @@ and t1.selection=1;");
 set selection = 1 
 where selection=0
     and user_id = @user_id";
-            db.Execute(s, new { user_id = p.User_ID });//更新选中，全选
+            db.Execute(s, new { user_id = p.User_Id });//更新选中，全选
         }
         /// <summary>
         /// 全清
@@ -143,7 +143,7 @@ where selection=0
 set selection = 0 
 where selection=1
     and user_id = @user_id";
-            db.Execute(s, new { user_id = p.User_ID });//取消选中，全清
+            db.Execute(s, new { user_id = p.User_Id });//取消选中，全清
         }
         /// <summary>
         /// 选中添加

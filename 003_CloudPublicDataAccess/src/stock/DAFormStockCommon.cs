@@ -1007,7 +1007,7 @@ where a.depot_id = b.depot_id AND a.clothing_id = b.clothing_id
             var array = db.Query(sql, new { id = bill_id });
             if (array.Count > 0)
             {
-                throw new Public.Entity.ResultException("【参数控制】单据登帐后库存小于零，不允许此操作！");
+                throw new ResultException("【参数控制】单据登帐后库存小于零，不允许此操作！");
             }
         }
 
@@ -1031,7 +1031,7 @@ where a.depot_id = b.depot_id AND a.clothing_id = b.clothing_id
             var array = db.Query(sql, new { id = bill_id });
             if (array.Count > 0)
             {
-                throw new Public.Entity.ResultException("【参数控制】单据登帐后库存小于零，不允许此操作！");
+                throw new ResultException("【参数控制】单据登帐后库存小于零，不允许此操作！");
             }
         }
 

@@ -193,7 +193,7 @@ where a.code like '" + (code == null ? null : code.Replace("'", "''")) + "%';");
             Task task = new Task(() =>
             {
                 try {
-                    using (DbStock db = new DbStock(new Entity.CloudParamEntity()))
+                    using (DbStock db = new DbStock(new CloudParamEntity()))
                     {
                         db.Insert("stock_form_bill", data);
                     }
@@ -213,7 +213,7 @@ where a.code like '" + (code == null ? null : code.Replace("'", "''")) + "%';");
             {
                 try
                 {
-                    using (DbStock db = new DbStock(new Entity.CloudParamEntity()))
+                    using (DbStock db = new DbStock(new CloudParamEntity()))
                     {
                         db.Update("stock_form_bill", data, where);
                     }

@@ -9,7 +9,7 @@ namespace Cloud.Domain.DataAccess.business
     /// <summary>
     /// 单据正审/反审通用方法
     /// </summary>
-    public class DAFormCheckCommon
+    public partial class DAFormCheckCommon
     {
         #region  基础
 

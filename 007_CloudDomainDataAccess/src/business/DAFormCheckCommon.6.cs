@@ -12,7 +12,7 @@ namespace Cloud.Domain.DataAccess.business
     /// runs it through the given DbFactory. All work happens in session temp tables, and each one
     /// is dropped first if it already exists, so a method can run again on the same connection.
     /// </summary>
-    public class DAFormCheckCommon
+    public partial class DAFormCheckCommon
     {
         /// <summary>
         /// 按退货率参数校验可退金额及SKU可退数量

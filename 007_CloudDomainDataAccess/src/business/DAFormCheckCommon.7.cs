@@ -8,7 +8,7 @@ namespace Cloud.Domain.DataAccess.business
     /// <summary>
     /// 单据检查服务层
     /// </summary>
-    public class DAFormCheckCommon
+    public partial class DAFormCheckCommon
     {
         /// <summary>
         /// 退货申请检查结算方剩余可退金额等信息

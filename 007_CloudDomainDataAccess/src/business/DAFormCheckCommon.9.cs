@@ -5,7 +5,7 @@ using Cloud.Public;
 
 namespace Cloud.Domain.DataAccess.business
 {
-    public class DAFormCheckCommon
+    public partial class DAFormCheckCommon
     {
         /// <summary>
         /// 获取供应商数量帐和金额帐

@@ -8,7 +8,7 @@ namespace Cloud.Domain.DataAccess.business
     /// <summary>
     /// 审核处理用到的数据查询函数
     /// </summary>
-    public class DAFormCheckCommon
+    public partial class DAFormCheckCommon
     {
         public DAFormCheckCommon()
         {

@@ -1,0 +1,69 @@
+using System.ComponentModel;
+
+namespace Cloud.Public
+{
+    /// <summary>
+    /// 用户类型（plat_user.utype）；同一取值的别名为各模块沿用的叫法
+    /// </summary>
+    public enum EnumUserType
+    {
+        [Description("超级管理员")]
+        sa = 0,
+        [Description("总部用户")]
+        Plat = 1,
+        Lord = 1,
+        admin = 1,
+        eBrand = 1,
+        [Description("分支用户")]
+        Client = 2,
+        Merchant = 2,
+        加盟商 = 2,
+        BranchUser = 2,
+        Agent = 2,
+        Partner = 2,
+        [Description("终端用户")]
+        Objects = 3,
+        POS = 3,
+        depot = 3,
+        [Description("营业员")]
+        营业员 = 4,
+        employe = 4,
+        Mobile = 4,
+        [Description("会员用户")]
+        Customer = 5,
+        VipUser = 5,
+        [Description("公共用户")]
+        Public = 6,
+    }
+
+    /// <summary>
+    /// 参数数据类型
+    /// </summary>
+    public enum CloudDataType
+    {
+        String,
+        Int,
+        Decimal,
+        Boolean,
+        DateTime,
+        Json,
+    }
+
+    /// <summary>
+    /// 应答状态
+    /// </summary>
+    public enum CloudDataStatus
+    {
+        None,
+        Success,
+        Failure,
+    }
+
+    /// <summary>
+    /// 错误代码
+    /// </summary>
+    public enum ErrorCode
+    {
+        LACK_LOGIN_PARAMS = 301,
+    }
+}
