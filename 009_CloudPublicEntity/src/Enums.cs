@@ -242,7 +242,17 @@ namespace Cloud.Public.Entity
         /// 直接审核登账
         /// </summary>
         [Description("审核且登帐")]
-        ChksureAndSure = 13
+        ChksureAndSure = 13,
+        收核审核 = 14,
+        收核反审 = 15,
+        收核登帐 = 16,
+        收核反登 = 17,
+        审核确认 = 18,
+        登帐确认 = 19,
+        反审确认 = 20,
+        反登确认 = 21,
+        结案确认 = 22,
+        反结确认 = 23
     }
 
     /// <summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Text;
 using Cloud.Public.Entity;
-using Cloud.Public.Common;
 
 namespace Cloud.Public.Domain.productsales
 {
@@ -175,6 +174,14 @@ namespace Cloud.Public.Domain.productsales
         /// 执行营销
         /// </summary>
         /// <returns></returns>
+        /// <summary>
+        /// The discounted lines are the result of ExecSales.
+        /// </summary>
+        public override DbObject GetDiscountProduct()
+        {
+            return ExecSales();
+        }
+
         public override DbObject ExecSales()
         {
             DbObject returnObject = new DbObject();
@@ -482,6 +489,14 @@ namespace Cloud.Public.Domain.productsales
         /// 执行营销
         /// </summary>
         /// <returns></returns>
+        /// <summary>
+        /// The discounted lines are the result of ExecSales.
+        /// </summary>
+        public override DbObject GetDiscountProduct()
+        {
+            return ExecSales();
+        }
+
         public override DbObject ExecSales()
         {
             DbObject returnObject = new DbObject();

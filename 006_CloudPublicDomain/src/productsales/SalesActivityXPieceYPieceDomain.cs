@@ -1,6 +1,3 @@
-using Cloud.Public.DbHelper;
-using Cloud.Public.Models.Entities.productsales;
-using Cloud.Public.Entry;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -152,6 +149,14 @@ namespace Cloud.Public.Domain.productsales
             OrderSubList = orderSubList;
             Sales_order = sales_order;
         }
+        /// <summary>
+        /// The discounted lines are the result of ExecSales.
+        /// </summary>
+        public override DbObject GetDiscountProduct()
+        {
+            return ExecSales();
+        }
+
         public override DbObject ExecSales()
         {
             DbObject result = new DbObject();

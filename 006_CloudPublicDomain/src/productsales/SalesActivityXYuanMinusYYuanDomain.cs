@@ -1,6 +1,3 @@
-using Cloud.Public.DbHelper;
-using Cloud.Public.Models.Entities.productsales;
-using Cloud.Public.Entry;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -156,6 +153,14 @@ namespace Cloud.Public.Domain.productsales
 		/// 主处理
 		/// </summary>
 		/// <returns></returns>
+		/// <summary>
+		/// The discounted lines are the result of ExecSales.
+		/// </summary>
+		public override DbObject GetDiscountProduct()
+		{
+		    return ExecSales();
+		}
+
 		public override DbObject ExecSales()
 		{
 			DbObject result = new DbObject();
