@@ -165,7 +165,7 @@ namespace Cloud.Public.Domain
 				sure_date,
 				formtype,
 				bill_id,
-				StyleStockTransactionIO.In,
+				StyleStockTransactionIO.Out,
 				depot_id,
 				style_id,
 				color_id,

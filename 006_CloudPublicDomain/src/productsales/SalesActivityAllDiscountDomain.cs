@@ -97,7 +97,7 @@ namespace Cloud.Public.Domain.productsales
             DbArray list = new DbArray();
             foreach (DbObject orderSub in OrderSubList)
             {
-                if (MainStyleList.Select(r => (r.GetString("style_id") == orderSub.GetString("style_id")) && (r.GetString("color_id") == orderSub.GetString("color_id"))).Count() > 0)
+                if (MainStyleList.Where(r => (r.GetString("style_id") == orderSub.GetString("style_id")) && (r.GetString("color_id") == orderSub.GetString("color_id"))).Count() > 0)
                 {
                     list.Add(orderSub);
                 }

@@ -1,0 +1,59 @@
+using System;
+using System.Linq;
+using Cloud.Public;
+using Cloud.Public.Domain;
+using Cloud.Public.Domain.merchantsums;
+using Cloud.Public.Domain.vip;
+using SqlServerStandIn;
+using Xunit;
+
+namespace Cloud.Tests
+{
+    /// <summary>
+    /// The rules of 006's stock, VIP-account and merchant-account domains.
+    /// </summary>
+    public class DomainTests : TestBase
+    {
+        [Fact]
+        public void StockMovesRecordTheirDirectionAndBalance()
+        {
+            StyleStock stock = new StyleStock("id", "d", "s", "c", "z", 10, 10, 0, 0, 0, true);
+            stock.StockIn(DateTime.Today, "b1", 3, 100m, 1m, 100m, StyleStockTransactionType.formIndepotIn);
+            stock.StockOut(DateTime.Today, "b2", 4, 100m, 1m, 100m, StyleStockTransactionType.formOutdepotOut);
+            Assert.Equal(9, stock.k_num);
+            Assert.Equal(13, stock.p_num);
+            Assert.Equal(new[] { StyleStockTransactionIO.In, StyleStockTransactionIO.Out }, stock.StockTranRecords.Select(r => r.io_type));
+            Assert.Equal(new[] { 13, 9 }, stock.StockTranRecords.Select(r => r.kc_nums));
+            Assert.Equal("款式id不能为空！", Assert.Throws<ResultException>(() => new StyleStock("id", "d", "", "c", "z", 0, 0, 0, 0, 0, false)).Message);
+        }
+
+        [Fact]
+        public void VipAccountAddsAndReversesAmounts()
+        {
+            VipAccount account = new VipAccount("v", 100m, 90m, 10m, 10m, 0m);
+            account.Add("b1", VipAccountFormType.ftRetail, DateTime.Today, 50m, 45m, 5m, 5m, 1m);
+            account.Del("b1", VipAccountFormType.ftRetail, DateTime.Today, 20m, 18m, 2m, 2m, 0m);
+            Assert.Equal(130m, account.spsums);
+            Assert.Equal(13m, account.balance);
+            Assert.Equal(-2m, account.account_records.Last().centum);
+        }
+
+        [Fact]
+        public void MerchantAccountWritesItsPendingChange()
+        {
+            StandIn.Rows("from s_merchant_account", new { merchant_id = "m", yfsums = 100m, yssums = 0m, tzsums = 0m, fcsums = 0m, phwf_sums = 0m, phfc_sums = 0m });
+            using (DbBase db = new DbBase(new CloudParamEntity()))
+            {
+                MerchantAccount account = new MerchantAccount(db, "m");
+                Assert.True(account.exists);
+                account.Addyfsums(25m);
+                account.UpdateSums();
+                account.UpdateMerchantAccount();
+                Assert.Equal(125m, account.yfsums);
+                SentCommand insert = StandIn.SentWith("INSERT INTO s_merchant_account_ins").Single();
+                Assert.Equal(25m, insert.Values["@var_yfsums"]);
+                Assert.Equal("m", StandIn.SentWith("proc_update_merchant_account_obj @merchant_id").Single().Values["@merchant_id"]);
+            }
+        }
+    }
+}
