@@ -34,6 +34,7 @@ namespace Cloud.Public
         VipUser = 5,
         [Description("公共用户")]
         Public = 6,
+        供应商 = 7
     }
 
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using Cloud.Public.Domain;
 using Cloud.Public.Entity;
-using Cloud.Public.ViewInfo;
 
 namespace Cloud.Public.DataAccess
 {

@@ -44,7 +44,13 @@ namespace Cloud.Public.Domain
         [Description("同区调拨通知结案")]
         formMovePlanOvsureIn,
         [Description("跨区调拨通知结案")]
-        formMSellPlanOvsureIn
+        formMSellPlanOvsureIn,
+        Indepot = 18,
+        MoveSell = 19,
+        Msell = 20,
+        Outdepot = 21,
+        Outindent = 22,
+        Selldepot = 23
     }    
 
     /// <summary>
@@ -68,6 +74,8 @@ namespace Cloud.Public.Domain
         /// 出库
         /// </summary>
         [Description("出库")]
-        Out = -1
+        Out = -1,
+        IN = In,
+        OUT = Out
     }
 }

@@ -75,7 +75,8 @@ namespace Cloud.Public.Entity
         /// 促销活动参数
         /// </summary>
         [Description("促销活动")]
-        ParamSalesTion = 18
+        ParamSalesTion = 18,
+        SalesPromotionParam = 19
     }
 
     /// <summary>
@@ -465,7 +466,66 @@ namespace Cloud.Public.Entity
         [Description("3004-会员业务-会员反充值")]
         formVipRefBalanceRecord = 0x41d,
         [Description("3005-会员业务-优惠券档案")]
-        formVipTicket = 0x428
+        formVipTicket = 0x428,
+        VIP上传修改单 = 9999,
+        VIP积分调整 = 10000,
+        上传VIP数据 = 10001,
+        会员余额充值 = 10002,
+        会员余额录入 = 10003,
+        会员余额退款 = 10004,
+        供应商退货通知单 = 10005,
+        供应商验货单 = 10006,
+        促销活动申请单 = 10007,
+        入库修改单 = 10008,
+        商品入库单 = 10009,
+        商品入库指令 = 10010,
+        商品出库单 = 10011,
+        商品出库指令 = 10012,
+        商品出库通知 = 10013,
+        商品定价修改单 = 10014,
+        商品移库单 = 10015,
+        商品移库计划单 = 10016,
+        商品进货计划单 = 10017,
+        商城单据结算 = 10018,
+        商家载台表 = 10019,
+        导入尺寸表 = 10020,
+        店铺盘点单 = 10021,
+        店铺验货入库单 = 10022,
+        批发价修改单 = 10023,
+        批发单 = 10024,
+        批发端提货 = 10025,
+        批发订货单 = 10026,
+        提交商家 = 10027,
+        数量盘点单 = 10028,
+        普销订货单 = 10029,
+        智能移库单 = 10030,
+        物流载台表 = 10031,
+        特殊店铺订货单 = 10032,
+        生产中心进货单 = 10033,
+        生产中心验货单 = 10034,
+        生产制单 = 10035,
+        生成零售单 = 10036,
+        盘点调整单 = 10037,
+        目标设置 = 10038,
+        直发店铺出库审批 = 10039,
+        移库计划单 = 10040,
+        订货单 = 10041,
+        货源出库调拨 = 10042,
+        货源编号 = 10043,
+        货源订单 = 10044,
+        车次配好单 = 10045,
+        进货定金可卖量 = 10046,
+        进货调价指令单 = 10047,
+        送货通知单 = 10048,
+        选款结单 = 10049,
+        通发商品转发 = 10050,
+        通发店铺出库申请 = 10051,
+        采购订货单 = 10052,
+        销售订货单 = 10053,
+        销售调价指令单 = 10054,
+        零售价修改单 = 10055,
+        零售单 = 10056,
+        预售订货单 = 10057
     }
 
     /// <summary>
@@ -666,7 +726,8 @@ namespace Cloud.Public.Entity
         /// 款式档案属性
         /// </summary>
         [Description("款式参数-款式属性")]
-        ParamStyleEntity = 0x6f4
+        ParamStyleEntity = 0x6f4,
+        SalesPromotion = 1802
     }
 
     /// <summary>
@@ -723,7 +784,10 @@ namespace Cloud.Public.Entity
         /// LookupCombobox
         /// </summary>
         [Description("带标题列表框")]
-        LookupCombobox = 9
+        LookupCombobox = 9,
+        Checkbox = CheckBox,
+        CurrentNumber = 10,
+        Number = 11
     }
 
     /// <summary>
@@ -741,7 +805,8 @@ namespace Cloud.Public.Entity
         /// 定制
         /// </summary>
         [Description("定制")]
-        ParamTypeCustom = 1
+        ParamTypeCustom = 1,
+        UI = 2
     }
 
     /// <summary>
@@ -974,7 +1039,33 @@ namespace Cloud.Public.Entity
         /// 买X元赠送X元（超出X元补差价）
         /// </summary>
         [Description("买X元赠送X元（超出X元补差价）")]
-        PromotionBuyGoodGivePriceExceedDiffPrice = 24
+        PromotionBuyGoodGivePriceExceedDiffPrice = 24,
+        AnnaExecuteSalesproBuyHighGiveLow = 25,
+        BanlanceDisCount = 26,
+        BuyABAndBDis = 27,
+        BuyBigHighGiveLowPrice = 28,
+        BuyDiscount = 29,
+        BuyGoodGivePriceExceedDiffPrice = 30,
+        BuyNDisPrice = 31,
+        BuyNumsAndDisDiscount = 32,
+        BuyNumsGiveTicket = 33,
+        BuyNumsMinusNums = 34,
+        BuyNumsMinusSums = 35,
+        BuySumsAndDiscount = 36,
+        BuySumsGiftBalance = 37,
+        BuySumsGiftSums = 38,
+        BuySumsGiveTicket = 39,
+        BuySumsMinusNums = 40,
+        BuySumsMinusSums = 41,
+        BuySumsMultiplying = 42,
+        BuySumsNumsMinusSums = 43,
+        BuynumsAndDiscount = 44,
+        FirstDisAndSecondDis = 45,
+        FlashPromotion = 46,
+        LastRetailDK = 47,
+        NowPrice = 48,
+        PriceChangeBuyNow = 49,
+        TheSecondDiscount = 50
     }
 
     public enum EnumSalesPromotionCalcType
@@ -989,7 +1080,8 @@ namespace Cloud.Public.Entity
         /// 整单活动
         /// </summary>
         [Description("整单促销")]
-        PromotionForm = 2
+        PromotionForm = 2,
+        OrderCalc = 3
     }
 
     /// <summary>

@@ -81,7 +81,7 @@ namespace Cloud.Public.Entity
         /// 增加业务参数
         /// </summary>
         /// <param name="values"></param>
-        public void AddParams(IEnumerable<BusinessParamEntity> values)
+        public void AddParams(params BusinessParamEntity[] values)
         {
             _params.AddRange(values);
         }

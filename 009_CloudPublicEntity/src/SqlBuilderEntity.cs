@@ -390,7 +390,7 @@ WHERE a.access = 1 AND a.selection = 1");
         /// 执行SQL文本
         /// </summary>
         /// <param name="where">过滤条件参数</param>
-        public void Execute(object where)
+        public void Execute(object where = null)
         {
             if (_param != null)
             {
@@ -441,7 +441,7 @@ WHERE a.access = 1 AND a.selection = 1");
         /// 执行SQL文本,并返回结果集
         /// </summary>
         /// <param name="where">过滤条件参数</param>
-        public DbArray Query(object where)
+        public DbArray Query(object where = null)
         {
             if (_param != null)
             {

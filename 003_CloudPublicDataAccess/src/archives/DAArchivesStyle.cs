@@ -1,5 +1,4 @@
 using Cloud.Public.Domain;
-using Cloud.Public.Interface;
 using System;
 using System.Data;
 using System.Linq;

@@ -4,7 +4,6 @@ using System.Text;
 using System.Data;
 using System.Text.RegularExpressions;
 using Cloud.Public.Entity;
-using Cloud.Public.Entity.model;
 using Cloud.Public.Domain;
 
 namespace Cloud.Public.DataAccess.dialogs

@@ -9,7 +9,6 @@ using Cloud.Public.Entity;
 
 using Cloud.Public.Entity.enums;
 
-using Cloud.Public.DataAccess.util;
 
 #endregion
 

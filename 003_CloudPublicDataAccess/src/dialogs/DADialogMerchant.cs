@@ -9,7 +9,6 @@ using Cloud.Public;
 using Cloud.Public.Domain;
 using Cloud.Public.DataAccess;
 using Cloud.Public.Entity;
-using Cloud.SqlClient;
 
 #endregion
 

@@ -1,6 +1,5 @@
 using Cloud.Public.Domain;
 using Cloud.Public.Entity;
-using Cloud.Public.Entity.model;
 using System.Text;
 
 namespace Cloud.Public.DataAccess.dialogs

@@ -1,6 +1,4 @@
 using Cloud.Public.Entity;
-using Cloud.Public.Core.Dapper;
-using Cloud.Public.Core.UtilityClass;
 
 namespace Cloud.Public.DataAccess.domain
 {

@@ -1,4 +1,3 @@
-using Cloud.Public.Domain.core;
 using Cloud.Public.Entity;
 
 namespace Cloud.Public.DataAccess.enums {

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Cloud.Public.Domain.core;
 using Cloud.Public.Entity;
 
 namespace Cloud.Public.DataAccess.exp

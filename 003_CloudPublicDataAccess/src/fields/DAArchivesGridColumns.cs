@@ -1,6 +1,3 @@
-using Cloud.Public.DataAccess.basic;
-using Cloud.Public.Entity.basic;
-using Cloud.Public.Entity.db;
 
 namespace Cloud.Public.DataAccess.fields {
     public class DAArchivesGridColumns {

@@ -1,6 +1,5 @@
 using Cloud.Public;
 using Cloud.Public.Domain;
-using Cloud.Public.Domain.QueryComponent;
 
 namespace Cloud.Public.DataAccess.fields
 {

@@ -1,4 +1,3 @@
-using Cloud.Public.Domain.fields;
 
 namespace Cloud.Public.DataAccess.fields
 {

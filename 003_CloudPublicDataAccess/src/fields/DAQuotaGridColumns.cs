@@ -1,4 +1,3 @@
-using Cloud.Public.Domain.fieldList;
 
 namespace Cloud.Public.DataAccess.fields
 {

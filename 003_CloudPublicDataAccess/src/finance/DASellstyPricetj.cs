@@ -1,5 +1,3 @@
-using Cloud.Public.Entity.basic;
-using Cloud.Public.Entity.db;
 
 namespace Cloud.Public.DataAccess.finance {
 

@@ -1,12 +1,6 @@
 using System.Linq;
 using System.Web;
-using Bralerix.A5.A5DB;
 using System.Text;
-using Cloud.Public.Entity.form;
-using Cloud.Public.Domain.@base;
-using Cloud.Public.Domain.form;
-using Utils;
-using DbHelperSQL;
 
 
 namespace Cloud.Public.DataAccess.form

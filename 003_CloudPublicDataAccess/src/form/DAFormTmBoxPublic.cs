@@ -1,7 +1,5 @@
 using System.Data;
 using Cloud.Public.Entity;
-using Cloud.Public.Entity.basic;
-using Cloud.Public.Entity.db;
 
 namespace Cloud.Public.DataAccess.form {
 	/// <summary>

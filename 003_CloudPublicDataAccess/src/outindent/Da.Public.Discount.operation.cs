@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using Cloud.Public.Entity;
-using Cloud.Framework.Data;
 using Cloud.Public.Domain;
 namespace Cloud.Public.DataAccess.outindent
 {

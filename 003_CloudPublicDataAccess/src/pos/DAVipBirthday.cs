@@ -1,5 +1,3 @@
-using Cloud.Public.Domain.Base;
-using Cloud.Public.Entity.pos;
 using System;
 using System.Linq;
 using System.Text;

@@ -1,5 +1,3 @@
-using Cloud.Public.Domain.Base;
-using Cloud.Public.Entity.rechecked;
 using System;
 
 namespace Cloud.Public.DataAccess.rechecked

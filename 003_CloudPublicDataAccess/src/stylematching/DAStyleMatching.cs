@@ -1,4 +1,3 @@
-using Cloud.Public.Domain.stylematching;
 using Cloud.Public.Entity;
 
 namespace Cloud.Public.DataAccess.stylematching

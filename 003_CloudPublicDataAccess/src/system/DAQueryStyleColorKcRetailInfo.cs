@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Text;
 
-using Cloud.Public.Domain.Mask;
 using Cloud.Public.Entity;
 
 namespace Cloud.Public.DataAccess.system

@@ -1,8 +1,6 @@
 using System.Linq;
 using System.Text;
 using Cloud.Public.Entity;
-using Cloud.Public.Domain.SystemEasUtility.api;
-using Cloud.Public.Domain.kingdee.api;
 using Cloud.Public.Entity.enums;
 namespace Cloud.Public.DataAccess.system
 {

@@ -6,7 +6,6 @@ using Cloud.Public.Entity.enums;
 
 
 using Cloud.Public.DataAccess.enums;
-using Cloud.Public.Domain.SyncYsData;
 
 namespace Cloud.Public.DataAccess.system
 {

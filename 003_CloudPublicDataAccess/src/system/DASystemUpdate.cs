@@ -1,4 +1,3 @@
-using Cloud.Public.Domain.system;
 using System.Text;
 using Cloud.Public.Entity;
 

@@ -1,7 +1,6 @@
 using System.Text;
 using Cloud.Public.Domain;
 using Cloud.Public.Entity;
-using Cloud.Public.ViewInfo;
 
 namespace Cloud.Public.DataAccess.tools
 {
