@@ -19,4 +19,11 @@ namespace Cloud.Public
             Value = value;
         }
     }
+
+    /// <summary>
+    /// 没有参数
+    /// </summary>
+    public class DbEmpty
+    {
+    }
 }

@@ -152,4 +152,11 @@ namespace Cloud.Public.Entity
             return db.Update(table, values, where);
         }
     }
+
+    /// <summary>
+    /// 业务类标记
+    /// </summary>
+    public interface IBaseBusiness
+    {
+    }
 }

@@ -143,4 +143,11 @@ namespace Cloud.Public.Entity
             get; set;
         }
     }
+
+    /// <summary>
+    /// 报表字段列表
+    /// </summary>
+    public class CustomReportFieldsArray : System.Collections.Generic.List<CustomReportFields>
+    {
+    }
 }

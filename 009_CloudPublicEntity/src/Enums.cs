@@ -159,7 +159,8 @@ namespace Cloud.Public.Entity
         [Description("计数")]
         SkCount = 4,
         [Description("平均")]
-        SkAvg = 5
+        SkAvg = 5,
+        eNoSummany = 6
     }
 
     /// <summary>
@@ -525,7 +526,18 @@ namespace Cloud.Public.Entity
         销售调价指令单 = 10054,
         零售价修改单 = 10055,
         零售单 = 10056,
-        预售订货单 = 10057
+        预售订货单 = 10057,
+        Indepot = 10058,
+        IndepotPlan = 10059,
+        Make = 10060,
+        Move = 10061,
+        MoveSell = 10062,
+        OutIndentChk = 10063,
+        OutIndentSet = 10064,
+        Outdepot = 10065,
+        Quota = 10066,
+        Sell = 10067,
+        会员资料 = 10068
     }
 
     /// <summary>
@@ -597,7 +609,8 @@ namespace Cloud.Public.Entity
         /// 日志类型-其它
         /// </summary>
         [Description("其它")]
-        logElse = -9
+        logElse = -9,
+        参照生成 = 21
     }
 
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using Cloud.Public;
 using Cloud.Public.Entity;
-using Cloud.Public.Entity.dialogs;
 using Cloud.Public.DataAccess.dialogs;
 namespace Cloud.Public.BusinessLogic.dialogs
 {

@@ -1,8 +1,6 @@
 using System.Data.Common;
 using Cloud.Public.Domain;
 using Cloud.Public.Entity;
-using Cloud.Public.Entity.dialogs;
-using Cloud.Public.Entity.dialogs.merchant;
 
 using Cloud.Public.DataAccess.dialogs;
 

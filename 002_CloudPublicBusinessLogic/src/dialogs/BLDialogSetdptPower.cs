@@ -3,8 +3,6 @@ using System.Linq;
 using System.Text;
 using Cloud.Public.Entity;
 using Cloud.Public.DataAccess.dialogs;
-using Cloud.Public.DataAccess.sys;
-using Cloud.Public.DataAccess.basics;
 
 namespace Cloud.Public.BusinessLogic.dialogs
 {

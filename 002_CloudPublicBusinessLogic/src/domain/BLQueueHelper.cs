@@ -1,6 +1,5 @@
 using System;
 using Cloud.Public.Entity;
-using Cloud.Public.Domain.plat;
 
 namespace Cloud.Public.BusinessLogic.domain
 {

@@ -1,6 +1,5 @@
 using System.Linq;
 using Cloud.Public.DataAccess;
-using Cloud.Public.Domain.cache;
 using Cloud.Public.DataAccess.domain;
 using Cloud.Public.Entity;
 using Cloud.Public.Domain;

@@ -4,7 +4,6 @@ using Cloud.Public.Entity;
 
 using Cloud.Public.BusinessLogic.tools;
 using Cloud.WeiXin.Entity;
-using Cloud.WeiXin.Entity.Attribute;
 
 namespace Cloud.Public.BusinessLogic.system
 {

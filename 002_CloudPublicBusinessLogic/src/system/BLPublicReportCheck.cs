@@ -17,7 +17,7 @@ namespace Cloud.Public.BusinessLogic.system
         /// check.
         /// </summary>
         public void CheckDate(DbFactory db,DateTime filter_begdate,DateTime filter_enddate,CloudParamEntity p) {
-            DbObject userObj = db.QueryItem("SELECT byretailday FROM plat_user AS a WHERE a.id = @user_id",new BindModel<string>(p.User_Id));
+            DbObject userObj = db.QueryItem("SELECT byretailday FROM plat_user AS a WHERE a.id = @user_id",new QueryParam<string>(p.User_Id));
 
             int byRetailDay = userObj.GetInt32("byretailday");
 

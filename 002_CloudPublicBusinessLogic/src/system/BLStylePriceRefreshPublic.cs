@@ -3,12 +3,8 @@ using System.Data;
 using System.Data.SqlClient;
 using Cloud.Public.Entity;
 using Cloud.Public.DataAccess.system;
-using Cloud.Public.DataAccess.settle;
-using Cloud.Public.System;
 using System.IO.Compression;
-using Cloud.Public.Res;
 using Cloud.Public;
-using Cloud.Public.Comm;
 
 namespace Cloud.Public.BusinessLogic.system
 {

@@ -7,9 +7,6 @@ using Cloud.Public.Entity;
 using Cloud.Public.Domain;
 using Cloud.Public.DataAccess.system;
 using Cloud.Public.Domain.styleprice;
-using Cloud.Public.Domain.purprice;
-using Cloud.Public.Domain.productarrive;
-using Cloud.Public.Domain.fin;
 using Cloud.Public.BusinessLogic.domain;
 
 namespace Cloud.Public.BusinessLogic.system

@@ -1,3 +1,4 @@
+using HttpUtilities;
 using Cloud.Public;
 using Cloud.Public.Entity;
 using DotNet.Utilities;
@@ -225,9 +226,9 @@ namespace Cloud.Public.BusinessLogic.tools
             return rest;
         }
 
-        public static CloudDataEntity2 post(BaseBusiness self, String args, bool async)
+        public static CloudDataEntity post(BaseBusiness self, String args, bool async)
         {
-            var rest = new CloudDataEntity2();
+            var rest = new CloudDataEntity();
             if (!async)
             {
                 rest = doPost(self, args);
@@ -243,9 +244,9 @@ namespace Cloud.Public.BusinessLogic.tools
             return rest;
         }
 
-        private static CloudDataEntity2 doPost(BaseBusiness self, String args)
+        private static CloudDataEntity doPost(BaseBusiness self, String args)
         {
-            var rest = new CloudDataEntity2();
+            var rest = new CloudDataEntity();
             HttpHelper http = new HttpHelper();
 
             HttpItem item = new HttpItem()
@@ -262,7 +263,7 @@ namespace Cloud.Public.BusinessLogic.tools
             HttpResult hr = http.GetHtml(item);
             if (hr.StatusCode == HttpStatusCode.OK)
             {
-                rest = JsonHelper.JsonToModel<CloudDataEntity2>(hr.Html);
+                rest = JsonHelper.JsonToModel<CloudDataEntity>(hr.Html);
             }
             else
             {

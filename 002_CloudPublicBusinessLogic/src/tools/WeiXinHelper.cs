@@ -1,7 +1,5 @@
 using System.Text;
 using Cloud.WeiXin.Entity;
-using Cloud.WeiXin.Entity.Attribute;
-using Cloud.WeiXin.Entity.Example;
 using Cloud.Public;
 using Cloud.Public.Entity;
 using Cloud.Public.DataAccess.tools;
