@@ -34,7 +34,8 @@ namespace Cloud.Public
         VipUser = 5,
         [Description("公共用户")]
         Public = 6,
-        供应商 = 7
+        供应商 = 7,
+        企业用户 = 8
     }
 
     /// <summary>

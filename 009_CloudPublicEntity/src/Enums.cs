@@ -537,7 +537,11 @@ namespace Cloud.Public.Entity
         Outdepot = 10065,
         Quota = 10066,
         Sell = 10067,
-        会员资料 = 10068
+        会员资料 = 10068,
+        List = 10069,
+        orderClothingAssort = 10070,
+        orderClothingInSale = 10071,
+        returnClothingSaleWiseOrder = 10072
     }
 
     /// <summary>
@@ -655,7 +659,17 @@ namespace Cloud.Public.Entity
         /// 分支 or 店铺
         /// </summary>
         [Description("分支-店铺")]
-        msMerchantOrDepot = 6
+        msMerchantOrDepot = 6,
+        BRANCH = msMerchant,
+        HEAD = msGeneral,
+        SHOP = msDepot,
+        Agent = 7,
+        DptpdaMch = 8,
+        MchpdaDpt = 9,
+        MchpdaMch = 10,
+        Merchant = 11,
+        Public = 12,
+        Sys = 13
     }
 
     /// <summary>

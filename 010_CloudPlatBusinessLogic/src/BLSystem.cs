@@ -8,6 +8,7 @@ using Cloud.Public.BusinessLogic;
 using System.Linq;
 using Cloud.Plat.DataAccess.DA;
 using Cloud.Plat.DataAccess;
+using Cloud.Public.DataAccess.system;
 
 namespace Cloud.Plat.BusinessLogic
 {

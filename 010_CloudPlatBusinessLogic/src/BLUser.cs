@@ -6,7 +6,6 @@ using System.Data;
 using Cloud.Public;
 using Cloud.Public.Entity;
 using Cloud.Plat.DataAccess.DA;
-using Cloud.Public.BusinessLogic.basic;
 using Cloud.Public.BusinessLogic.system;
 
 namespace Cloud.Plat.BusinessLogic

@@ -5,7 +5,6 @@ using Cloud.Plat.DataAccess.DA;
 using System.Data;
 using Cloud.Public;
 using Cloud.Public.Entity;
-using Cloud.Public.Helper;
 
 namespace Cloud.Plat.BusinessLogic
 {

@@ -4,7 +4,7 @@ using Cloud.Public.Entity;
 using Cloud.Public.Entity.enums;
 namespace Cloud.Public.DataAccess.system
 {
-    public class DASystem
+    public partial class DASystem
     {
         /// <summary>
         /// 获取公司名称
