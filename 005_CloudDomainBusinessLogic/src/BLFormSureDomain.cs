@@ -3,7 +3,6 @@ using Cloud.Public;
 using Cloud.Public.Entity;
 using Cloud.Public.Domain.business;
 using Cloud.Public.DataAccess.domain;
-using Cloud.Public.DataAccess.business;
 using Cloud.Public.DataAccess;
 using Cloud.Public.BusinessLogic.stock;
 using Cloud.Public.BusinessLogic.domain;

@@ -1,5 +1,5 @@
 #region
-using Cloud.Public.DbFactory;
+using Cloud.Public;
 using Cloud.Public.Domain.merchantsums;
 using Cloud.Domain.DataAccess;
 

@@ -1,6 +1,5 @@
 using Cloud.Public;
 using Cloud.Public.Domain;
-using Cloud.Public.Entity.sell;
 
 namespace Cloud.Domain.DataAccess
 {

@@ -41,6 +41,8 @@ namespace Cloud.Public.Entity
         /// </summary>
         [Description("会员储值-记录流水")]
         dtype_unsure = 9,
+        sales_pro_gift = 10,
+        sales_pro_gift_back = 11
     }
   
     /// <summary>

@@ -152,6 +152,8 @@ namespace Cloud.Public.BusinessLogic.RabbitMQ
         [Description("深圳邦宝F100管易消息订阅")]
         F100_GY_MESSAGE_VALNENIX = 26,
         F100_GY_MESSAGE_SZBB = 27,
-        F100_GY_MESSAGE_SZBT = 28
+        F100_GY_MESSAGE_SZBT = 28,
+        euslcentum = 29,
+        eusltickets = 30
     }
 }

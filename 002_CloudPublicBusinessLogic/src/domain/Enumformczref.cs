@@ -125,6 +125,7 @@ namespace Cloud.Public.BusinessLogic.domain
         /// 生产业务 - 商品退厂
         /// </summary>
         [Description("生产业务 - 商品退厂")]
-        cktc_nums = 24
+        cktc_nums = 24,
+        销售领用 = 25
     }
 }

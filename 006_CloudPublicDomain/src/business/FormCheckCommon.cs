@@ -141,7 +141,7 @@ namespace Cloud.Public.Domain.business
         public decimal p_pfsums { get; set; }
         public decimal p_fhsums { get; set; }
         public string data { get; set; }
-        public CloudFieldList datafieldslist { get; set; }
+        public System.Collections.Generic.List<CloudFieldEntity> datafieldslist { get; set; }
 
         /// <summary>
         /// 订货业务检测

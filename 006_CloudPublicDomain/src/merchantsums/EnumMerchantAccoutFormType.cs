@@ -23,6 +23,12 @@ namespace Cloud.Public.Domain.merchantsums
         [Description("参照配货发货冲减")]
         ftSellczQuota = 7,
         [Description("跨区收货")]
-        ftMsellget = 8
+        ftMsellget = 8,
+        Cert = ftCert,
+        Mbuy = 9,
+        Msell = ftMsellset,
+        Outindent = ftOutindent,
+        Quota = ftQuota,
+        Sell = ftSell
     }
 }

@@ -19,6 +19,11 @@ namespace Cloud.Public.Domain.vip
         [Description("会员储值-反充值")]
         ftRefBalance = 11,
         [Description("会员储值-使用")]
-        ftBalanceSure = 12
+        ftBalanceSure = 12,
+        JFChange = ftJfChange,
+        Retail = ftRetail,
+        RetailVipbalance = ftBalanceSure,
+        VipBalance = ftBalance,
+        VipRef = ftRefBalance
     }
 }

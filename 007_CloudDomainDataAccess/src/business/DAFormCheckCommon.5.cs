@@ -100,7 +100,7 @@ namespace Cloud.Domain.DataAccess.business
 
             // The SQL reads @code, while the first value passed is id. This relies on the
             // parameter type g mapping that value to @code.
-            db.Execute(sb.ToString(), new g<string, string, string>(id, merchant_id, date));
+            db.Execute(sb.ToString(), new { code = id, merchant_id = merchant_id, date = date });
         }
 
         /// <summary>
@@ -434,7 +434,7 @@ FROM #data_sku a
 WHERE EXISTS(SELECT 1 FROM " + temp_data + @" aa WHERE aa.st_year = a.st_year AND aa.st_month = a.st_month AND aa.states = -2)");
 
             //检查SKU可退数量	--退货记录  数量、金额  +  本单
-            if (db.ExistsSql("SELECT TOP 1 1 FROM c_bt_outindent_type WHERE merchant_id = @merchant_id AND ISNULL(back_control_no_check_nums, 0) <> 1", new e<string>(merchant_id)))
+            if (db.ExistsSql("SELECT TOP 1 1 FROM c_bt_outindent_type WHERE merchant_id = @merchant_id AND ISNULL(back_control_no_check_nums, 0) <> 1", new QueryParam<string>(merchant_id)))
             {
                 // -3 replaces only -1 and 1, so a -2 style block keeps priority. The -34 rows list
                 // each SKU whose shipped quantity is below returned plus this document's quantity;
@@ -520,7 +520,7 @@ INNER JOIN dbo.b_merchant AS b ON a.merchant_id = b.id
 ORDER BY a.st_year,a.st_month;");
             #endregion
 
-            return db.Query(sb.ToString(), new g<string, string, string>(id, merchant_id, date));
+            return db.Query(sb.ToString(), new { code = id, merchant_id = merchant_id, date = date });
         }
     }
 }

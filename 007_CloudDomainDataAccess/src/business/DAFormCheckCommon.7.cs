@@ -1,6 +1,4 @@
 using Cloud.Public;
-using Cloud.Public.Data;
-using Cloud.Public.Domain.Form;
 using Cloud.Public.Entity;
 
 namespace Cloud.Domain.DataAccess.business

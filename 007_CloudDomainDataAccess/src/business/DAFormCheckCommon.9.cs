@@ -18,7 +18,7 @@ namespace Cloud.Domain.DataAccess.business
             // Returns a single row from the stored procedure for the given supplier.
             return db.QueryItem("EXEC [proc_check_merchant_quota_acc] @merchant_id",
                 new object[] {
-                    new SqlValue<string>(merchant_id)
+                    new QueryParam<string>(merchant_id)
                 }
                 );
         }
@@ -33,7 +33,7 @@ namespace Cloud.Domain.DataAccess.business
         {
             return  db.QueryItem("EXEC [proc_check_merchant_sell_acc] @merchant_id",
                     new object[] {
-                        new SqlValue<string>(merchant_id)
+                        new QueryParam<string>(merchant_id)
                     }
                     );
         }
@@ -57,7 +57,7 @@ AND EXISTS(SELECT 1 FROM u_fh_regiondpt aa WHERE aa.states=1 and main.setdepot_i
             #endregion
             DbObject dbobj = ((DbFactory)db).QueryItem(sql,
                 new object[] { 
-                    new SqlParam<string>(billId)
+                    new QueryParam<string>(billId)
                 }
                 );
             // Any count above zero means the document met every condition; an unknown id yields
@@ -84,7 +84,7 @@ AND exists (select 1 from u_fh_fhdpt a where a.depot_id=main.setdepot_id)
             #endregion
             DbObject dbobj = db.QueryItem(sql,
                 new object[] { 
-                    new SqlParam<string>(billId)
+                    new QueryParam<string>(billId)
                 }
                 );
             // Returns 0 or 1, since the query counts a single document by its id.
@@ -113,7 +113,7 @@ AND exists (select 1 from u_fh_fhdpt aa where a.setdepot_id=aa.depot_id)
             #endregion
             DbArray dbobj = db.Query(sql,
                 new object[] { 
-                    new SqlParam<string>(billId)
+                    new QueryParam<string>(billId)
                 }
                 );
             return dbobj;
@@ -147,7 +147,7 @@ ORDER BY d.styleid,e.colorid,f.showorder
             #endregion
             DbArray dbobj = db.Query(sql,
                 new object[] { 
-                    new SqlParam<string>(billId)
+                    new QueryParam<string>(billId)
                 }
                 );
             return dbobj;
@@ -203,7 +203,7 @@ AND
             #endregion
             DbArray dbobj = db.Query(sql,
                 new object[] { 
-                    new SqlParam<string>(billId)
+                    new QueryParam<string>(billId)
                 }
                 );
             return dbobj;
