@@ -74,4 +74,18 @@ namespace Cloud.Public
             return AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
         }
     }
+
+    /// <summary>
+    /// 标签数据库
+    /// </summary>
+    public static class DbHelper2
+    {
+        /// <summary>
+        /// 标签数据库名：没有单独的标签库时为基础数据库
+        /// </summary>
+        public static string GetDbLabelName()
+        {
+            return CloudHelper.BaseDB();
+        }
+    }
 }

@@ -35,7 +35,8 @@ namespace Cloud.Public
         [Description("公共用户")]
         Public = 6,
         供应商 = 7,
-        企业用户 = 8
+        企业用户 = 8,
+        门店用户 = 9
     }
 
     /// <summary>

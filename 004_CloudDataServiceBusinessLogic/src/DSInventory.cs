@@ -442,7 +442,7 @@ namespace Cloud.DataService.BusinessLogic
                     this.self.ShowRaiseMessage("系统控制，盘点明细不允许录入负数！");
                 }
             }
-            DbObject dppar = myHelper.GetDepotParams(db, depot_id);
+            DbObject dppar = SystemParamsHelper.GetRdsDepotParams(db, depot_id);
             // When the depot does not auto-generate size files (P1017 off), negative lines are
             // refused in the same way.
             if (!dppar.GetBoolean("P1017"))//是否自动生成配码执行文件

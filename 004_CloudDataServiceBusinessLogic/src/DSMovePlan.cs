@@ -5,7 +5,6 @@ using Cloud.Domain.BusinessLogic;
 using Cloud.Public;
 using Cloud.Public.BusinessLogic;
 using Cloud.Public.Entity;
-using Cloud.DataService.DataAccess.Sys;
 using Cloud.Public.BusinessLogic.tools;
 
 namespace Cloud.DataService.BusinessLogic
@@ -113,8 +112,8 @@ namespace Cloud.DataService.BusinessLogic
             //跨区调拨
             if (this.self.MenuId == 1022002)
             {
-                DbObject setparams = myHelper.GetDepotParams(db, item.GetString("setdepot_id"));
-                DbObject getparams = myHelper.GetDepotParams(db, item.GetString("depot_id"));
+                DbObject setparams = SystemParamsHelper.GetRdsDepotParams(db, item.GetString("setdepot_id"));
+                DbObject getparams = SystemParamsHelper.GetRdsDepotParams(db, item.GetString("depot_id"));
                 if (setparams.GetBoolean("P1304"))
                 {
                     this.self.ShowRaiseMessage("[店铺参数] 控制发货地不允许做跨区调拨业务！");

@@ -59,8 +59,8 @@ namespace Cloud.DataService.BusinessLogic
             #region[C1控制]
             // Cross-region control reads the same flag, P1304, from the parameters of both depots.
             // Either depot having it set raises a message before any line is changed.
-            DbObject inDepotParams = myHelper.GetDepotParams(db, item.GetString("setdepot_id"));
-            DbObject outDepotParams = myHelper.GetDepotParams(db, item.GetString("depot_id"));
+            DbObject inDepotParams = SystemParamsHelper.GetRdsDepotParams(db, item.GetString("setdepot_id"));
+            DbObject outDepotParams = SystemParamsHelper.GetRdsDepotParams(db, item.GetString("depot_id"));
             if (inDepotParams.GetBoolean("P1304")) { self.ShowRaiseMessage("[店铺参数] 控制发货地不允许做跨区调拨业务！"); }
             if (outDepotParams.GetBoolean("P1304")) { self.ShowRaiseMessage("[店铺参数] 控制收货地不允许做跨区调拨业务！"); }
             #endregion

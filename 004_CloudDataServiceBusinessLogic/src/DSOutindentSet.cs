@@ -273,7 +273,7 @@ namespace Cloud.DataService.BusinessLogic
             {
                 id = newId,
                 chk_sure = 0,
-                code = bill.GetID(db, (int)EnumFormType.退货发货单, self.UserId, newId),
+                code = bill.GetID(db, EnumFormType.退货发货单, self.UserId, newId),
                 from_id = source.GetValue("id"),
                 from_code = source.GetValue("code"),
                 d_type = source.GetInt32("d_type"),
@@ -397,7 +397,7 @@ namespace Cloud.DataService.BusinessLogic
             {
                 id = newId,
                 chk_sure = 0,
-                code = bill.GetID(db, (int)EnumFormType.退货发货单, self.UserId, newId),
+                code = bill.GetID(db, EnumFormType.退货发货单, self.UserId, newId),
                 from_id = source.GetValue("id"),
                 from_code = source.GetValue("code"),
                 bill = source.GetValue("bill"),

@@ -2,7 +2,6 @@ using System;
 using Cloud.Public.Entity;
 using Cloud.Public;
 using Cloud.Public.BusinessLogic.form;
-using Cloud.Public.BusinessLogic.System;
 using Cloud.Public.DataAccess.system;
 using Cloud.Public.BusinessLogic;
 using Cloud.DataService.DataAccess;
@@ -126,6 +125,25 @@ namespace Cloud.DataService.BusinessLogic
 
             LogHelper2.Add(base.self.UserName, base.self.MenuId, EnumLogType2.审核, id, item.GetString("code"), date, JsonHelper.ModelToJson(item));
 
+        }
+
+        /// <summary>
+        /// 审核并登帐；业务消息作为失败的应答返回
+        /// </summary>
+        public CloudDataEntity SellChkAndSure(Cloud.Public.DbFactory db, String id, DateTime date, string comment = "")
+        {
+            CloudDataEntity result = new CloudDataEntity();
+            try
+            {
+                ChkSure(db, id, date, comment);
+                Sure(db, id, date, comment);
+            }
+            catch (ResultException ex)
+            {
+                result.Success = false;
+                result.MessageInfo = ex.Message;
+            }
+            return result;
         }
 
         /// <summary>
@@ -558,7 +576,7 @@ namespace Cloud.DataService.BusinessLogic
 
             }
 
-            DAUCert dacert = new DAUCert();
+            DACert dacert = new DACert();
             dynamic entity = new
             {
                 id = Certnewid,

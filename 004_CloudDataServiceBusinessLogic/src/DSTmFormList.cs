@@ -1,4 +1,5 @@
 using Cloud.Public.DataAccess;
+using Cloud.Public;
 using Cloud.Public.Entity;
 using Cloud.Public.DataAccess.system;
 using Cloud.DataService.DataAccess;

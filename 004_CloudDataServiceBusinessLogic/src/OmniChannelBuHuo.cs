@@ -6,7 +6,6 @@ using Cloud.Public.DataAccess;
 using Cloud.Public.Entity;
 
 using Cloud.Public.DataAccess.system;
-using Cloud.Public.BusinessLogic.product;
 using Cloud.Public.Domain;
 
 using Cloud.Domain.BusinessLogic;

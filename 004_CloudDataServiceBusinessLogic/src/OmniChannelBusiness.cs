@@ -8,27 +8,10 @@ using Cloud.Public;
 using Cloud.Public.Entity;
 using Cloud.Public.BusinessLogic.domain;
 using Cloud.Public.DataAccess.domain;
-using Cloud.Public.DataAccess.store;
-using Cloud.Public.DataAccess.basic;
-using Cloud.Public.DataAccess.business;
-using Cloud.Public.BusinessLogic.basic;
 using Cloud.Public.BusinessLogic.tools;
-using Cloud.Public.Entity.basic;
-using Cloud.Public.Entity.store;
-using Cloud.Public.Entity.business;
 using Cloud.Public.BusinessLogic;
-using Cloud.Public.Data;
-using Cloud.Public.Entity.report;
 using Cloud.Public.DataAccess.system;
-using Cloud.Public.DataAccess.promotion;
-using Cloud.Public.BusinessLogic.promotion;
-using Cloud.Public.Entity.system;
-using Cloud.Public.Entity.setService;
 using Cloud.Public.BusinessLogic.RabbitMQ;
-using Cloud.Public.DataAccess.datapreparation;
-using Cloud.Public.DataAccess.storewms;
-using Cloud.Public.BusinessLogic.hosting;
-using Cloud.Public.Entity.hosting;
 
 namespace Cloud.DataService.BusinessLogic
 {

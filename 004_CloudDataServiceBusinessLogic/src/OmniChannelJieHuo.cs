@@ -2,16 +2,9 @@ using System.Linq;
 using System.Text;
 using Cloud.Public;
 using Cloud.Public.Entity;
-using Cloud.Public.AccessAuxiliary;
 using Cloud.Public.DataAccess.finance;
-using Cloud.Public.Auxiliary;
 using Cloud.Public.DataAccess.system;
-using Cloud.Public.DataAccess.financial_call;
-using Cloud.Public.DataAccess.outstock_print;
 using Cloud.Public.BusinessLogic.domain;
-using Cloud.Public.DataAccess.merchandise;
-using Cloud.Public.DataAccess.systemmanager;
-using Cloud.Public.DataAccess.delivery_depot;
 using Cloud.DataService.DataAccess;
 
 namespace Cloud.DataService.BusinessLogic

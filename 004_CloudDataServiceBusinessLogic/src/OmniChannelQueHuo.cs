@@ -80,7 +80,7 @@ namespace Cloud.DataService.BusinessLogic
                         depot_id = obj_o.GetString("depot_id"),
                         set_date = self.GetDate,
                         cr_name = obj_o.GetString("cr_name"),
-                        comment = 0,
+                        comment = "0",
                     };
 
                     string idInventory = self.NewId;
@@ -88,7 +88,7 @@ namespace Cloud.DataService.BusinessLogic
                     var init = new
                     {
                         id = idInventory,
-                        comment = 0,
+                        comment = "0",
                         code = codeInventory,
                         bill_id = data.order_id,
                         a = "缺货库存调整-自动",
@@ -571,7 +571,7 @@ END", new { outstockorder_id = objOut.GetString("outstockorder_id") });
             var init = new
             {
                 id = id,
-                comment = 0,
+                comment = "0",
                 code = daFormBill.GetID(db, EnumFormType.URetailReturn, "0000", id),
                 bill_id = obj.GetString("code"),
                 a = "缺货自动取消",
@@ -651,7 +651,7 @@ END", new { outstockorder_id = objOut.GetString("outstockorder_id") });
             var init = new
             {
                 id = id,
-                comment = 0,
+                comment = "0",
                 code = code,
                 bill_id = billid,
                 a = "缺货取消库存调整-自动",
@@ -696,7 +696,7 @@ END", new { outstockorder_id = objOut.GetString("outstockorder_id") });
             {
                 id = id,
 
-                comment = 0,
+                comment = "0",
 
                 z_id = obj_main.GetString("id"),
 
@@ -792,7 +792,7 @@ END", new { outstockorder_id = objOut.GetString("outstockorder_id") });
             {
                 id = id,
 
-                comment = 0,
+                comment = "0",
 
                 code = daFormBill.GetID(db, EnumFormType.USell, self.UserId, id),
 
@@ -841,7 +841,7 @@ END", new { outstockorder_id = objOut.GetString("outstockorder_id") });
                 {
                     id = id,
 
-                    comment = 0,
+                    comment = "0",
 
                     code = daFormBill.GetID(db, EnumFormType.USell, self.UserId, id),
 
@@ -918,7 +918,7 @@ END", new { outstockorder_id = objOut.GetString("outstockorder_id") });
             var init = new
             {
                 id = id,
-                comment = 0,
+                comment = "0",
                 code = daFormBill.GetID(db, EnumFormType.UOrderOutStock, self.UserId, id),
                 bill_id = obj_main.GetString("code"),
                 a = "零售缺货扣减",
@@ -1053,7 +1053,7 @@ END", new { outstockorder_id = objOut.GetString("outstockorder_id") });
 
                 id = id,
 
-                comment = 0,
+                comment = "0",
 
                 code = daFormBill.GetID(db, EnumFormType.UMove, self.UserId, id),
 
@@ -1149,7 +1149,7 @@ END", new { outstockorder_id = objOut.GetString("outstockorder_id") });
             {
                 id = id,
 
-                comment = 0,
+                comment = "0",
 
                 code = daFormBill.GetID(db, EnumFormType.UMoveSell, self.UserId, id),
 
@@ -1243,7 +1243,7 @@ END", new { outstockorder_id = objOut.GetString("outstockorder_id") });
             {
                 id = id,
 
-                comment = 0,
+                comment = "0",
 
                 code = daFormBill.GetID(db, EnumFormType.URetail, self.UserId, id),
 

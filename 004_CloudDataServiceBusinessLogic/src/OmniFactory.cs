@@ -1,12 +1,8 @@
 using Cloud.DataService.DataAccess;
 using Cloud.Public;
 using Cloud.Public.Entity;
-using Cloud.Public.BusinessLogic.accounting;
-using Cloud.Public.Auxiliary;
 using Cloud.Public.DataAccess.finance;
-using Cloud.Public.DataAccess.fenxi;
 using Cloud.Public.BusinessLogic;
-using Cloud.Public.DataAccess.systemmanager;
 using Cloud.Public.DataAccess.system;
 using Cloud.Domain.BusinessLogic;
 using Cloud.Public.BusinessLogic.domain;

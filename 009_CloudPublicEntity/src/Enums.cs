@@ -265,7 +265,46 @@ namespace Cloud.Public.Entity
         确认 = 31,
         级联终止 = 32,
         终止 = 33,
-        闭单 = 34
+        闭单 = 34,
+        CHK_SURE = 35,
+        Cancel = 36,
+        CancelSureGetMoveSell = 37,
+        Check = 38,
+        Chk = 39,
+        ChkOutdepotVirtual = 40,
+        ChkSellMoveVirtual = 41,
+        SURE = Sure,
+        Submit = 42,
+        SureGetMoveSell = 43,
+        SureOutdepotVirtual = 44,
+        SureSellMoveVirtual = 45,
+        UMoveCopySell = 46,
+        UMoveGetCopy = 47,
+        UN_CHKSURE = 48,
+        UN_SURE = 49,
+        URetailChkSure = 50,
+        URetailSure = 51,
+        UnChk = 52,
+        UnChkOutdepotVirtual = 53,
+        UnChkSellMoveVirtual = 54,
+        UnSureOutdepotVirtual = 55,
+        UnSureSellMoveVirtual = 56,
+        gSure = 57,
+        getNeedSure = 58,
+        sure = Sure,
+        unChkSure = UnChksure,
+        unGet = 59,
+        unSure = UnSure,
+        反审 = 60,
+        反审核 = 61,
+        反登 = 62,
+        取消审核 = 63,
+        取消登帐 = 64,
+        审核 = 65,
+        弃审 = 66,
+        收货 = 67,
+        收货反审 = 68,
+        登帐 = 69
     }
 
     /// <summary>
@@ -588,7 +627,29 @@ namespace Cloud.Public.Entity
         单据_销售订单调整 = 10104,
         单据_门店销售单 = 10105,
         单据_零售单 = 10106,
-        面单系统_工单单 = 10107
+        面单系统_工单单 = 10107,
+        DB = 10108,
+        FtMove = 10109,
+        FtMsell = 10110,
+        Ftdfsell = 10111,
+        UMove = 10112,
+        UMoveOut = 10113,
+        UMoveSell = 10114,
+        UMoveSellOut = 10115,
+        UOrderOutStock = 10116,
+        UOutIndentSet = 10117,
+        URetail = 10118,
+        URetailReturn = 10119,
+        USell = 10120,
+        UVipJfChange = 10121,
+        efeMove = 10122,
+        efeMsell = 10123,
+        efeQtOut = 10124,
+        efeSell = 10125,
+        会员积分变更 = 10126,
+        定金扣减单 = 10127,
+        退货发货单 = 10128,
+        采购单 = 10129
     }
 
     /// <summary>
@@ -661,7 +722,53 @@ namespace Cloud.Public.Entity
         /// </summary>
         [Description("其它")]
         logElse = -9,
-        参照生成 = 21
+        参照生成 = 21,
+        CANCEL = 22,
+        CHK_SURE = 23,
+        CancelSure = 24,
+        Chk = 25,
+        ChkSure = 26,
+        ChkSureShip = 27,
+        DEL = 28,
+        GetCancelSure = 29,
+        GetSure = 30,
+        PROCESS = 31,
+        SURE = 32,
+        Sure = 33,
+        SureGet = 34,
+        UN_PROCESS = 35,
+        UN_SURE = 36,
+        UnChk = 37,
+        UnChksureShip = 38,
+        UnGetSure = 39,
+        UnSure = 40,
+        UnSureChk = 41,
+        add = 42,
+        chkandsure = 43,
+        chksure = 44,
+        del = 45,
+        edit = 46,
+        print = 47,
+        sure = 48,
+        unchkandsure = 49,
+        unchksure = 50,
+        unsure = 51,
+        删除 = 52,
+        反审 = 53,
+        反审核 = 54,
+        反登 = 55,
+        反登帐 = 56,
+        反登账 = 57,
+        取消审核 = 58,
+        取消登帐 = 59,
+        审核 = 60,
+        弃审 = 61,
+        收货 = 62,
+        收货反审 = 63,
+        生成 = 64,
+        登帐 = 65,
+        登账 = 66,
+        结案 = 67
     }
 
     /// <summary>
@@ -962,7 +1069,13 @@ namespace Cloud.Public.Entity
         /// 唯品出库
         /// </summary>
         [Description("唯品出库")]
-        JITCK = 14
+        JITCK = 14,
+        B2B采购入库取消 = 15,
+        Move_Transfer_Virtual = 16,
+        QmSendReport = 17,
+        发货单 = 18,
+        退取单 = 19,
+        零售10 = 20
     }
 
     /// <summary>

@@ -306,7 +306,9 @@ namespace Cloud.Public.Entity
         /// 16 is the highest value. Any new member must avoid values already stored.
         /// </summary>
         [Description("小程序批发-销售开单")]
-        d_type_weixin_wholesale= 16
+        d_type_weixin_wholesale= 16,
+        Lsdd = 17,
+        Return = 18
     }
 
     /// <summary>

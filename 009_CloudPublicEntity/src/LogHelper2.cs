@@ -11,7 +11,7 @@ namespace Cloud.Public.Entity
         /// <summary>
         /// 单据操作日志
         /// </summary>
-        public static void Add(string username, int menuid, EnumLogType2 logtype, string id, string code, DateTime date, string data, string comment)
+        public static void Add(string username, int menuid, EnumLogType2 logtype, string id, string code, DateTime date, string data, string comment = "")
         {
             using (DbLog db = new DbLog(new CloudParamEntity()))
             {
@@ -29,6 +29,14 @@ namespace Cloud.Public.Entity
                     cr_date = DateTime.Now,
                 });
             }
+        }
+
+        /// <summary>
+        /// 单据操作日志，日期为当前时间
+        /// </summary>
+        public static void Add(string username, int menuid, EnumLogType2 logtype, string id, string code, string data, string comment)
+        {
+            Add(username, menuid, logtype, id, code, DateTime.Now, data, comment);
         }
 
         /// <summary>

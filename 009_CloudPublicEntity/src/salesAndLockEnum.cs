@@ -93,6 +93,8 @@ namespace Cloud.Public.Entity
         /// </summary>
         [Description("积分兑换商品-店铺业务")]
         dtype_dpt = 2,
+        Online_Sell = 10,
+        会员积分变更 = 11
     }
 
     /// <summary>

@@ -154,6 +154,11 @@ namespace Cloud.Public.BusinessLogic.RabbitMQ
         F100_GY_MESSAGE_SZBB = 27,
         F100_GY_MESSAGE_SZBT = 28,
         euslcentum = 29,
-        eusltickets = 30
+        eusltickets = 30,
+        default_target_class_id = 31,
+        收货单出库仓库单据锁定状态 = 32,
+        更新缓存仓库前十 = 33,
+        线上发货单拒单 = 34,
+        进店仓库结束 = 35
     }
 }

@@ -44,6 +44,7 @@ namespace Cloud.Public.BusinessLogic.enums
         /// </summary>
         [Description("已作废-用于停止券的使用与发放-不可使用与变更状态")]
         st_blank=-1,
-
+        十 = 10,
+        销售至会员 = 11
     }
 }

@@ -20,10 +20,10 @@ namespace Cloud.DataService.DataAccess.wms
             // null column reads as 0.
             if (isUSellGet == true)
             {
-                return db.Single("select isnull(wms_states_get,0) as wms_states from " + QuoteTableName(table) + " where id='" + EscapeLiteral(id) + "'", new t());
+                return db.Single("select isnull(wms_states_get,0) as wms_states from " + QuoteTableName(table) + " where id='" + EscapeLiteral(id) + "'", new DbEmpty());
             }
             else { 
-                return db.Single("select isnull(wms_states,0) as wms_states from " + QuoteTableName(table) + " where id='" + EscapeLiteral(id) + "'",new t());
+                return db.Single("select isnull(wms_states,0) as wms_states from " + QuoteTableName(table) + " where id='" + EscapeLiteral(id) + "'",new DbEmpty());
             }
         }
 
@@ -35,10 +35,10 @@ namespace Cloud.DataService.DataAccess.wms
              // Each update also sets update_date to the server's GETDATE().
              if (isUSellGet == true)
              {
-                 db.Execute("update " + QuoteTableName(table) + " set update_date=GETDATE(),wms_states_get=" + wms_states + " where id='" + EscapeLiteral(id) + "'", new t());
+                 db.Execute("update " + QuoteTableName(table) + " set update_date=GETDATE(),wms_states_get=" + wms_states + " where id='" + EscapeLiteral(id) + "'", new DbEmpty());
              }
              else {
-                 db.Execute("update " + QuoteTableName(table) + " set update_date=GETDATE(),wms_states=" + wms_states + " where id='" + EscapeLiteral(id) + "'", new t());
+                 db.Execute("update " + QuoteTableName(table) + " set update_date=GETDATE(),wms_states=" + wms_states + " where id='" + EscapeLiteral(id) + "'", new DbEmpty());
              }
         }
 
