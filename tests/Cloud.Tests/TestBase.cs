@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Cloud.Public;
 using Cloud.Public.Entity;
 using SqlServerStandIn;
@@ -28,6 +29,23 @@ namespace Cloud.Tests
             {
                 redis.Remove("cloudstore.system.apicode:" + code);
             }
+        }
+
+        /// <summary>
+        /// Dispatches a code of 002 (Cloud.Public.BusinessLogic) through its registry row.
+        /// </summary>
+        protected static CloudDataEntity Public(string code, string className, string method, CloudParamEntity param)
+        {
+            Register(code, "Cloud.Public.BusinessLogic.dll", "Cloud.Public.BusinessLogic." + className, method);
+            return Invoke(code, param);
+        }
+
+        /// <summary>
+        /// The one command whose text holds the fragment.
+        /// </summary>
+        protected static SentCommand Sent(string fragment)
+        {
+            return StandIn.SentWith(fragment).Single();
         }
 
         protected static CloudDataEntity Invoke(string code, CloudParamEntity param)

@@ -1,0 +1,290 @@
+using System;
+using System.IO;
+using System.Linq;
+using Cloud.ALiYun.Entity;
+using Cloud.Public;
+using Cloud.Public.Entity;
+using Cloud.WeiXin.Entity;
+using SqlServerStandIn;
+using Xunit;
+
+namespace Cloud.Tests
+{
+    /// <summary>
+    /// One job a class of 002, each dispatched through its plat_api row as the start does.
+    /// </summary>
+    public class PublicApiTests : TestBase
+    {
+        [Fact]
+        public void RabbitMQCheckAnswersSuccess()
+        {
+            Assert.True(Public("business.rabbitMQ.start.check", "RabbitMQ.BLRabbitMQ", "CheckRabbitMQConsumer", Param()).Success);
+        }
+
+        [Fact]
+        public void LabelTypesComeFromTheEnum()
+        {
+            CloudDataEntity res = Public("public.archives.labeltype.get", "archives.BLArchivesLabel", "GetLabelType", Param());
+            Assert.Contains("\"text\":\"款式标签\"", res.Data);
+        }
+
+        [Fact]
+        public void LookQueryReadsTheLookTable()
+        {
+            StandIn.Rows("from b_look where code", new { id = "l1", name = "品牌" });
+            CloudDataEntity res = Public("public.archives.look.get", "archives.BLArchivesLook", "Query", Param("", "code", "1001"));
+            Assert.Contains("品牌", res.Data);
+            Assert.Equal(1001, Sent("from b_look").Values["@code"]);
+        }
+
+        [Fact]
+        public void LookFilterNarrowsBrandsForOrderMenus()
+        {
+            CloudParamEntity brandMenu = Param("", "code", "3000");
+            brandMenu.MenuId = 1020101;
+            Public("public.archives.lookfilter.get", "archives.BLArchivesLooksub", "GetFilterLooksub", brandMenu);
+            Assert.Equal(1, Sent("AS rowno").Values["@d_type"]);
+            StandIn.Reset();
+            Public("public.archives.lookfilter.get", "archives.BLArchivesLooksub", "GetFilterLooksub", Param("", "code", "3000"));
+            Assert.Equal(0, Sent("AS rowno").Values["@d_type"]);
+        }
+
+        [Fact]
+        public void StyleLookReadsByStyleId()
+        {
+            StandIn.Rows("'编码: '+a.styleid", new { id = "s1", styleid = "编码: A01" });
+            CloudDataEntity res = Public("public.archives.stylelook.get", "archives.BLArchivesStyle", "GetStyleLook", Param("", "id", "s1"));
+            Assert.Contains("A01", res.Data);
+            Assert.Equal("s1", Sent("'编码: '+a.styleid").Values["@id"]);
+            Assert.Equal("颜色id不能为空！", Public("public.archives.dpstylecolor.get", "archives.BLArchivesStyle", "GetdpStyleColor", Param("", "style_id", "s1")).MessageInfo);
+        }
+
+        [Fact]
+        public void CustomerPowerInitMergesIntoTheUsersPowerTable()
+        {
+            Public("public.dialog.cstmerpower.init", "dialogs.BLDialogCstmerPower", "InitData", Param());
+            Assert.Single(StandIn.SentWith("MERGE INTO cloud_power.dbo.power_cstmer0001"));
+        }
+
+        [Fact]
+        public void SetDepotDialogFiltersByTheUsersDepotRights()
+        {
+            Public("public.dialog.setdepot.single", "dialogs.BLDialogDepot", "QuerySetdptSingle", Param("", "menuid", "5"));
+            Assert.Contains("power_setdpt0001", Sent("FROM dbo.b_depot a").Text);
+        }
+
+        [Fact]
+        public void DepotPowerSelectAllMarksEveryRow()
+        {
+            Public("public.dialog.depotpower.selall", "dialogs.BLDialogDepotPower", "SelectAll", Param());
+            Assert.Single(StandIn.SentWith("power_dpt0001 set selection = 1"));
+        }
+
+        [Fact]
+        public void GetdptPowerDeleteAllClearsSelection()
+        {
+            Public("public.dialog.getdptpower.delall", "dialogs.BLDialogGetdptPower", "DeleteAll", Param());
+            Assert.Single(StandIn.SentWith("power_getdpt0001 set selection = 0"));
+        }
+
+        [Fact]
+        public void KeyValueRunsTheNamedBuilder()
+        {
+            StandIn.Rows("FROM dbo.vip_type", new { id = "t1", name = "金卡" });
+            CloudDataEntity res = Public("public.dialog.keyvalue.get", "dialogs.BLDialogKeyValueSel", "Query", Param("", "name", "GetVipType"));
+            Assert.True(res.Success, res.MessageInfo);
+            Assert.Equal("构造方法不存在！", Public("public.dialog.keyvalue.get", "dialogs.BLDialogKeyValueSel", "Query", Param("", "name", "ToString")).MessageInfo);
+            Assert.Equal("构造方法名称不能为空！", Public("public.dialog.keyvalue.get", "dialogs.BLDialogKeyValueSel", "Query", Param()).MessageInfo);
+        }
+
+        [Fact]
+        public void MerchantDialogListsMerchants()
+        {
+            StandIn.Rows("FROM dbo.b_merchant a", new { id = "m1", merchantid = "M01", s_name = "一店" });
+            CloudDataEntity res = Public("public.dialog.merchant.single", "dialogs.BLDialogMerchant", "GetSingleList", Param("", "filter_search_text", "一"));
+            Assert.Contains("M01", res.Data);
+            Assert.Equal("一", Sent("FROM dbo.b_merchant a").Values["@filter_search_text"]);
+        }
+
+        [Fact]
+        public void MerchantPowerDeleteAllClearsSelection()
+        {
+            Public("public.dialog.jmspower.delall", "dialogs.BLDialogMerchantPower", "DeleteAll", Param());
+            Assert.Single(StandIn.SentWith("update power_jms0001 set selection = 0"));
+        }
+
+        [Fact]
+        public void RoleListReadsActiveRoles()
+        {
+            StandIn.Rows("FROM dbo.plat_role a", new { id = "r1", name = "店长" });
+            Assert.Contains("店长", Public("public.dialog.rolelist.get", "dialogs.BLDialogRole", "GetRole", Param()).Data);
+        }
+
+        [Fact]
+        public void SelectionListsTheUsersSavedSelections()
+        {
+            StandIn.Rows("from power_user_sel", new { id = "x", code = "A" });
+            CloudDataEntity res = Public("public.dialog.selection.usersel.get", "dialogs.BLDialogSelection", "power_user_sel_get", Param("", "dtype", "1"));
+            Assert.True(res.Success);
+            Assert.All(StandIn.SentWith("from power_user_sel"), c => Assert.Equal("tester", c.Values["@username"]));
+        }
+
+        [Fact]
+        public void VipUserDialogPagesTheQuery()
+        {
+            StandIn.Rows("SELECT COUNT(1) AS cnt", new { cnt = 41 });
+            CloudDataEntity res = Public("public.dialog.vipuser.page.get", "dialogs.BLDialogSelvipuser", "SelPageQuery", Param("", "pageindex", "2"));
+            Assert.Equal(41, res.RecordCount);
+        }
+
+        [Fact]
+        public void SetdptPowerLooksComeFromTheFixedList()
+        {
+            Assert.Contains("按结算方", Public("public.dialog.setdptpower.getlook", "dialogs.BLDialogSetdptPower", "GetLook", Param()).Data);
+        }
+
+        [Fact]
+        public void SizeDialogListsSizes()
+        {
+            StandIn.Rows("from b_size", new { id = "z1", sizeid = "XL" });
+            Assert.Contains("XL", Public("public.dialog.size.get", "dialogs.BLDialogSize", "Query", Param()).Data);
+        }
+
+        [Fact]
+        public void StyleDialogListsColoursNotYetOnTheStyle()
+        {
+            Public("public.dialog.stylesubcn.get", "dialogs.BLDialogStyle", "QueryColorNot", Param("", "style_id", "s9"));
+            Assert.Equal("s9", Sent("FROM dbo.b_color a").Values["@style_id"]);
+        }
+
+        [Fact]
+        public void StylePowerSwitchTogglesSelection()
+        {
+            Public("public.dialog.stylepower.swithch.get", "dialogs.BLDialogStylePower", "SwitchGet", Param());
+            Assert.Single(StandIn.SentWith("from cloud_power.dbo.power_sty0001 a"));
+        }
+
+        [Fact]
+        public void SupplierDialogKeepsToTheUsersSuppliers()
+        {
+            Public("public.dialog.supplier.single", "dialogs.BLDialogSupplier", "GetSingle", Param());
+            Assert.Contains("power_supp0001", Sent("FROM dbo.b_supplier a").Text);
+        }
+
+        [Fact]
+        public void SupplierPowerInitRuns()
+        {
+            Assert.True(Public("public.dialog.supplierpower.init", "dialogs.BLDialogSupplierPower", "InitPower", Param()).Success);
+        }
+
+        [Fact]
+        public void UserDialogListsTheDepartmentsUsers()
+        {
+            Public("public.dialog.user.get", "dialogs.BLDialogUser", "GetOnList", Param("", "depot_id", "dp1"));
+            Assert.Equal("dp1", Sent("FROM dbo.plat_user").Values["@depot_id"]);
+        }
+
+        [Fact]
+        public void UserPowerSelectAllMarksEveryRow()
+        {
+            Public("public.dialog.userpower.selall", "dialogs.BLDialogUserPower", "SelectAll", Param());
+            Assert.Single(StandIn.SentWith("update power_user0001 set selection = 1"));
+        }
+
+        [Fact]
+        public void VipTypePowerInitRebuildsTheUsersRows()
+        {
+            Public("public.dialog.viptypepower.init", "dialogs.BLDialogVipTypePower", "InitPower", Param("", "user_id", "u7"));
+            Assert.Contains(StandIn.Sent, c => c.Text.Contains("MERGE INTO s_power_viptype"));
+        }
+
+        [Fact]
+        public void LookupDialogAnswers()
+        {
+            Assert.True(Public("public.dialog.lookup.list.get", "dialogs.BLPublicLookup", "GetLookupData", Param()).Success);
+        }
+
+        [Fact]
+        public void CombinationCheckNeedsAnOrder()
+        {
+            Assert.Equal("order_id不能为空！", Public("test.test.GetIsCombinationStyle", "domain.BLSalesProductDomain", "GetIsCombinationStyle", Param()).MessageInfo);
+        }
+
+        [Fact]
+        public void EnumListsComeFromTheEnums()
+        {
+            Assert.Contains("款式资料", Public("public.enum.looktype.get", "enums.BLEnum", "GetEnumLookType", Param()).Data);
+        }
+
+        [Fact]
+        public void SellBalanceControlReadsTheBillsMerchant()
+        {
+            Public("business.system.sell.balancecontrol", "outindent.BLDiscountOperation", "GetSellBalanceControl", Param("", "id", "b1"));
+            Assert.Equal("b1", Sent("FROM     dbo.u_sell").Values["@bill_id"]);
+        }
+
+        [Fact]
+        public void MemTableFieldsBuildTheNamedLayout()
+        {
+            CloudDataEntity res = Public("public.system.fields.init", "system.BLMemTableFields", "InitFields", Param("", "method", "GetRefProductFields"));
+            Assert.True(res.Success, res.MessageInfo);
+            Assert.NotEmpty(res.Fields);
+            Assert.Equal("未找到构造方法！", Public("public.system.fields.init", "system.BLMemTableFields", "InitFields", Param("", "method", "Nothing")).MessageInfo);
+        }
+
+        [Fact]
+        public void WeiXinPayAnswersUnpaid()
+        {
+            StandIn.Rows("from b_dptweixin", new { wx_APPID = "app" });
+            CloudDataEntity res = Public("public.system.weixin.pay", "system.BLOrderPay", "WeiXinPay", Param("", "depot_id", "d1", "amount", "100", "auth_code", "x"));
+            Assert.False(res.Success);
+            Assert.Equal("未支付", res.MessageInfo);
+        }
+
+        [Fact]
+        public void LogisticsRefreshDeletesInOneTransaction()
+        {
+            Public("public.system.refresh.logistics.edit", "system.BLStylePriceRefresh", "RefreshLogistics", Param("", "id", "b3", "menuid", "1"));
+            Assert.Equal("b3", Sent("dbo.u_logistics").Values["@id"]);
+            Assert.Equal("COMMIT TRANSACTION", StandIn.Sent.Last().Text);
+        }
+
+        [Fact]
+        public void BigDataTestReadsRows()
+        {
+            Assert.True(Public("public.system.datatest.getbigdata", "system.BLSystemDataTest", "GetBigData", Param()).Success);
+        }
+
+        [Fact]
+        public void BillIdAnswersEmpty()
+        {
+            Assert.True(Public("public.system.billid.get", "system.BLSystemFormBill", "GetID", Param()).Success);
+        }
+
+        [Fact]
+        public void StyleSubListsColoursAndSizes()
+        {
+            StandIn.Rows("FROM dbo.b_stylesubc a,dbo.b_color b", new { color_id = "k1", colorid = "01" });
+            CloudDataEntity res = Public("public.system.stylesub.get", "system.BLSystemStyleInput", "GetStyleSub", Param("", "id", "s1"));
+            Assert.Contains("k1", res.Data);
+            Assert.Equal("s1", Sent("FROM dbo.b_stylesubs a").Values["@style_id"]);
+            Assert.Equal("条码不能为空！", Public("public.system.clothing.get", "system.BLSystemStyleInput", "GetClothing", Param()).MessageInfo);
+        }
+
+        [Fact]
+        public void VersionListUsesTheUpdateUrl()
+        {
+            CloudDataEntity res = Public("public.system.version.get", "system.BLSystemUpdate", "GetVersion", Param());
+            Assert.Equal(ConfigHelper.GetValue("UpdateUrl"), Sent("FROM plat_update").Values["@url"]);
+            Assert.True(res.Success);
+        }
+
+        [Fact]
+        public void ExcelDataRefusesAnInvalidTableName()
+        {
+            Assert.Equal("表名无效！", Public("public.excel.data.get", "tools.BLExcel", "GetData", Param("{\"tablename\":\"x;drop\"}")).MessageInfo);
+            StandIn.Rows("select * from tmp_excel", new { a = 1 });
+            Assert.Contains("\"a\":1", Public("public.excel.data.get", "tools.BLExcel", "GetData", Param("{\"tablename\":\"tmp_excel\"}")).Data);
+        }
+    }
+}
