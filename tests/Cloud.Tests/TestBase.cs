@@ -41,6 +41,15 @@ namespace Cloud.Tests
         }
 
         /// <summary>
+        /// Dispatches a code of 010 (Cloud.Plat.BusinessLogic) through its registry row.
+        /// </summary>
+        protected static CloudDataEntity Plat(string code, string className, string method, CloudParamEntity param)
+        {
+            Register(code, "Cloud.Plat.BusinessLogic.dll", "Cloud.Plat.BusinessLogic." + className, method);
+            return Invoke(code, param);
+        }
+
+        /// <summary>
         /// The one command whose text holds the fragment.
         /// </summary>
         protected static SentCommand Sent(string fragment)

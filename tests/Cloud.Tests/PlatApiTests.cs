@@ -1,0 +1,247 @@
+using System;
+using System.Data.SqlClient;
+using System.Linq;
+using Cloud.Public;
+using Cloud.Public.Entity;
+using SqlServerStandIn;
+using Xunit;
+
+namespace Cloud.Tests
+{
+    /// <summary>
+    /// One job a class of 010: the core plat.* codes through the built-in list of DASystemApi, the
+    /// others through their plat_api rows.
+    /// </summary>
+    public class PlatApiTests : TestBase
+    {
+        [Fact]
+        public void ServerTimeComesFromTheBuiltInList()
+        {
+            CloudDataEntity res = Invoke("plat.server.datetime.get", Param());
+            Assert.True(res.Success);
+            Assert.True((DateTime.Now - DateTime.Parse(res.Data)).TotalMinutes < 1);
+            Assert.Empty(StandIn.SentWith("plat_api"));
+        }
+
+        [Fact]
+        public void ApiRegistryRowsAreWrittenAndCheckedForDuplicates()
+        {
+            CloudDataEntity res = Invoke("plat.api.item.add", Param("{\"id\":\"a1\",\"api_code\":\"x.y.get\",\"api_dllname\":\"X.dll\",\"api_classname\":\"X.C\",\"api_methodname\":\"M\",\"states\":1}"));
+            Assert.True(res.Success, res.MessageInfo);
+            SentCommand insert = Sent("INSERT INTO plat_api");
+            Assert.Equal("x.y.get", insert.Values["@api_code"]);
+            Assert.Equal("X.dll", insert.Values["@api_dllname"]);
+
+            StandIn.Rows("from plat_api where api_code", new { one = 1 });
+            Assert.Equal("接口名称已经存在！", Invoke("plat.api.item.add", Param("{\"api_code\":\"x.y.get\"}")).MessageInfo);
+        }
+
+        [Fact]
+        public void ApiTypeInUseCannotBeDeleted()
+        {
+            Invoke("plat.apitype.item.del", Param("", "id", "t1"));
+            Assert.Equal("t1", Sent("DELETE FROM plat_apitype").Values["@w_id"]);
+            StandIn.Reset();
+            StandIn.Rows("from plat_api where type_id", new { one = 1 });
+            CloudDataEntity res = Invoke("plat.apitype.item.del", Param("", "id", "t1"));
+            Assert.False(res.Success);
+            Assert.Empty(StandIn.SentWith("DELETE FROM plat_apitype"));
+        }
+
+        [Fact]
+        public void AppStoreLoginNeedsAccountAndPassword()
+        {
+            Assert.True(Plat("plat.system.weixin.operator.user.login", "BLAppStoreLogin", "User_Login", Param("", "userid", "u", "password", "p")).Success);
+            Assert.Equal("登陆帐号不能为空！不能为空！", Plat("plat.system.weixin.operator.user.login", "BLAppStoreLogin", "User_Login", Param()).MessageInfo);
+        }
+
+        [Fact]
+        public void BookDuplicatesAreRefusedInOrder()
+        {
+            const string book = "{\"id\":\"b1\",\"bookid\":\"01\",\"name\":\"总账\",\"password\":\"K1\"}";
+            Assert.True(Plat("plat.book.item.add", "BLBook", "Add", Param(book)).Success);
+            Assert.Equal("K1", Sent("INSERT INTO plat_book").Values["@password"]);
+
+            StandIn.Rows("from plat_book where id<>@id and bookid=@bookid", new { one = 1 });
+            Assert.Equal("编号不能重复！", Plat("plat.book.item.add", "BLBook", "Add", Param(book)).MessageInfo);
+            StandIn.Rows("from plat_book where id<>@id and name=@name", new { one = 1 });
+            Assert.Equal("名称不能重复！", Plat("plat.book.item.add", "BLBook", "Add", Param(book)).MessageInfo);
+            StandIn.Reset();
+            StandIn.Rows("from plat_book where id<>@id and password=@password", new { one = 1 });
+            Assert.Equal("授权码不能重复！", Plat("plat.book.item.add", "BLBook", "Add", Param(book)).MessageInfo);
+        }
+
+        [Fact]
+        public void DataHtyNamesAreUnique()
+        {
+            Assert.True(Plat("plat.datahty.item.add", "BLDataHty", "Add", Param("{\"code\":\"c\",\"name\":\"区域\"}")).Success);
+            Assert.Equal("区域", Sent("INSERT INTO plat_datahty").Values["@name"]);
+            StandIn.Rows("from plat_datahty where name", new { one = 1 });
+            Assert.False(Plat("plat.datahty.item.add", "BLDataHty", "Add", Param("{\"code\":\"c\",\"name\":\"区域\"}")).Success);
+        }
+
+        [Fact]
+        public void MenuLevelIsCheckedBeforeItIsAdded()
+        {
+            Plat("plat.menu.level.item.add", "BLMenuLevel", "Add", Param("{\"code\":\"c9\",\"level_menuid\":5}"));
+            Assert.Equal("c9", StandIn.SentWith("from plat_menulevel").First().Values["@code"]);
+        }
+
+        [Fact]
+        public void MenuRulesForIdAndName()
+        {
+            Assert.Equal("菜单编号不能为空！", Invoke("plat.menu.item.add", Param("{\"id\":\"m1\",\"menuname\":\"采购\"}")).MessageInfo);
+            Invoke("plat.menu.item.del", Param("{\"id\":\"m1\"}"));
+            Assert.Equal("m1", Sent("DELETE FROM plat_menusub").Values["@w_code"]);
+        }
+
+        [Fact]
+        public void ParamsListAnswers()
+        {
+            Assert.True(Plat("plat.params.list.get", "BLParams", "GetParams", Param()).Success);
+        }
+
+        [Fact]
+        public void PageQueryRunsTheOlderMethodForm()
+        {
+            StandIn.Rows("SELECT COUNT(1) AS cnt", new { cnt = 7 });
+            CloudParamEntity p = Param("{\"states\":1}", "sql", "select * from b_size where states=@states", "primarykey", "sizeid", "pageindex", "1");
+            CloudDataEntity res = Plat("system.page.query.get", "BLPublic", "PageQuery", p);
+            Assert.Equal(7, res.RecordCount);
+            Assert.Equal(1L, StandIn.SentWith("ROW_NUMBER() OVER(ORDER BY sizeid)").Single().Values["@states"]);
+        }
+
+        [Fact]
+        public void RoleMenuAddMergesEveryModule()
+        {
+            Plat("plat.rolemenu.item.add", "BLRoleMenu", "Add", Param("", "id", "r5"));
+            Assert.Equal("r5", Sent("MERGE INTO plat_rolemenu").Values["@id"]);
+        }
+
+        [Fact]
+        public void RoleRulesOnNameAndTools()
+        {
+            Assert.True(Plat("plat.role.item.add", "BLRoles", "Add", Param("{\"code\":\"01\",\"name\":\"店长\"}")).Success);
+            Assert.Equal("店长", Sent("INSERT INTO plat_role").Values["@name"]);
+            Assert.Equal("角色不存在，不允许此操作！", Plat("plat.role.menutools.list.add", "BLRoles", "AddRoleTools", Param("[]", "id", "r1")).MessageInfo);
+        }
+
+        [Fact]
+        public void LoginChecksTheAccountAndSignsIn()
+        {
+            CloudParamEntity p = Param("", "authkey", "K1", "userid", "U01", "password", "pw");
+            Assert.Equal("登陆帐号或密码不正确！", Invoke("plat.system.user.login", p).MessageInfo);
+            Assert.Equal("pw", Sent("from plat_user where userid=@userid").Values["@password"]);
+
+            StandIn.Rows("from plat_user where userid=@userid", new { id = "u1", userid = "U01", states = 0, utype = 1 });
+            Assert.Equal("帐号已停用，不允许登陆！", Invoke("plat.system.user.login", p).MessageInfo);
+
+            StandIn.Rows("from plat_user where userid=@userid", new { id = "u1", userid = "U01", states = 1, utype = 1 });
+            CloudDataEntity res = Invoke("plat.system.user.login", p);
+            Assert.True(res.Success, res.MessageInfo);
+            string usersign = JsonHelper.JsonToDbObject(res.Data).GetString("usersign");
+            Assert.Equal(usersign, Sent("UPDATE plat_user SET lastlogin").Values["@usersign"]);
+            using (RedisHelper redis = new RedisHelper())
+            {
+                Assert.True(redis.ExistsKey(usersign));
+            }
+        }
+
+        [Fact]
+        public void BookCheckNeedsOneActiveBook()
+        {
+            CloudParamEntity p = Param("", "authkey", "K1", "userid", "U01");
+            Assert.Equal("帐套授权码不正确！", Invoke("plat.system.book.check.login", p).MessageInfo);
+            StandIn.Rows("from plat_book where password", new { id = "b1", states = 0 });
+            Assert.Equal("帐套已停用，不允许登陆！", Invoke("plat.system.book.check.login", p).MessageInfo);
+        }
+
+        [Fact]
+        public void RegisterVerifyStaysInForce()
+        {
+            CloudParamEntity expired = Param("", "system_tag", "5555", "system_date", DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"), "system_info", "系统已过期！");
+            Assert.Equal("系统已过期！", Invoke("plat.system.register.account.verify", expired).MessageInfo);
+            CloudParamEntity valid = Param("", "system_tag", "5555", "system_date", DateTime.Today.AddDays(1).ToString("yyyy-MM-dd"), "system_info", "系统已过期！");
+            Assert.True(Invoke("plat.system.register.account.verify", valid).Success);
+        }
+
+        [Fact]
+        public void MenuFormTypeComesFromTheCatalogue()
+        {
+            CloudDataEntity res = Plat("plat.system.menu.formtype.get", "BLSystem", "GetMenuFormType", Param("", "menuid", "1020109"));
+            Assert.Equal((int)EnumFormType.formIndepot, res.Tag);
+            Assert.Equal(4242, Plat("plat.system.menu.formtype.get", "BLSystem", "GetMenuFormType", Param("", "menuid", "4242")).Tag);
+        }
+
+        [Fact]
+        public void ApiGroupsUseTheOlderMethodForm()
+        {
+            StandIn.Rows("FROM sys_apigrp", new { grpid = 1, shutname = "平台" });
+            Assert.Contains("平台", Plat("system.api.group.get", "BLSystemApi", "GetApiGroup", Param()).Data);
+        }
+
+        [Fact]
+        public void UserRulesOnAccountAndName()
+        {
+            const string user = "{\"id\":\"u1\",\"userid\":\"U01\",\"username\":\"张三\",\"states\":1}";
+            Assert.True(Plat("plat.user.item.add", "BLUser", "Add", Param(user)).Success);
+            Assert.Equal("U01", Sent("INSERT INTO plat_user").Values["@userid"]);
+            Assert.Equal("COMMIT TRANSACTION", StandIn.Sent.Last().Text);
+
+            StandIn.Rows("FROM plat_user WHERE id<>@id AND userid=@userid", new { one = 1 });
+            Assert.Equal("用户帐号不能重复！", Plat("plat.user.item.add", "BLUser", "Add", Param(user)).MessageInfo);
+        }
+
+        [Fact]
+        public void UserMenusComeFromTheRolesUnlessPersonal()
+        {
+            Plat("plat.user.menuitem.get", "BLUser", "GetMenuItem", Param("", "user_id", "u1", "menu_id", "m1"));
+            Assert.Equal("m1", Sent("FROM plat_userrole a").Values["@menu_id"]);
+            StandIn.Reset();
+            StandIn.Rows("FROM plat_usermenu WHERE user_id", new { one = 1 });
+            Plat("plat.user.menuitem.get", "BLUser", "GetMenuItem", Param("", "user_id", "u1", "menu_id", "m1"));
+            Assert.Equal("m1", Sent("FROM plat_usermenu u").Values["@menu_id"]);
+        }
+
+        [Fact]
+        public void PasswordChangeNeedsTheOldOne()
+        {
+            CloudParamEntity p = Param("", "oldpass", "old", "newpass", "new");
+            p.UserInfo.Set("id", "u1");
+            StandIn.Rows("SELECT password FROM plat_user", new { password = "other" });
+            Assert.Equal("您录入的旧密码不正确！", Plat("plat.user.password.edit", "BLUser", "EditPassword", p).MessageInfo);
+            StandIn.Rows("SELECT password FROM plat_user", new { password = "old" });
+            Assert.True(Plat("plat.user.password.edit", "BLUser", "EditPassword", p).Success);
+            Assert.Equal("new", Sent("UPDATE plat_user SET password").Values["@password"]);
+        }
+
+        [Fact]
+        public void UserEditListReadsByCode()
+        {
+            Plat("plat.useredit.list.get", "BLUserEdit", "Query", Param("", "code", "c3"));
+            Assert.Equal("c3", Sent("FROM plat_useredit a").Values["@code"]);
+        }
+
+        [Fact]
+        public void UserMenuStatesAreUpdated()
+        {
+            Plat("plat.usermenu.states.edit", "BLUserMenu", "EditStates", Param("", "id", "um1", "states", "1"));
+            Assert.Equal(1, Sent("UPDATE plat_usermenu").Values["@states"]);
+        }
+
+        [Fact]
+        public void DepartmentInUseCannotBeDeleted()
+        {
+            StandIn.Rows("from plat_user where depot_id", new { one = 1 });
+            CloudDataEntity res = Plat("plat.userdpt.item.del", "BLUserdpt", "Del", Param("", "id", "d1"));
+            Assert.Equal("已有用户关联部门，不允许删除！", res.MessageInfo);
+            Assert.Empty(StandIn.SentWith("DELETE FROM plat_userdpt"));
+        }
+
+        [Fact]
+        public void WeiXinOpenidLoginNeedsAnOpenid()
+        {
+            Assert.Contains("openid为空", Plat("plat.system.weixin.openid.login", "BLWeiXinMinCodeLogin", "Login_Open", Param()).MessageInfo);
+        }
+    }
+}
