@@ -1,0 +1,146 @@
+using System;
+using System.IO;
+using System.Linq;
+using Cloud.ALiYun.Entity;
+using Cloud.Public;
+using Cloud.Public.BusinessLogic;
+using Cloud.Public.BusinessLogic.domain;
+using Cloud.Public.BusinessLogic.report;
+using Cloud.Public.BusinessLogic.system;
+using Cloud.Public.BusinessLogic.tools;
+using Cloud.Public.Entity;
+using SqlServerStandIn;
+using Xunit;
+
+namespace Cloud.Tests
+{
+    /// <summary>
+    /// The library classes of 002 (over 003) that the bill services and the larger program call.
+    /// </summary>
+    public class PublicLibraryTests : TestBase
+    {
+        private static DbBase Db()
+        {
+            return new DbBase(new CloudParamEntity());
+        }
+
+        [Fact]
+        public void ReferenceCountsAreAddedToTheTypesColumn()
+        {
+            using (DbBase db = Db())
+            {
+                new BLFromczrefDomain().Add(db, Enumformczref.xqbh_nums, "q1", 3);
+                SentCommand insert = Sent("insert into u_form_refsub");
+                Assert.Contains("xqbh_nums", insert.Text);
+                Assert.Equal(3, insert.Values["@nums"]);
+
+                StandIn.Rows("from u_form_refsub where code", new { code = "q1" });
+                new BLFromczrefDomain().Del(db, Enumformczref.xqbh_nums, "q1", 3);
+                Assert.Equal(-3, Sent("update u_form_refsub").Values["@nums"]);
+            }
+        }
+
+        [Fact]
+        public void QueueRowsOnlyForKnownQueues()
+        {
+            using (DbBase db = Db())
+            {
+                new BLQueueHelper().Add(db, EnumQueue.queue_retail_get, "{}");
+                Assert.Equal("queue.retail.report.data.get", Sent("INSERT INTO plat_u_queue").Values["@apicode"]);
+                StandIn.Reset();
+                new BLQueueHelper().Add(db, (EnumQueue)999, "{}");
+                Assert.Empty(StandIn.Sent);
+            }
+        }
+
+        [Fact]
+        public void ReportDatesStayWithinTheUsersDays()
+        {
+            CloudParamEntity p = Param();
+            p.User_Id = "u1";
+            StandIn.Rows("SELECT byretailday FROM plat_user", new { byretailday = 7 });
+            using (DbBase db = Db())
+            {
+                BLPublicReportCheck check = new BLPublicReportCheck();
+                check.CheckDate(db, DateTime.Today.AddDays(-3), DateTime.Today, p);
+                Assert.Equal("u1", Sent("SELECT byretailday").Values["@user_id"]);
+                Assert.Contains("7", Assert.Throws<Exception>(() => check.CheckDate(db, DateTime.Today.AddDays(-7), DateTime.Today, p)).Message);
+            }
+        }
+
+        [Fact]
+        public void OrderNeedsItsDepot()
+        {
+            CloudParamEntity p = Param();
+            p.OrderId = "rel1";
+            BLOrderDomain order = new BLOrderDomain(p);
+            using (DbBase db = Db())
+            {
+                Assert.Equal("店铺编号不能为空！", Assert.Throws<ResultException>(() => order.Add(db, new DbObject("id", "o1"))).Message);
+                order.Add(db, new DbObject { { "id", "o1" }, { "depot_id", "d1" } });
+                Assert.Equal("rel1", StandIn.Sent.First(c => c.Text.Contains("INSERT")).Values["@order_rel_id"]);
+            }
+        }
+
+        [Fact]
+        public void StyleReportFieldsAreListed()
+        {
+            CustomReportFieldsArray fields = new BLReportBaseFieldsAttr().GetStyleFields();
+            Assert.NotEmpty(fields);
+            Assert.All(fields, f => Assert.False(string.IsNullOrEmpty(f.FieldName)));
+        }
+
+        [Fact]
+        public void VerificationCodeIsSentAndKept()
+        {
+            string phone = "139" + new Random().Next(10000000, 99999999);
+            using (RedisHelper redis = new RedisHelper())
+            {
+                new VipSendMSMHelp().VipSendSMS(phone, redis);
+                string line = File.ReadAllLines(SmsOutbox.FilePath).Last(l => l.Contains(phone));
+                string key = new AesHelp().Eecode(phone);
+                Assert.EndsWith(redis.GetString(key), line);
+                redis.Remove(key);
+            }
+        }
+
+        [Fact]
+        public void RefreshSummariesSendTheBill()
+        {
+            using (DbBase db = Db())
+            {
+                new BLRefreshSummary().RefreshMove(db, "mv1");
+                Assert.NotEmpty(StandIn.Sent.Where(c => c.Values.Values.Contains("mv1")));
+            }
+        }
+
+        [Fact]
+        public void StockMovesAreWrittenForTheBill()
+        {
+            using (DbBase db = Db())
+            {
+                new Cloud.Public.BusinessLogic.stock.BLFormStockCommon(Param()).FormMove(db, "mv2");
+                Assert.NotEmpty(StandIn.Sent.Where(c => c.Values.Values.Contains("mv2")));
+            }
+        }
+
+        [Fact]
+        public void BillSubQueriesReadTheHeader()
+        {
+            StandIn.Rows("u_move", new { id = "mv3", code = "M3" });
+            using (DbBase db = Db())
+            {
+                Assert.Equal("M3", new Cloud.Public.BusinessLogic.form.BLFormSubPublic().Move(db, "mv3").GetString("code"));
+            }
+        }
+
+        [Fact]
+        public void BillStatesAreChecked()
+        {
+            using (DbBase db = Db())
+            {
+                new Cloud.Public.BusinessLogic.form.BLFormCheckPublic(Param()).CheckBillStates(db, "b1");
+            }
+        }
+    }
+}
