@@ -207,12 +207,12 @@ namespace Cloud.Public
                 return;
             }
             IPositionalParam positionalParam = param as IPositionalParam;
-            if (positionalParam != null)
+            if (positionalParam != null || param is string || param is decimal || param is DateTime || param.GetType().IsPrimitive)
             {
                 string name = positional.FirstOrDefault(n => !command.Parameters.Contains(n));
                 if (name != null)
                 {
-                    Put(command, name, positionalParam.Value, null);
+                    Put(command, name, positionalParam != null ? positionalParam.Value : param, null);
                 }
                 return;
             }

@@ -55,5 +55,40 @@ namespace Cloud.Tests
                 Assert.Equal("m", StandIn.SentWith("proc_update_merchant_account_obj @merchant_id").Single().Values["@merchant_id"]);
             }
         }
+
+        [Fact]
+        public void RetailLinesShareAStyleRowPerPrice()
+        {
+            RetailMain retail = new RetailMain("r1", "d1", "m1", "v1", DateTime.Today, DateTime.Today, 0m, 0m, 0m, 0m);
+            retail.AddSub("s1", "k1", "z1", 1, 50m, 100m, 100m, 100m, 1m, 100m, "");
+            retail.AddSub("s1", "k1", "z2", 2, 50m, 100m, 100m, 100m, 1m, 100m, "");
+            retail.AddSub("s1", "k1", "z3", 1, 50m, 100m, 100m, 80m, 0.8m, 80m, "");
+            Assert.Equal(3, retail.RetailSub.Count);
+            Assert.Equal(2, retail.RetailStyle.Count);
+            Assert.Equal(retail.RetailSub[0].style_code, retail.RetailSub[1].style_code);
+            Assert.Equal("销售日期不能为空！", Assert.Throws<ResultException>(() => new RetailMain("r2", "d1", "m1", "v1", DateTime.MinValue, DateTime.Today, 0m, 0m, 0m, 0m)).Message);
+        }
+
+        [Fact]
+        public void MerchantAccoutRecordsEachChange()
+        {
+            MerchantAccout account = new MerchantAccout("m", 100m, 0m, 0m, 0m, true);
+            account.Addyfsums("b1", EnumMerchantAccoutFormType.Sell, DateTime.Today, 25m);
+            Assert.Equal(125m, account.yfsums);
+            Assert.Equal(25m, account.account_records.Single().yfsums);
+        }
+
+        [Fact]
+        public void MerchantQuotaAccountComesFromTheProcedure()
+        {
+            StandIn.Rows("proc_check_merchant_quota_acc", new { merchant_id = "m", xj_kyye = 12m });
+            using (DbBase db = new DbBase(new CloudParamEntity()))
+            {
+                class_get_merchant_account acc = new class_get_merchant_account(db);
+                acc.Query("m");
+                Assert.Equal(12m, acc.xj_kyye);
+                Assert.Equal("m", Sent("proc_check_merchant_quota_acc").Values["@merchant_id"]);
+            }
+        }
     }
 }
