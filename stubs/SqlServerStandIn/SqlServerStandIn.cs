@@ -29,13 +29,41 @@ namespace SqlServerStandIn
     {
         private static readonly List<KeyValuePair<string, DataTable>> Answers = new List<KeyValuePair<string, DataTable>>();
         private static readonly List<KeyValuePair<string, int>> Counts = new List<KeyValuePair<string, int>>();
-        public static readonly List<SentCommand> Sent = new List<SentCommand>();
+        private static readonly List<SentCommand> sent = new List<SentCommand>();
+
+        /// <summary>
+        /// The commands sent so far (a copy, as background work may still be sending).
+        /// </summary>
+        public static List<SentCommand> Sent
+        {
+            get
+            {
+                lock (sent)
+                {
+                    return new List<SentCommand>(sent);
+                }
+            }
+        }
 
         public static void Reset()
         {
-            Answers.Clear();
-            Counts.Clear();
-            Sent.Clear();
+            lock (Answers)
+            {
+                Answers.Clear();
+                Counts.Clear();
+            }
+            lock (sent)
+            {
+                sent.Clear();
+            }
+        }
+
+        internal static void Record(SentCommand command)
+        {
+            lock (sent)
+            {
+                sent.Add(command);
+            }
         }
 
         /// <summary>
@@ -62,7 +90,10 @@ namespace SqlServerStandIn
                 }
                 table.Rows.Add(dataRow);
             }
-            Answers.Insert(0, new KeyValuePair<string, DataTable>(fragment, table));
+            lock (Answers)
+            {
+                Answers.Insert(0, new KeyValuePair<string, DataTable>(fragment, table));
+            }
         }
 
         /// <summary>
@@ -70,7 +101,10 @@ namespace SqlServerStandIn
         /// </summary>
         public static void Affected(string fragment, int count)
         {
-            Counts.Insert(0, new KeyValuePair<string, int>(fragment, count));
+            lock (Answers)
+            {
+                Counts.Insert(0, new KeyValuePair<string, int>(fragment, count));
+            }
         }
 
         /// <summary>
@@ -83,26 +117,30 @@ namespace SqlServerStandIn
 
         internal static DataTable Answer(string text)
         {
-            foreach (var item in Answers)
+            lock (Answers)
             {
-                if (text.IndexOf(item.Key, StringComparison.OrdinalIgnoreCase) >= 0)
-                {
-                    return item.Value.Copy();
-                }
+                return Find(Answers, text, new DataTable()).Copy();
             }
-            return new DataTable();
         }
 
         internal static int Count(string text)
         {
-            foreach (var item in Counts)
+            lock (Answers)
+            {
+                return Find(Counts, text, 0);
+            }
+        }
+
+        private static T Find<T>(List<KeyValuePair<string, T>> list, string text, T none)
+        {
+            foreach (var item in list)
             {
                 if (text.IndexOf(item.Key, StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     return item.Value;
                 }
             }
-            return 0;
+            return none;
         }
 
         private static IDictionary<string, object> ToDictionary(object row)
@@ -184,7 +222,7 @@ namespace SqlServerStandIn
 
         private void Record(string text)
         {
-            StandIn.Sent.Add(new SentCommand { Database = _connection.Database, Text = text, Values = new Dictionary<string, object>() });
+            StandIn.Record(new SentCommand { Database = _connection.Database, Text = text, Values = new Dictionary<string, object>() });
         }
     }
 
@@ -207,7 +245,7 @@ namespace SqlServerStandIn
 
         private void Record()
         {
-            StandIn.Sent.Add(new SentCommand
+            StandIn.Record(new SentCommand
             {
                 Database = DbConnection == null ? "" : DbConnection.Database,
                 Text = CommandText,
