@@ -142,5 +142,36 @@ namespace Cloud.Tests
                 new Cloud.Public.BusinessLogic.form.BLFormCheckPublic(Param()).CheckBillStates(db, "b1");
             }
         }
+
+        [Fact]
+        public void StockMayNotGoBelowZeroUnlessTheDepotAllowsIt()
+        {
+            string depot = "dz-" + Guid.NewGuid().ToString("N");
+            StandIn.Rows("", new { id = "q1", depot_id = depot, setdepot_id = depot, states = 1, chk_sure = 1, sure = 1 });
+            StandIn.Rows("ISNULL(a.p_num,0) - ISNULL(b.nums,0) < 0", new { depot_id = depot, clothing_id = "c1", p_num = 0, k_num = 0 });
+            using (DbBase db = Db())
+            {
+                var stock = new Cloud.Public.BusinessLogic.stock.BLFormStockCommon(Param());
+                Assert.Equal("【参数控制】单据登帐后库存小于零，不允许此操作！", Assert.Throws<ResultException>(() => stock.FromQuota(db, "q1")).Message);
+                string key = "cloudstore.depot.params:" + CloudHelper.BaseDB() + ".depot." + depot;
+                using (RedisHelper redis = new RedisHelper())
+                {
+                    redis.Set(key, "{\"P1017\":true}", 60);
+                    stock.FromQuota(db, "q1");
+                    redis.Remove(key);
+                }
+            }
+        }
+
+        [Fact]
+        public void DepotDialogNarrowsEntryScreensToCreatableDepots()
+        {
+            CloudParamEntity entry = Param("", "menuid", ((int)EnumMenuId.orderd001).ToString());
+            Public("public.dialog.setdepot.single", "dialogs.BLDialogDepot", "QuerySetdptSingle", entry);
+            Assert.Contains("selcreate > 0", Sent("FROM dbo.b_depot a").Text);
+            StandIn.Reset();
+            Public("public.dialog.setdepot.single", "dialogs.BLDialogDepot", "QuerySetdptSingle", Param("", "menuid", ((int)EnumMenuId.report015).ToString()));
+            Assert.DoesNotContain("selcreate > 0", Sent("FROM dbo.b_depot a").Text);
+        }
     }
 }
