@@ -45,11 +45,6 @@ namespace Cloud.Public
     public enum CloudDataType
     {
         String,
-        Int,
-        Decimal,
-        Boolean,
-        DateTime,
-        Json,
     }
 
     /// <summary>
@@ -58,8 +53,6 @@ namespace Cloud.Public
     public enum CloudDataStatus
     {
         None,
-        Success,
-        Failure,
     }
 
     /// <summary>
