@@ -1,4 +1,5 @@
 using System;
+using Newtonsoft.Json;
 
 namespace Cloud.Public
 {
@@ -29,10 +30,15 @@ namespace Cloud.Public
             Comment = comment;
         }
 
+        [JsonIgnore]
         public string AsString { get { return Value; } }
+        [JsonIgnore]
         public int AsInt32 { get { return ToInt32(); } }
+        [JsonIgnore]
         public bool AsBoolean { get { return ToBool(); } }
+        [JsonIgnore]
         public DateTime AsDateTime { get { return ToDateTime(); } }
+        [JsonIgnore]
         public DbObject AsDbObject { get { return JsonHelper.JsonToDbObject(Value); } }
 
         public int ToInt32()

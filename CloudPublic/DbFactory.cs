@@ -328,9 +328,12 @@ namespace Cloud.Public
             return Query(sql, param).FirstOrDefault() ?? new DbObject();
         }
 
+        /// <summary>
+        /// 第一行；没有行时为 null
+        /// </summary>
         public DbObject Single(string sql, object param = null)
         {
-            return QueryItem(sql, param);
+            return Query(sql, param).FirstOrDefault();
         }
 
         public int Execute(string sql, object param = null)

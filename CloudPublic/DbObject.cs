@@ -156,14 +156,22 @@ namespace Cloud.Public
 
         internal static decimal ToDecimal(object value)
         {
+            if (value is Enum)
+            {
+                return Convert.ToInt64(value);
+            }
             string text = ToText(value).Trim();
             decimal result;
             return decimal.TryParse(text, NumberStyles.Any, CultureInfo.InvariantCulture, out result) ? result : 0m;
         }
 
+        /// <summary>
+        /// 四舍五入取整；超出 Int32 范围时为 0
+        /// </summary>
         internal static int ToInt32(object value)
         {
-            return (int)Math.Round(ToDecimal(value), MidpointRounding.AwayFromZero);
+            decimal result = Math.Round(ToDecimal(value), MidpointRounding.AwayFromZero);
+            return result < int.MinValue || result > int.MaxValue ? 0 : (int)result;
         }
 
         internal static bool ToBoolean(object value)

@@ -42,13 +42,13 @@ namespace Cloud.Public
         }
 
         /// <summary>
-        /// JSON 对象转 DbObject，空文本或无法解析时为 null
+        /// JSON 对象转 DbObject，空文本为空对象，无法解析时为 null
         /// </summary>
         public static DbObject JsonToDbObject(string json)
         {
             try
             {
-                return JsonToModel<DbObject>(json);
+                return JsonToModel<DbObject>(json) ?? new DbObject();
             }
             catch (JsonException)
             {

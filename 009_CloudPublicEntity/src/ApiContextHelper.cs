@@ -30,10 +30,6 @@ namespace Cloud.Public.Entity
                     else
                     {
                         assemblyModel = ApiHelper.GetApi(apiCode);
-                        if (assemblyModel.Success)
-                        {
-                            redis.Set(apiKey, assemblyModel, 3600);
-                        }
                     }
 
                     if (assemblyModel.Success)

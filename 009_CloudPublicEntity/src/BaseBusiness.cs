@@ -110,7 +110,7 @@ namespace Cloud.Public.Entity
             }
         }
 
-        public void CheckIntParams(string name, int value, bool required = true, int code = 0)
+        public void CheckIntParams(string name, int value, bool required = false, int code = 0)
         {
             if (required && value == 0)
             {
@@ -118,7 +118,7 @@ namespace Cloud.Public.Entity
             }
         }
 
-        public void CheckDecimalParams(string name, decimal value, bool required = true, int code = 0)
+        public void CheckDecimalParams(string name, decimal value, bool required = false, int code = 0)
         {
             if (required && value == 0m)
             {

@@ -357,11 +357,14 @@ namespace Cloud.Tests
         [Fact]
         public void WmsStateUpdateAnswersSuccess()
         {
-            DraftBill();
             using (DbBase db = Db())
             {
-                CloudDataEntity res = new BLWms(Param()).updateWMS(db, "u_sell", "b1", "1", false);
-                Assert.True(res.Success);
+                CloudDataEntity missing = new BLWms(Param()).updateWMS(db, "b1", "u_sell", "save", false);
+                Assert.Equal("参照单据不存在", missing.MessageInfo);
+                Assert.Empty(StandIn.SentWith("update"));
+                DraftBill();
+                CloudDataEntity res = new BLWms(Param()).updateWMS(db, "b1", "u_sell", "save", false);
+                Assert.Equal("参照成功", res.MessageInfo);
             }
         }
     }

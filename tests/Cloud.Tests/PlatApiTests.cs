@@ -204,6 +204,21 @@ namespace Cloud.Tests
         }
 
         [Fact]
+        public void UserRoleIsStoredUnderTheUserAndItsRemovalRebuildsTheUsersMenus()
+        {
+            Plat("plat.user.role.add", "BLUser", "AddRole", Param("[{\"id\":\"r1\"}]", "user_id", "u1"));
+            SentCommand insert = Sent("INSERT INTO plat_userrole");
+            Assert.Equal("u1", insert.Values["@code"]);
+            Assert.Equal("r1", insert.Values["@role_id"]);
+            Assert.False(insert.Values.ContainsKey("@user_id"));
+
+            StandIn.Rows("SELECT code FROM plat_userrole WHERE id", new { code = "u1" });
+            Plat("plat.user.role.del", "BLUser", "DelRole", Param("", "id", "link1"));
+            Assert.Equal("link1", Sent("DELETE FROM plat_userrole").Values["@w_id"]);
+            Assert.Equal("u1", Sent("DELETE FROM plat_usermenu").Values["@user_id"]);
+        }
+
+        [Fact]
         public void PasswordChangeNeedsTheOldOne()
         {
             CloudParamEntity p = Param("", "oldpass", "old", "newpass", "new");
@@ -242,6 +257,21 @@ namespace Cloud.Tests
         public void WeiXinOpenidLoginNeedsAnOpenid()
         {
             Assert.Contains("openid为空", Plat("plat.system.weixin.openid.login", "BLWeiXinMinCodeLogin", "Login_Open", Param()).MessageInfo);
+        }
+
+        [Fact]
+        public void WeiXinLoginRefusesAWrongPassword()
+        {
+            CloudDataEntity res = Plat("plat.system.weixin.user.login", "BLWeiXinMinCodeLogin", "Login", Param("", "userid", "U01", "password", "bad"));
+            Assert.Equal("登陆帐号或密码不正确！", res.MessageInfo);
+        }
+
+        [Fact]
+        public void MenuSubListNamesTheVersionOfEachModule()
+        {
+            StandIn.Rows("FROM dbo.plat_menusub", new { id = "s1", itemid = 1020101, itemname = "店铺订货" });
+            DbArray list = JsonHelper.JsonToDbArray(Invoke("plat.menusub.list.get", Param("{\"id\":\"m1\"}")).Data);
+            Assert.Equal("总部", list.Single().GetString("version_name"));
         }
     }
 }

@@ -205,8 +205,23 @@ namespace Cloud.Tests
         }
 
         [Fact]
-        public void CombinationCheckNeedsAnOrder()
+        public void CombinationCheckAppliesTheProgrammeToTheOrder()
         {
+            StandIn.Rows("u_order AS [order]", new { id = "o1", depot_id = "d1", vip_typeid = "vt1", spsums = 250m, paramjson = "{}" });
+            StandIn.Rows("GROUP BY code", new { clothing_id = "c1", style_id = "s1", color_id = "k", nums = 2, x_price = 100m, s_price = 100m, sums = 200m },
+                new { clothing_id = "c2", style_id = "s2", color_id = "k", nums = 1, x_price = 50m, s_price = 50m, sums = 50m });
+            StandIn.Rows("fcalcprice", new { id = "l1", clothing_id = "c1", nums = 2, x_price = 100m, s_price = 100m },
+                new { id = "l2", clothing_id = "c2", nums = 1, x_price = 50m, s_price = 50m });
+            StandIn.Rows("AND sales.id = @programme_id", new { sales_id = "p1", salesact_id = "a1", salesact_act_id = "8", salesact_act_params = "{\"P1001\":0.8}", salesact_begintime = "", salesact_endtime = "", salesact_boxid = 0 });
+            CloudDataEntity res = Public("test.test.GetIsCombinationStyle", "domain.BLSalesProductDomain", "GetIsCombinationStyle", Param("", "order_id", "o1"));
+            Assert.True(res.Success, res.MessageInfo);
+            Assert.Equal("[]", res.Data);
+            SentCommand pro = Sent("INSERT INTO u_ordersalespro");
+            Assert.Equal("p1", pro.Values["@product_salesid"]);
+            Assert.Equal(0, pro.Values["@pricetype"]);
+            Assert.Equal(new object[] { "80", "40" }, StandIn.SentWith("INSERT INTO u_ordersalesactsub").Select(c => c.Values["@new_price"]));
+
+            StandIn.Reset();
             Assert.Equal("order_id不能为空！", Public("test.test.GetIsCombinationStyle", "domain.BLSalesProductDomain", "GetIsCombinationStyle", Param()).MessageInfo);
         }
 

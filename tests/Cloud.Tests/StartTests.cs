@@ -49,6 +49,7 @@ namespace Cloud.Tests
                 using (myApiHelper api = new myApiHelper())
                 {
                     api.Add("id", "7");
+                    api.Add("mobile", "13800138000");
                     CloudDataEntity res = api.Post("no.such.code");
                     Assert.False(res.Success);
                     Assert.Equal("没有找到接口no.such.code！", res.MessageInfo);
@@ -75,6 +76,15 @@ namespace Cloud.Tests
             CloudDataEntity res = Invoke("test.echo", Param("", "name", "abc"));
             Assert.True(res.Success);
             Assert.Equal("abc@tester", res.Data);
+        }
+
+        [Fact]
+        public void RepointedCodeRunsItsNewMethod()
+        {
+            Register("test.repoint", "Cloud.Tests.dll", "Cloud.Tests.DispatchJob", "Echo");
+            Assert.True(Invoke("test.repoint", Param()).Success);
+            StandIn.Rows("FROM plat_api WHERE api_code", new { api_dllname = "Cloud.Tests.dll", api_classname = "Cloud.Tests.DispatchJob", api_methodname = "Refuse", no_log = false });
+            Assert.Equal("不允许此操作！", Invoke("test.repoint", Param()).MessageInfo);
         }
 
         [Fact]

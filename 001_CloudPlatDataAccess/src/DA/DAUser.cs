@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Cloud.Public;
 using Cloud.Public.DataAccess.system;
 using Cloud.Public.Entity;
@@ -10,6 +11,11 @@ namespace Cloud.Plat.DataAccess.DA
     /// </summary>
     public class DAUser
     {
+        /// <summary>
+        /// delrole 删除的用户角色关联 id 到其用户 id
+        /// </summary>
+        private readonly Dictionary<string, string> removedRoles = new Dictionary<string, string>();
+
         private const string RoleMenuSql = @"SELECT s.id AS menusub_id,s.itemid,s.itemname,s.grouplabel,
     MAX(CAST(b.byquery AS INT)) AS byquery,MAX(CAST(b.byadd AS INT)) AS byadd,MAX(CAST(b.byedit AS INT)) AS byedit,
     MAX(CAST(b.bydel AS INT)) AS bydel,MAX(CAST(b.bychksure AS INT)) AS bychksure,MAX(CAST(b.bysure AS INT)) AS bysure,
@@ -92,6 +98,11 @@ WHERE 1=1";
         /// </summary>
         public void setmenu(DbFactory db, string user_id)
         {
+            string code;
+            if (removedRoles.TryGetValue(user_id, out code))
+            {
+                user_id = code;
+            }
             db.Execute(@"DELETE FROM plat_usermenu WHERE user_id=@user_id;
 INSERT INTO plat_usermenu(id,user_id,menusub_id,states)
 SELECT NEWID(),@user_id,b.menusub_id,1
@@ -172,19 +183,35 @@ INSERT INTO plat_userdata(user_id,data_id,editor,edt) VALUES(@user_id,@data_id,@
             db.Delete("plat_userdata", where);
         }
 
+        /// <summary>
+        /// 删除用户角色关联 id，并记下其用户：随后以同一 id 调用 setmenu 重建该用户的菜单
+        /// </summary>
         public void delrole(DbFactory db, string id)
         {
+            DbObject link = db.Single("SELECT code FROM plat_userrole WHERE id=@id", new { id = id });
+            if (link != null)
+            {
+                removedRoles[id] = link.GetString("code");
+            }
             db.Delete("plat_userrole", new { id = id });
         }
 
         /// <summary>
-        /// 用户与角色未关联时关联
+        /// 用户与角色未关联时关联（用户存入 code，添加人与时间存入 cr_name、cr_date）
         /// </summary>
         public void addrole(DbFactory db, object data, object where)
         {
             if (!db.ExistsSql("SELECT 1 FROM plat_userrole WHERE code=@user_id AND role_id=@role_id", where))
             {
-                db.Insert("plat_userrole", data);
+                DbObject item = new DbObject(db.ConvertToDictionary(data));
+                db.Insert("plat_userrole", new
+                {
+                    id = item.GetValue("id"),
+                    code = item.GetValue("user_id"),
+                    role_id = item.GetValue("role_id"),
+                    cr_name = item.GetValue("editor"),
+                    cr_date = item.GetValue("edt")
+                });
             }
         }
 

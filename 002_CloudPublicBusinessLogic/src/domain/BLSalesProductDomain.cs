@@ -88,8 +88,8 @@ namespace Cloud.Public.BusinessLogic.domain
             }
         }
         [ApiAttr("test.test.GetIsCombinationStyle", "获取促销组合")]
-        public void GetIsCombinationStyle() {
-            this.GetProdSalesInfos("");
+        public CloudDataEntity GetIsCombinationStyle() {
+            return new CloudDataEntity { Data = JsonHelper.ModelToJson(this.GetProdSalesInfos(self.Get("order_id").Value)) };
         }
         /// <summary>
         /// 促销方案
@@ -1000,7 +1000,7 @@ namespace Cloud.Public.BusinessLogic.domain
                     oldprice = data.GetString("x_price"),
                     old_ratio = data.GetDecimal("exc_ratio") == 0 ? 1 : data.GetDecimal("exc_ratio"),
                     old_sums = data.GetString("s_price"),
-                    new_price = data.GetString("ex_price"),
+                    new_price = data.GetString("exc_price"),
                     new_ratio = data.GetDecimal("exc_ratio") == 0 ? 1 : data.GetDecimal("exc_ratio"),
                     new_sums = data.GetString("exc_price"),
                     discount = data.GetString("exc_sums"),
