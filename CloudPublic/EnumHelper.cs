@@ -21,14 +21,21 @@ namespace Cloud.Public
     public static class EnumHelper
     {
         /// <summary>
-        /// 各成员的值、名称与 Description（没有时为名称）
+        /// 各成员的值、名称与 Description（没有时为名称）；有 Description 的枚举只列出带 Description 的成员，
+        /// 别名不另列
         /// </summary>
         public static List<EnumBaseEntity> QueryEnumItemList<T>() where T : struct, Enum
         {
             List<EnumBaseEntity> list = new List<EnumBaseEntity>();
-            foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Static))
+            FieldInfo[] fields = typeof(T).GetFields(BindingFlags.Public | BindingFlags.Static);
+            bool described = Array.Exists(fields, f => f.IsDefined(typeof(DescriptionAttribute)));
+            foreach (FieldInfo field in fields)
             {
                 DescriptionAttribute description = field.GetCustomAttribute<DescriptionAttribute>();
+                if (described && description == null)
+                {
+                    continue;
+                }
                 list.Add(new EnumBaseEntity
                 {
                     value = Convert.ToInt32(field.GetValue(null)),

@@ -13,13 +13,11 @@ namespace Cloud.Public
         Plat = 1,
         Lord = 1,
         admin = 1,
-        eBrand = 1,
         [Description("分支用户")]
         Client = 2,
         Merchant = 2,
         加盟商 = 2,
         BranchUser = 2,
-        Agent = 2,
         Partner = 2,
         [Description("终端用户")]
         Objects = 3,
@@ -36,7 +34,9 @@ namespace Cloud.Public
         Public = 6,
         供应商 = 7,
         企业用户 = 8,
-        门店用户 = 9
+        eBrand = 企业用户,
+        门店用户 = 9,
+        Agent = 10
     }
 
     /// <summary>

@@ -4,6 +4,7 @@ using System.Linq;
 using Cloud.DataService.BusinessLogic;
 using Cloud.DataService.BusinessLogic.wms;
 using Cloud.Public;
+using Cloud.Public.DataAccess.system;
 using Cloud.Public.Entity;
 using SqlServerStandIn;
 using Xunit;
@@ -43,6 +44,82 @@ namespace Cloud.Tests
             StandIn.Reset();
             DraftBill();
             Assert.Equal("单据没有审核，不允许此操作！", Assert.Throws<ResultException>(step).Message);
+        }
+
+        /// <summary>
+        /// Runs a bill step on b1 in the given state and checks the numbers its sync procedure (when
+        /// it has one) and its log receive.
+        /// </summary>
+        private static void AssertStep(Action<DbBase> step, int chk, int sure, string proc, EnumFormSureType states, EnumLogType2 log)
+        {
+            StandIn.Reset();
+            StandIn.Rows("", new { id = "b1", code = "C1", states = chk, chk_sure = chk, sure = sure, depot_id = "d1", merchant_id = "m1", setdepot_id = "d2", set_date = Today, chk_date = Today, sure_date = Today, cnt = 1, c_count = 1, code_count = 1, nums = 1, d_type = 0, sums = 0m, k_num = 10, p_num = 10, paramjson = "{\"P1017\":true}" });
+            StandIn.Rows("from u_retaildjuse");
+            StandIn.Rows("FROM dbo.u_retailskfs a,dbo.view_skfs_sys");
+            using (DbBase db = Db())
+            {
+                step(db);
+            }
+            if (proc != null)
+            {
+                Assert.Equal((int)states, Sent(proc).Values["@states"]);
+            }
+            AssertLogged(log);
+        }
+
+        [Fact]
+        public void SellStepsSendTheFirstCommitsNumbers()
+        {
+            DSSell ds = new DSSell(Param());
+            AssertStep(db => ds.ChkSure(db, "b1", Today, "", false), 0, 0, "proc_sure_sync_sell", EnumFormSureType.ChkSure, EnumLogType2.logChksure);
+            AssertStep(db => ds.Sure(db, "b1", Today, ""), 1, 0, "proc_sure_sync_sell", EnumFormSureType.Sure, EnumLogType2.logSure);
+            AssertStep(db => ds.UnChksure(db, "b1"), 1, 0, "proc_sure_sync_sell", EnumFormSureType.UnChksure, EnumLogType2.logUnChksure);
+            AssertStep(db => ds.Unsure(db, "b1", false), 1, 1, "proc_sure_sync_sell", EnumFormSureType.UnSure, EnumLogType2.logUnSure);
+        }
+
+        [Fact]
+        public void MoveStepsSendTheFirstCommitsNumbers()
+        {
+            DSMove ds = new DSMove(Param());
+            AssertStep(db => ds.ChkSure(db, "b1", Today, ""), 0, 0, "proc_sure_sync_move", EnumFormSureType.Sure, EnumLogType2.logChksure);
+            AssertStep(db => ds.Sure(db, "b1", Today, ""), 1, 0, "proc_sure_sync_move", EnumFormSureType.Sure, EnumLogType2.logSure);
+            AssertStep(db => ds.UnChksure(db, "b1"), 1, 0, "proc_sure_sync_move", EnumFormSureType.UnChksure, EnumLogType2.logUnChksure);
+            AssertStep(db => ds.Unsure(db, "b1"), 1, 1, "proc_sure_sync_move", EnumFormSureType.UnSure, EnumLogType2.logUnChksure);
+        }
+
+        [Fact]
+        public void IndepotStepsSendTheFirstCommitsNumbers()
+        {
+            DSIndepot ds = new DSIndepot(Param());
+            AssertStep(db => ds.Chksure(db, "b1", Today, ""), 0, 0, "proc_sure_sync_indepot", EnumFormSureType.ChkSure, EnumLogType2.logChksure);
+            AssertStep(db => ds.Sure(db, "b1", Today, ""), 1, 0, "proc_sure_sync_indepot", EnumFormSureType.Sure, EnumLogType2.logSure);
+            AssertStep(db => ds.UnChksure(db, "b1"), 1, 0, "proc_sure_sync_indepot", EnumFormSureType.UnChksure, EnumLogType2.logUnChksure);
+            AssertStep(db => ds.Unsure(db, "b1"), 1, 1, "proc_sure_sync_indepot", EnumFormSureType.UnSure, EnumLogType2.logUnSure);
+        }
+
+        [Fact]
+        public void RetailStepsLogTheFirstCommitsNumbers()
+        {
+            DSRetail ds = new DSRetail(Param());
+            AssertStep(db => ds.ChkSure(db, "b1", Today, ""), 0, 0, null, EnumFormSureType.ChkSure, EnumLogType2.logChksure);
+            AssertStep(db => ds.Sure(db, "b1", Today, ""), 1, 0, null, EnumFormSureType.Sure, EnumLogType2.logSure);
+            AssertStep(db => ds.UnChksure(db, "b1"), 1, 0, null, EnumFormSureType.UnChksure, EnumLogType2.logUnChksure);
+            AssertStep(db => ds.UnSure(db, "b1"), 1, 1, null, EnumFormSureType.UnSure, EnumLogType2.logUnSure);
+        }
+
+        [Fact]
+        public void BillNumbersOfTheDataServicesFormTypesComeFromTheirTables()
+        {
+            using (DbBase db = Db())
+            {
+                DASystemFormBill bill = new DASystemFormBill();
+                Assert.StartsWith("RKu1-", bill.GetID(db, EnumFormType.采购单, "u1", "b1"));
+                Assert.StartsWith("JFu1-", bill.GetID(db, EnumFormType.会员积分变更, "u1", "b1"));
+                Assert.StartsWith("TFu1-", bill.GetID(db, EnumFormType.退货发货单, "u1", "b1"));
+                Assert.StartsWith("SRu1-", bill.GetID(db, EnumFormType.VipBalanceRecord, "u1", "b1"));
+            }
+            Assert.Equal(new[] { "u_indepot", "vip_jfchange", "u_outindentset", "vip_balance" },
+                StandIn.SentWith("select top 1 code from").Select(c => c.Text.Split(' ')[5]));
         }
 
         [Fact]

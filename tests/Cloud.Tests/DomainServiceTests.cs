@@ -95,8 +95,13 @@ namespace Cloud.Tests
             Header(0, 0);
             using (DbBase db = Db())
             {
-                new BLFormSureDomain(Param(), db).ChkSureIndent(EnumFormSureType.审批生效, "b1", Today, "");
-                Assert.Contains(StandIn.Sent, c => c.Values.Values.Contains("b1") && !c.Text.TrimStart().StartsWith("select", StringComparison.OrdinalIgnoreCase));
+                BLFormSureDomain domain = new BLFormSureDomain(Param(), db);
+                domain.ChkSureIndent(EnumFormSureType.审批生效, "b1", Today, "");
+                SentCommand update = Sent("UPDATE u_indent SET state");
+                Assert.Equal(2, update.Values["@state"]);
+                Assert.Equal("b1", update.Values["@w_id"]);
+                domain.ChkSureOrderSet(EnumFormSureType.审批, "b1", Today);
+                Assert.Equal(1, Sent("UPDATE ec_orderset SET state").Values["@state"]);
             }
         }
 

@@ -81,6 +81,18 @@ namespace Cloud.Tests
         }
 
         [Fact]
+        public void EnterpriseUsersAddAndPageTheirOwnDataHty()
+        {
+            CloudParamEntity p = Param("{\"code\":\"c\",\"name\":\"区域\"}");
+            p.UserType = EnumUserType.企业用户;
+            p.Parent_Id = "p7";
+            Plat("plat.datahty.item.add", "BLDataHty", "Add", p);
+            Assert.Equal("p7", Sent("INSERT INTO plat_datahty").Values["@parent_id"]);
+            Plat("plat.datahty.page.get", "BLDataHty", "PageQuery", p);
+            Assert.Equal("p7", StandIn.SentWith("and parent_id = @parent_id").Last().Values["@parent_id"]);
+        }
+
+        [Fact]
         public void MenuLevelIsCheckedBeforeItIsAdded()
         {
             Plat("plat.menu.level.item.add", "BLMenuLevel", "Add", Param("{\"code\":\"c9\",\"level_menuid\":5}"));

@@ -232,6 +232,17 @@ namespace Cloud.Tests
         }
 
         [Fact]
+        public void FormTypeAndLogTypeListsHoldEachMemberOnce()
+        {
+            DbArray forms = JsonHelper.JsonToDbArray(Public("public.enum.formtypes.get", "enums.BLEnum", "GetFormTypes", Param()).Data);
+            Assert.Equal(92, forms.Count);
+            Assert.Contains(forms, f => f.GetString("name") == "formIndepot" && f.GetInt32("value") == 0x3e9);
+            DbArray logs = JsonHelper.JsonToDbArray(Public("public.enum.oplogtype.get", "enums.BLEnum", "GetLogEnumList", Param()).Data);
+            Assert.Equal(13, logs.Count);
+            Assert.Single(logs, l => l.GetString("text") == "审核");
+        }
+
+        [Fact]
         public void SellBalanceControlReadsTheBillsMerchant()
         {
             Public("business.system.sell.balancecontrol", "outindent.BLDiscountOperation", "GetSellBalanceControl", Param("", "id", "b1"));
