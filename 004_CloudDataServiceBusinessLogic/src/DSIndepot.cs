@@ -88,6 +88,10 @@ namespace Cloud.DataService.BusinessLogic
         /// <param name="id"></param>
         public void AddSubForArray(DbFactory db, DbArray arr, string code)
         {
+            foreach (DbObject obj in arr)
+            {
+                AddSubForCloth(db, obj, code);
+            }
         }
 
         /// <summary>

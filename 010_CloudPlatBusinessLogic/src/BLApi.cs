@@ -116,6 +116,20 @@ namespace Cloud.Plat.BusinessLogic
         #endregion 
 
         #region 查询API接口
+        [ApiAttr("plat.api.item.get", "查询API接口")]
+        public CloudDataEntity Query()
+        {
+            CloudDataEntity cDataEntity = new CloudDataEntity();
+            using (var d = self.GetDbBase())
+            {
+                DAApi dapi = new DAApi();
+                cDataEntity.Data = JsonHelper.ModelToJson(dapi.Query(d, self.Params["id"].Value));
+            }
+            return cDataEntity;
+        }
+        #endregion
+
+        #region 查询API接口
         [ApiAttr("plat.api.page.get", "分页查询API接口")]
         public CloudDataEntity PageQuery()
         {

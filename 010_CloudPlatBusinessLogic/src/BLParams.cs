@@ -16,7 +16,7 @@ namespace Cloud.Plat.BusinessLogic
         public CloudDataEntity GetParams()
         {
             CloudDataEntity response = new CloudDataEntity();
-
+            response.Data = JsonHelper.ModelToJson(SystemParamsHelper.GetParams());
             return response;
         }
     }

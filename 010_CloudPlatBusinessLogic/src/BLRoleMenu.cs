@@ -115,7 +115,7 @@ namespace Cloud.Plat.BusinessLogic
                 int states = this.self.Params["states"].ToInt32();
 
                 var model = new { states = states };
-                var xid = new { roleid = role_id, menusubid = menu_sub_id };
+                var xid = new { role_id = role_id, menusub_id = menu_sub_id };
 
                 da.UpdateStates(db, model, xid);
             }

@@ -433,7 +433,7 @@ WHERE NOT EXISTS(SELECT 1 FROM plat_userrole t1
                     //添加角色工具关系
                     da.addMenutoolsItem(db, new { 
                         id = self.NewId,
-                        role_id = role_id,
+                        code = role_id,
                         itemid = item.GetInt32("itemid"),
                         cr_date = self.GetDate,
                         cr_name = self.UserName

@@ -530,8 +530,13 @@ WHERE a.userid = '0000' AND b.states = 1;";
         [ApiAttr("plat.server.userstates.check", "用户在线状态检查")]
         public void UserStatesCheck()
         {
+            string usersignkey = self.Get("usersignkey").Value;
             using (var redis = new RedisHelper())
             {
+                if (!redis.ExistsKey(usersignkey))
+                {
+                    throw new ResultException("用户校验失败，请重新登陆！");
+                }
             }
         }
 

@@ -123,6 +123,21 @@ namespace Cloud.Tests
         }
 
         [Fact]
+        public void PurchaseImportAddsEachLine()
+        {
+            using (DbBase db = Db())
+            {
+                new DSIndepot(Param()).AddSubForArray(db, new DbArray
+                {
+                    new DbObject { { "clothing_id", "c1" }, { "nums", 2 } },
+                    new DbObject { { "clothing_id", "c2" }, { "nums", 3 } },
+                    new DbObject { { "clothing_id", "c3" }, { "nums", 0 } },
+                }, "b1");
+            }
+            Assert.Equal(new object[] { "c1", "c2" }, StandIn.SentWith("MERGE INTO u_indepotsub").Select(c => c.Values["@clothing_id"]));
+        }
+
+        [Fact]
         public void MoveApprovalSyncsAndLogs()
         {
             DraftBill();

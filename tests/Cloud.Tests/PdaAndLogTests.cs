@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Cloud.DataService.BusinessLogic;
 using Cloud.DataService.BusinessLogic.PDA;
+using Cloud.DataService.BusinessLogic.wms;
 using Cloud.Public;
 using Cloud.Public.Entity;
 using SqlServerStandIn;
@@ -22,6 +23,18 @@ namespace Cloud.Tests
                 CloudDataEntity res = new BLWmsSellPick(db, "p1", "pda1", "u1", "tester").SyncSellPick(false, false);
                 Assert.NotNull(res);
             }
+        }
+
+        [Fact]
+        public void PdaUploadReadsTheCallersPostingSwitches()
+        {
+            CloudParamEntity p = Param();
+            p.SystemParams = new DbObject { { "P1005041", true }, { "P1005042", false } };
+            using (DbBase db = new DbBase(new CloudParamEntity()))
+            {
+                new BLWms(p).UpdateF100State(db, "pda1", "p1", "上传完成", "发货捡货", "u1");
+            }
+            Assert.Equal("P1005041：True P1005042：False", StandIn.SentWith("UPDATE u_pda_sell SET remark").First().Values["@remark"]);
         }
 
         [Fact]

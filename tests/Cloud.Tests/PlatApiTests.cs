@@ -37,6 +37,19 @@ namespace Cloud.Tests
         }
 
         [Fact]
+        public void ApiPageFiltersByTypeAndItemReadsById()
+        {
+            StandIn.Rows("SELECT COUNT(1) AS cnt", new { cnt = 2 });
+            Assert.Equal(2, Invoke("plat.api.page.get", Param("", "filter_id", "t1", "pageindex", "1")).RecordCount);
+            Assert.Equal("t1", StandIn.SentWith("ROW_NUMBER()").Single().Values["@filter_id"]);
+
+            StandIn.Rows("from plat_api where id=@id", new { id = "a1", api_code = "x.y.get" });
+            CloudDataEntity res = Invoke("plat.api.item.get", Param("", "id", "a1"));
+            Assert.Equal("x.y.get", JsonHelper.JsonToDbObject(res.Data).GetString("api_code"));
+            Assert.Equal("a1", Sent("from plat_api where id=@id").Values["@id"]);
+        }
+
+        [Fact]
         public void ApiTypeInUseCannotBeDeleted()
         {
             Invoke("plat.apitype.item.del", Param("", "id", "t1"));
@@ -108,9 +121,11 @@ namespace Cloud.Tests
         }
 
         [Fact]
-        public void ParamsListAnswers()
+        public void ParamsListAnswersThePlatformParameters()
         {
-            Assert.True(Plat("plat.params.list.get", "BLParams", "GetParams", Param()).Success);
+            DbObject data = JsonHelper.JsonToDbObject(Plat("plat.params.list.get", "BLParams", "GetParams", Param()).Data);
+            Assert.False(data.GetBoolean("P1001100"));
+            Assert.True(data.ContainsKey("P1001100"));
         }
 
         [Fact]
@@ -121,6 +136,15 @@ namespace Cloud.Tests
             CloudDataEntity res = Plat("system.page.query.get", "BLPublic", "PageQuery", p);
             Assert.Equal(7, res.RecordCount);
             Assert.Equal(1L, StandIn.SentWith("ROW_NUMBER() OVER(ORDER BY sizeid)").Single().Values["@states"]);
+        }
+
+        [Fact]
+        public void RoleMenuStatesAreKeyedByRoleAndModule()
+        {
+            Plat("plat.rolemenu.states.update", "BLRoleMenu", "UpdateStates", Param("", "role_id", "r1", "menusub_id", "s1", "states", "1"));
+            SentCommand update = Sent("UPDATE plat_rolemenu");
+            Assert.Contains("role_id = @w_role_id AND menusub_id = @w_menusub_id", update.Text);
+            Assert.Equal("s1", update.Values["@w_menusub_id"]);
         }
 
         [Fact]
@@ -136,6 +160,9 @@ namespace Cloud.Tests
             Assert.True(Plat("plat.role.item.add", "BLRoles", "Add", Param("{\"code\":\"01\",\"name\":\"店长\"}")).Success);
             Assert.Equal("店长", Sent("INSERT INTO plat_role").Values["@name"]);
             Assert.Equal("角色不存在，不允许此操作！", Plat("plat.role.menutools.list.add", "BLRoles", "AddRoleTools", Param("[]", "id", "r1")).MessageInfo);
+            StandIn.Rows("from plat_role", new { id = "r1", name = "店长" });
+            Plat("plat.role.menutools.list.add", "BLRoles", "AddRoleTools", Param("[{\"itemid\":7},{\"itemid\":8}]", "id", "r1"));
+            Assert.Equal(new object[] { "r1", "r1" }, StandIn.SentWith("MERGE INTO plat_roletools").Select(c => c.Values["@code"]));
         }
 
         [Fact]
@@ -183,6 +210,27 @@ namespace Cloud.Tests
             CloudDataEntity res = Plat("plat.system.menu.formtype.get", "BLSystem", "GetMenuFormType", Param("", "menuid", "1020109"));
             Assert.Equal((int)EnumFormType.formIndepot, res.Tag);
             Assert.Equal(4242, Plat("plat.system.menu.formtype.get", "BLSystem", "GetMenuFormType", Param("", "menuid", "4242")).Tag);
+        }
+
+        [Fact]
+        public void SystemApiPageNarrowsToTheGroupGiven()
+        {
+            Plat("system.api.page.get", "BLSystemApi", "PageQuery", Param("", "api_grpid", "2"));
+            Assert.Contains("a.api_grpid=b.grpid  and a.api_grpid=2) AS t", Sent("SELECT COUNT(1) AS cnt").Text);
+            StandIn.Reset();
+            Plat("system.api.page.get", "BLSystemApi", "PageQuery", Param());
+            Assert.Contains("a.api_grpid=b.grpid ) AS t", Sent("SELECT COUNT(1) AS cnt").Text);
+        }
+
+        [Fact]
+        public void UserStatesCheckRefusesAnUnknownSign()
+        {
+            Assert.Equal("用户校验失败，请重新登陆！", Invoke("plat.server.userstates.check", Param("", "usersignkey", "no-such-sign")).MessageInfo);
+            using (RedisHelper redis = new RedisHelper())
+            {
+                redis.Set("test.usersign", "u1", 60);
+            }
+            Assert.True(Invoke("plat.server.userstates.check", Param("", "usersignkey", "test.usersign")).Success);
         }
 
         [Fact]

@@ -5,6 +5,8 @@ using Cloud.ALiYun.Entity;
 using Cloud.Public;
 using Cloud.Public.Entity;
 using Cloud.WeiXin.Entity;
+using RabbitMQ.Client;
+using RabbitMQ.Client.Events;
 using SqlServerStandIn;
 using Xunit;
 
@@ -16,9 +18,22 @@ namespace Cloud.Tests
     public class PublicApiTests : TestBase
     {
         [Fact]
-        public void RabbitMQCheckAnswersSuccess()
+        public void RabbitMQCheckCountsTheConsumersOfEachQueue()
         {
-            Assert.True(Public("business.rabbitMQ.start.check", "RabbitMQ.BLRabbitMQ", "CheckRabbitMQConsumer", Param()).Success);
+            ConnectionFactory factory = new ConnectionFactory { HostName = ConfigHelper.GetValue("RabbitMQ_HostName") };
+            using (IConnection conn = factory.CreateConnection())
+            using (IModel model = conn.CreateModel())
+            {
+                model.QueueDeclare("F100_QUOTA_BATCH_SURE", true, false, false, null);
+                model.QueueDeclare("F100_MOVEPLAN_BATCH_SURE", true, false, false, null);
+                model.QueueDelete("F100_QUOTA_BATCH_REFINDENT");
+                model.BasicConsume("F100_QUOTA_BATCH_SURE", false, new EventingBasicConsumer(model));
+                CloudDataEntity res = Public("business.rabbitMQ.start.check", "RabbitMQ.BLRabbitMQ", "CheckRabbitMQConsumer", Param());
+                DbArray queues = JsonHelper.JsonToDbArray(res.Data);
+                Assert.Equal(1, queues.Single(q => q.GetString("queue") == "F100_QUOTA_BATCH_SURE").GetInt32("consumer_count"));
+                Assert.Equal(0, queues.Single(q => q.GetString("queue") == "F100_MOVEPLAN_BATCH_SURE").GetInt32("consumer_count"));
+                Assert.Contains("NOT_FOUND", queues.Single(q => q.GetString("queue") == "F100_QUOTA_BATCH_REFINDENT").GetString("message"));
+            }
         }
 
         [Fact]
@@ -282,9 +297,12 @@ namespace Cloud.Tests
         }
 
         [Fact]
-        public void BillIdAnswersEmpty()
+        public void BillIdIsTheNextCodeOfTheTable()
         {
-            Assert.True(Public("public.system.billid.get", "system.BLSystemFormBill", "GetID", Param()).Success);
+            StandIn.Rows("max_code from u_sell", new { max_code = 42 });
+            CloudDataEntity res = Public("public.system.billid.get", "system.BLSystemFormBill", "GetID", Param("", "tbheader", "FH", "tablename", "u_sell"));
+            Assert.Equal("FH0001-" + DateTime.Now.ToString("yyyyMMdd") + "-000042", res.Data);
+            Assert.Equal("表名不能为空！", Public("public.system.billid.get", "system.BLSystemFormBill", "GetID", Param("", "tbheader", "FH")).MessageInfo);
         }
 
         [Fact]

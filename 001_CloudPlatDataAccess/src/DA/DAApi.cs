@@ -60,9 +60,20 @@ where (@filter_id='' or b.id like '%'+@filter_id+'%')
 
             dt.Sql = sql.ToString();
 
-            return db.PageQuery(dt, new { where = p.Get("where").Value, filter_search_text = p.Get("filter_search_text").Value,
+            return db.PageQuery(dt, new { filter_id = p.Get("filter_id").Value, filter_search_text = p.Get("filter_search_text").Value,
                 filter_states = p.Get("filter_states").Value
             });
+        }
+
+        /// <summary>
+        /// 查询API接口
+        /// </summary>
+        /// <param name="db"></param>
+        /// <param name="id"></param>
+        /// <returns></returns>
+        public DbObject Query(DbFactory db, string id)
+        {
+            return db.QueryItem("select * from plat_api where id=@id", new { id = id });
         }
 
         /// <summary>

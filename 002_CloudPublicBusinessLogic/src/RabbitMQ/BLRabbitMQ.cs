@@ -29,6 +29,33 @@ namespace Cloud.Public.BusinessLogic.RabbitMQ
         public CloudDataEntity CheckRabbitMQConsumer()
         {
             CloudDataEntity result = new CloudDataEntity();
+            string hostName = ConfigHelper.GetValue("RabbitMQ_HostName");
+            ConnectionFactory factory = new ConnectionFactory();
+            factory.HostName = string.IsNullOrEmpty(hostName) ? "localhost" : hostName;
+            factory.UserName = "guest";
+            factory.Password = "guest";
+            DbArray queues = new DbArray();
+            using (IConnection conn = factory.CreateConnection())
+            {
+                foreach (string queueName in RabbitMQConfigs.dic3.Values.Distinct())
+                {
+                    DbObject queue = new DbObject("queue", queueName);
+                    // 被动声明只查询队列；队列不存在时 broker 关闭该通道，故每个队列用一个通道
+                    using (IModel model = conn.CreateModel())
+                    {
+                        try
+                        {
+                            queue.Set("consumer_count", model.QueueDeclarePassive(queueName).ConsumerCount);
+                        }
+                        catch (Exception ex)
+                        {
+                            queue.Set("message", ex.Message);
+                        }
+                    }
+                    queues.Add(queue);
+                }
+            }
+            result.Data = JsonHelper.ModelToJson(queues);
             return result;
         }
     }

@@ -18,8 +18,12 @@ namespace Cloud.Public.BusinessLogic.system
         public Cloud.Public.CloudDataEntity GetID()
         {
             Cloud.Public.CloudDataEntity je_result = new Cloud.Public.CloudDataEntity();
-
-
+            string tablename = self.Get("tablename").Value;
+            self.CheckStringParams("表名", tablename, true, 301);
+            using (Cloud.Public.DbBase db = self.GetDbBase())
+            {
+                je_result.Data = GetTempCode(db, self.Get("tbheader").Value, tablename, self.UserId);
+            }
             return je_result;
         }
 

@@ -24,7 +24,7 @@ namespace Cloud.DataService.BusinessLogic.wms
         /// <param name="p"></param>
         public BLWms(CloudParamEntity p)
         {
-            paramEntity = p;
+            this.Params = p;
         }
 
         #region wms状态状态
