@@ -115,7 +115,7 @@ namespace Cloud.Plat.BusinessLogic
         }
         #endregion 
 
-        #region 查询API接口
+        #region 查询单个API接口
         [ApiAttr("plat.api.item.get", "查询API接口")]
         public CloudDataEntity Query()
         {
