@@ -429,13 +429,7 @@ WHERE a.userid = '0000' AND b.states = 1;";
             self.CheckStringParams("用户签名", usersignkey, true, 301);
 
             // 验证是否登陆用户
-            using (var redis = new RedisHelper())
-            {
-                if (!redis.ExistsKey(usersignkey))
-                {
-                    throw new ResultException("用户校验失败，请重新登陆！");
-                }
-            }
+            CheckUserSign(usersignkey);
 
             #region get_server_params
             DbObject dbrows = new DbObject();
@@ -530,7 +524,14 @@ WHERE a.userid = '0000' AND b.states = 1;";
         [ApiAttr("plat.server.userstates.check", "用户在线状态检查")]
         public void UserStatesCheck()
         {
-            string usersignkey = self.Get("usersignkey").Value;
+            CheckUserSign(self.Get("usersignkey").Value);
+        }
+
+        /// <summary>
+        /// 用户签名须在 Redis 中（已登陆）
+        /// </summary>
+        private void CheckUserSign(string usersignkey)
+        {
             using (var redis = new RedisHelper())
             {
                 if (!redis.ExistsKey(usersignkey))

@@ -160,7 +160,7 @@ namespace Cloud.Plat.BusinessLogic
         DbPageTable page = new DbPageTable();
         page.PageIndex = self.Params["pageindex"].ToInt32();
 
-        page = da.PageQuery(db, page, string.IsNullOrEmpty(self.Params["api_grpid"].Value) ? "" : " and a.api_grpid=" + self.Params["api_grpid"].ToInt32());
+        page = da.PageQuery(db, page, self.Params.CheckParameter("api_grpid") ? " and a.api_grpid=" + self.Params["api_grpid"].ToInt32() : "");
 
         data.Data = page.ToJson();
         data.RecordCount = page.RecordCount;

@@ -30,10 +30,7 @@ namespace Cloud.Public.BusinessLogic.RabbitMQ
         {
             CloudDataEntity result = new CloudDataEntity();
             string hostName = ConfigHelper.GetValue("RabbitMQ_HostName");
-            ConnectionFactory factory = new ConnectionFactory();
-            factory.HostName = string.IsNullOrEmpty(hostName) ? "localhost" : hostName;
-            factory.UserName = "guest";
-            factory.Password = "guest";
+            ConnectionFactory factory = ProducterHelper.CreateFactory(string.IsNullOrEmpty(hostName) ? "localhost" : hostName);
             DbArray queues = new DbArray();
             using (IConnection conn = factory.CreateConnection())
             {
@@ -162,6 +159,26 @@ namespace Cloud.Public.BusinessLogic.RabbitMQ
         }
 
         /// <summary>
+        /// 连接 rabbitMQ 的工厂
+        /// </summary>
+        /// <param name="hostName">rabbitMQ部署Ip</param>
+        internal static ConnectionFactory CreateFactory(string hostName)
+        {
+            ConnectionFactory factory = new ConnectionFactory();
+            // VirtualHost and Port are set only for a host other than localhost. The localhost
+            // case keeps the client library defaults.
+            if(hostName != "localhost")
+            {
+                factory.VirtualHost="/";
+                factory.Port = 5672;
+            }
+            factory.HostName = hostName;// rabbitMQ部署Ip
+            factory.UserName = "guest";//用于访问 RabbitMQ 的用户名
+            factory.Password = "guest";//用于访问 RabbitMQ 的密码
+            return factory;
+        }
+
+        /// <summary>
         /// 真正发送消息
         /// </summary>
         /// <param name="msg">发送的字符串消息</param>
@@ -194,17 +211,7 @@ namespace Cloud.Public.BusinessLogic.RabbitMQ
                 {
                     hostName = "localhost";
                 }
-                ConnectionFactory factory = new ConnectionFactory();
-                // VirtualHost and Port are set only for a host other than localhost. The localhost
-                // case keeps the client library defaults.
-                if(hostName != "localhost")
-                {
-                    factory.VirtualHost="/";
-                    factory.Port = 5672;
-                }
-                factory.HostName = hostName;// rabbitMQ部署Ip
-                factory.UserName = "guest";//用于访问 RabbitMQ 的用户名
-                factory.Password = "guest";//用于访问 RabbitMQ 的密码
+                ConnectionFactory factory = CreateFactory(hostName);
 
                 // This looks up every queue that receives this producer type. A missing key throws
                 // KeyNotFoundException, which is logged by the outer catch.
