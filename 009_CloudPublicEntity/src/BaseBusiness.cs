@@ -97,7 +97,7 @@ namespace Cloud.Public.Entity
         {
             if (required && string.IsNullOrEmpty(value))
             {
-                throw new ResultException(code, name + "不能为空！");
+                throw new ResultException(code, name.EndsWith("不能为空！") ? name : name + "不能为空！");
             }
         }
 

@@ -65,7 +65,7 @@ namespace Cloud.Tests
         public void AppStoreLoginNeedsAccountAndPassword()
         {
             Assert.True(Plat("plat.system.weixin.operator.user.login", "BLAppStoreLogin", "User_Login", Param("", "userid", "u", "password", "p")).Success);
-            Assert.Equal("登陆帐号不能为空！不能为空！", Plat("plat.system.weixin.operator.user.login", "BLAppStoreLogin", "User_Login", Param()).MessageInfo);
+            Assert.Equal("登陆帐号不能为空！", Plat("plat.system.weixin.operator.user.login", "BLAppStoreLogin", "User_Login", Param()).MessageInfo);
         }
 
         [Fact]
@@ -168,6 +168,7 @@ namespace Cloud.Tests
         [Fact]
         public void LoginChecksTheAccountAndSignsIn()
         {
+            Assert.Equal("帐套授权码不能为空！", Invoke("plat.system.user.login", Param("", "userid", "U01", "password", "pw")).MessageInfo);
             CloudParamEntity p = Param("", "authkey", "K1", "userid", "U01", "password", "pw");
             Assert.Equal("登陆帐号或密码不正确！", Invoke("plat.system.user.login", p).MessageInfo);
             Assert.Equal("pw", Sent("from plat_user where userid=@userid").Values["@password"]);
@@ -332,6 +333,21 @@ namespace Cloud.Tests
             StandIn.Rows("FROM dbo.plat_menusub", new { id = "s1", itemid = 1020101, itemname = "店铺订货" });
             DbArray list = JsonHelper.JsonToDbArray(Invoke("plat.menusub.list.get", Param("{\"id\":\"m1\"}")).Data);
             Assert.Equal("总部", list.Single().GetString("version_name"));
+        }
+
+        [Fact]
+        public void BranchUserMenuListHoldsItsBranchMenus()
+        {
+            StandIn.Rows("FROM plat_menu c", new { id = "g1", menuid = 1 }, new { id = "g2", menuid = 2 });
+            StandIn.Rows("AS menusub_id", new { menusub_id = "s1", itemid = 3001001 }, new { menusub_id = "s2", itemid = 3001018 }, new { menusub_id = "s3", itemid = 1020101 });
+            CloudParamEntity p = Param("", "user_id", "u1");
+            p.UserType = EnumUserType.Merchant;
+            DbArray groups = JsonHelper.JsonToDbArray(Plat("plat.user.menulist.get", "BLUser", "GetMenuList", p).Data);
+            Assert.Equal(new[] { "g1", "g2" }, groups.Select(g => g.GetString("id")));
+            foreach (DbObject group in groups)
+            {
+                Assert.Equal(new[] { 3001001, 3001018 }, JsonHelper.JsonToDbArray(group.GetString("menudata")).Select(m => m.GetInt32("itemid")));
+            }
         }
     }
 }
