@@ -462,6 +462,24 @@ namespace Cloud.DataService.BusinessLogic
         /// <param name="id"></param>
         public void Del(Cloud.Public.DbFactory db, string id)
         {
+            DAInventory dbInventory = new DAInventory();
+            DbObject item = dbInventory.getItem(db, id);
+            //不存在
+            if (item.IsEmpty())
+            {
+                throw new ResultException("单据不存在，不允许此操作！");
+            }
+            //已审核
+            if (item.GetInt32("chk_sure") > 0)
+            {
+                throw new ResultException("单据已审核，不允许此操作！");
+            }
+            if (item.GetInt32("sure") > 0)
+            {
+                throw new ResultException("单据已登帐，不允许此操作！");
+            }
+            dbInventory.delItem(db, id);
+            LogHelper2.Add(this.self.UserName, this.self.MenuId, EnumLogType2.删除, id, item.GetString("code"), DateTime.Now, JsonHelper.ModelToJson(item), "");
         }
         /// <summary>
         /// 检查配码

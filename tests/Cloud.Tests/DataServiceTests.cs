@@ -337,6 +337,26 @@ namespace Cloud.Tests
         }
 
         [Fact]
+        public void InventoryDeleteTakesOnlyADraftBillWithItsLines()
+        {
+            DraftBill();
+            using (DbBase db = Db())
+            {
+                new DSInventory(Param()).Del(db, "b1");
+                foreach (string table in new[] { "u_inventorystyle", "u_inventorysub", "u_inventorycy" })
+                {
+                    Assert.Equal("b1", Sent("delete from " + table + " where code=@id").Values["@id"]);
+                }
+                Assert.Equal("b1", Sent("delete from u_inventory where id=@id").Values["@id"]);
+                AssertLogged(EnumLogType2.删除);
+                StandIn.Reset();
+                StandIn.Rows("", new { id = "b1", code = "C1", chk_sure = 1, sure = 0 });
+                Assert.Equal("单据已审核，不允许此操作！", Assert.Throws<ResultException>(() => new DSInventory(Param()).Del(db, "b1")).Message);
+                Assert.Empty(StandIn.SentWith("delete from"));
+            }
+        }
+
+        [Fact]
         public void IndepotApprovalChecksStock()
         {
             DraftBill();

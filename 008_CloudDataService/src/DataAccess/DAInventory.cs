@@ -187,6 +187,19 @@ WHERE a.id = b.code AND a.id = @id
         /// 
         /// </summary>
         /// <param name="db"></param>
+        /// <param name="id"></param>
+        public void delItem(DbFactory db, string id)
+        {
+            db.Execute("delete from u_inventorystyle where code=@id", new { id });
+            db.Execute("delete from u_inventorysub where code=@id", new { id });
+            db.Execute("delete from u_inventorycy where code=@id", new { id });
+            db.Execute("delete from u_inventory where id=@id", new { id });
+        }
+
+        /// <summary>
+        /// 
+        /// </summary>
+        /// <param name="db"></param>
         /// <param name="data"></param>
         /// <param name="id"></param>
         public void editItem(DbFactory db, object data, string id)
