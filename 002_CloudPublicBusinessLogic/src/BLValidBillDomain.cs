@@ -46,7 +46,14 @@ namespace Cloud.Public.BusinessLogic
                     {
                         da.FormPlanDelete(db2, p.id);
                         string strTableName = "u_plan_data";
-                        SqlBulkCopyInsert(db2, strTableName, dt);
+                        try
+                        {
+                            SqlBulkCopyInsert(db2, strTableName, dt);
+                        }
+                        catch (ResultException)
+                        {
+                            // 后台线程中不再向外抛出异常
+                        }
                     }
                 }
             }
