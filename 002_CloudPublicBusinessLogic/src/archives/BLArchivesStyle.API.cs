@@ -173,7 +173,7 @@ namespace Cloud.Public.BusinessLogic.archives
             DbObject minboxid = da.GetindentBoxid(db, code, menuid, tabelname);
             // Box ids of the form L followed by digits continue the numbering. Any other prefix
             // leaves boxidmax at 0, and new headers then get an empty boxid.
-            string subs = minboxid.GetString("boxid").Substring(0, 1);
+            string subs = string.IsNullOrEmpty(minboxid.GetString("boxid")) ? "" : minboxid.GetString("boxid").Substring(0, 1);
             int boxidmax = 0;
             if (subs == "L")
                 boxidmax = Convert.ToInt32(minboxid.GetString("boxid").Split('L')[1]);
@@ -206,7 +206,8 @@ namespace Cloud.Public.BusinessLogic.archives
                 styledp.RemoveAll(n => n.GetString("style_id") == objsty.GetString("style_id"));
             }
             // This strips the trailing comma of the quoted list.
-            styledpc = styledpc.Remove(styledpc.Length - 1, 1);
+            if (styledpc.Length > 0)
+                styledpc = styledpc.Remove(styledpc.Length - 1, 1);
 
             StringBuilder stb = new StringBuilder();
             int iCnt = 0;
@@ -252,7 +253,7 @@ namespace Cloud.Public.BusinessLogic.archives
                     //取得分组数据
                     styledpsub.Where(g => g.GetString("dp_clothing_id") == y.Key).ToList().ForEach(g => { Typelist.Add(g); });
                     //删除
-                    styledpsub.Where(u => u.GetString("dp_clothing_id").Contains(y.Key)).ToList().ForEach(u => {styledpsub.Remove(u); });
+                    styledpsub.Where(u => u.GetString("dp_clothing_id") == y.Key).ToList().ForEach(u => {styledpsub.Remove(u); });
                     //处理重复的颜色搭配
                     Typelist.ForEach(obj =>
                     {
