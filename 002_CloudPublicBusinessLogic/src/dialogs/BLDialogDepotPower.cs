@@ -373,7 +373,7 @@ namespace Cloud.Public.BusinessLogic.dialogs
             CloudDataEntity result = new CloudDataEntity();
 
             // The code checks are independent ifs, and each sets result.Data for one code. A code
-            // with no branch, including 2029, returns a result with no Data set.
+            // with no branch returns a result with no Data set.
             if (code == "2030")
             {
                 using (var query = Self.GetDbBase())
@@ -515,6 +515,20 @@ FROM b_depot
 WHERE ISNULL(st_sale_name, '') != ''
 GROUP BY ISNULL(st_sale_name, '')
 ORDER BY ISNULL(st_sale_name, '');");
+                    result.Data = JsonHelper.AsJson(_datas);
+                }
+            }
+
+            if (code == "2029")
+            {
+                using (var query = self.GetDbBase())
+                {
+                    var _datas = query.Query(@"
+SELECT ISNULL(st_brand, '') AS id," + code + @" AS code,ISNULL(st_brand, '') AS lookid,ISNULL(st_brand, '') AS name,ROW_NUMBER() OVER(ORDER BY ISNULL(st_brand, '')) AS showorder  
+FROM b_depot
+WHERE ISNULL(st_brand, '') != ''
+GROUP BY ISNULL(st_brand, '')
+ORDER BY ISNULL(st_brand, '');");
                     result.Data = JsonHelper.AsJson(_datas);
                 }
             }
