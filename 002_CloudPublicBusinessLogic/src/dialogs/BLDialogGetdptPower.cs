@@ -418,6 +418,20 @@ ORDER BY ISNULL(st_sale_name, '');");
                     retEntity.Data = JsonHelper.AsJson<DbArray>(ls);
                 }
             }
+            // Store brand uses the same distinct-value query, on st_brand.
+            if (code == "2029")
+            {
+                using (var db = this.self.GetDbBase())
+                {
+                    var ls = db.Query(@"
+SELECT ISNULL(st_brand, '') AS id," + code + @" AS code,ISNULL(st_brand, '') AS lookid,ISNULL(st_brand, '') AS name,ROW_NUMBER() OVER(ORDER BY ISNULL(st_brand, '')) AS showorder  
+FROM b_depot
+WHERE ISNULL(st_brand, '') != ''
+GROUP BY ISNULL(st_brand, '')
+ORDER BY ISNULL(st_brand, '');");
+                    retEntity.Data = JsonHelper.AsJson<DbArray>(ls);
+                }
+            }
             return retEntity;
         }
 
