@@ -340,6 +340,18 @@ namespace Cloud.Public.BusinessLogic.dialogs
                 if (!string.IsNullOrWhiteSpace(strWhere))
                     strExtendWhere.AppendLine(string.Format(" AND ISNULL(st_province,'') in({0})", strWhere));
 
+                // where 结算方城市
+                strWhere = "";
+                strWhere = string.Join(",", data.Where(n => n.GetString("code") == "1005").Select(n => SqlQuote(n.GetString("name"))));
+                if (!string.IsNullOrWhiteSpace(strWhere))
+                    strExtendWhere.AppendLine(string.Format(" AND ISNULL(st_city,'') in({0})", strWhere));
+
+                // where 结算方区域
+                strWhere = "";
+                strWhere = string.Join(",", data.Where(n => n.GetString("code") == "1006").Select(n => SqlQuote(n.GetString("name"))));
+                if (!string.IsNullOrWhiteSpace(strWhere))
+                    strExtendWhere.AppendLine(string.Format(" AND ISNULL(st_district,'') in({0})", strWhere));
+
                 // where 结算方类别
                 strWhere = "";
                 // Type ids go in unquoted, so any id that does not parse as an int is dropped; if
