@@ -287,7 +287,7 @@ where a.id = b.data_id
                 //客户档案
                 if (menuid == 1000031)
                 {
-                    daSelection.ClearUserjms(db, this.self.Params);
+                    db.Execute("update power_cstmer" + this.self.UserId + " set selection = 0;");
 
                     foreach (DbObject itemObj in task)
                     {
