@@ -410,6 +410,19 @@ ORDER BY ISNULL(st_sale_name, '');", code));
                     result.Data = JsonHelper.AsJson(dt);
                 }
             }
+            if (code == "2029")
+            {
+                using (DbBase dbBase = self.GetDbBase())
+                {
+                    var dt = dbBase.Query(string.Format(@"
+SELECT ISNULL(st_brand, '') AS id,{0} AS code,ISNULL(st_brand, '') AS lookid,ISNULL(st_brand, '') AS name,ROW_NUMBER() OVER(ORDER BY ISNULL(st_brand, '')) AS showorder  
+FROM b_depot
+WHERE ISNULL(st_brand, '') != ''
+GROUP BY ISNULL(st_brand, '')
+ORDER BY ISNULL(st_brand, '');", code));
+                    result.Data = JsonHelper.AsJson(dt);
+                }
+            }
             return result;
         }
 
