@@ -30,8 +30,8 @@ namespace Cloud.Public.BusinessLogic.dialogs
                 // Non-word characters are stripped because the value is pasted straight into table
                 // and constraint names in the script below. For example, "ab-1 2" becomes "ab12",
                 // giving table power_userab12.
-                string rptName = "power_user" + Regex.Replace(self.Get("userid").AsString ?? "", @"[^\w]", "");
-                string userid = Regex.Replace(self.Get("userid").AsString ?? "", @"[^\w]", "");
+                string userid = Regex.Replace(self.UserId ?? "", @"[^\w]", "");
+                string rptName = "power_user" + userid;
                 // The table is created only once per user, as a copy of power_user's columns. Its
                 // primary key and unique constraint take the user suffix because constraint names
                 // must be unique in the database.
