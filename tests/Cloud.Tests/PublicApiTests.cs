@@ -228,6 +228,11 @@ namespace Cloud.Tests
             StandIn.Rows("fcalcprice", new { id = "l1", clothing_id = "c1", nums = 2, x_price = 100m, s_price = 100m },
                 new { id = "l2", clothing_id = "c2", nums = 1, x_price = 50m, s_price = 50m });
             StandIn.Rows("AND sales.id = @programme_id", new { sales_id = "p1", salesact_id = "a1", salesact_act_id = "8", salesact_act_params = "{\"P1001\":0.8}", salesact_begintime = "", salesact_endtime = "", salesact_boxid = 0 });
+            // A write that reports no row rolls the run back and writes nothing more.
+            Assert.True(Public("test.test.GetIsCombinationStyle", "domain.BLSalesProductDomain", "GetIsCombinationStyle", Param("", "order_id", "o1")).Success);
+            Assert.Empty(StandIn.SentWith("INSERT INTO u_ordersalespro"));
+            StandIn.Affected("INSERT INTO u_ordersales", 1);
+            StandIn.Affected("UPDATE u_order", 1);
             CloudDataEntity res = Public("test.test.GetIsCombinationStyle", "domain.BLSalesProductDomain", "GetIsCombinationStyle", Param("", "order_id", "o1"));
             Assert.True(res.Success, res.MessageInfo);
             Assert.Equal("[]", res.Data);

@@ -56,7 +56,11 @@ namespace Cloud.Public.BusinessLogic.domain
             DbArray Programmelist = GetSalesProgramme(db, da, depot_id, viptype_id);
             // Each programme row is evaluated as an activity against the same unchanged line list.
             foreach (DbObject activity_id in Programmelist) {
-                dataList.Add(SalesActivity(db, da, activity_id, orderinfos, OrderSubList, order_id));
+                DbObject sales = SalesActivity(db, da, activity_id, orderinfos, OrderSubList, order_id);
+                if (sales != null)
+                {
+                    dataList.Add(sales);
+                }
             }
             foreach (DbObject items in dataList)
             {
@@ -214,8 +218,8 @@ namespace Cloud.Public.BusinessLogic.domain
                     act = null;
                     break;
             }
-            // The default case leaves act null, so an unknown act_id fails at this call.
-            return act.GetDiscountProduct(); 
+            // The default case leaves act null, so an unknown act_id gives null.
+            return act == null ? null : act.GetDiscountProduct(); 
         }
 
         /// <summary>
@@ -515,7 +519,7 @@ namespace Cloud.Public.BusinessLogic.domain
             decimal activity_yhsums = 0;
             int act_num = 0;
             // Every write from here to the commit belongs to one transaction. Each failed write
-            // adds to act_num instead of returning.
+            // rolls back, adds to act_num and returns null.
             db.BeginTransaction();
             //执行促销
             foreach (DbObject dt in activitylist)
@@ -539,6 +543,7 @@ namespace Cloud.Public.BusinessLogic.domain
                 {
                     db.Rollback();
                     act_num++;
+                    return null;
                 }
 
                 // One detail row is written per affected line. product_box comes from the
@@ -549,6 +554,7 @@ namespace Cloud.Public.BusinessLogic.domain
                     {
                         db.Rollback();
                         act_num++;
+                        return null;
                     }
                 }
             }
@@ -566,6 +572,7 @@ namespace Cloud.Public.BusinessLogic.domain
             {
                 db.Rollback();
                 act_num++;
+                return null;
             }
             //按数量均摊 重算消数量
             DbArray OrderlistAMT=da.GetOrdersubListAMT(db,order_id);
@@ -588,6 +595,7 @@ namespace Cloud.Public.BusinessLogic.domain
                     {
                         db.Rollback();
                         act_num++;
+                        return null;
                     }
                 }
             }
@@ -596,13 +604,14 @@ namespace Cloud.Public.BusinessLogic.domain
             {
                 db.Rollback();
                 act_num++;
+                return null;
             }
             //没有异常时提交
             if (act_num < 1)
             {
                 db.Commit();
             }
-            // The footer refresh runs whether or not the commit happened.
+            // The footer refresh runs after the commit.
             BLRefreshSummary blrefresh = new BLRefreshSummary();
             blrefresh.RefreshOrderFooter(db, order_id);
             return id;
@@ -627,7 +636,7 @@ namespace Cloud.Public.BusinessLogic.domain
 
             ISalesDomain act;
             // salesact_act_id picks the discount rule. Codes outside the listed cases leave act
-            // null, and ExecSales then fails on the call below.
+            // null, and ExecSales then skips the activity.
             switch (activity.GetString("salesact_act_id"))
             {
                 case "2":
@@ -723,7 +732,7 @@ namespace Cloud.Public.BusinessLogic.domain
                         ActivityParams.GetDecimal("P1003"),
                         ActivityParams.GetDecimal("P1004"),
                         ActivityParams.GetDecimal("P1005"),
-                        ActivityParams.GetBoolean("P1005"),
+                        ActivityParams.GetBoolean("P1006"),
                         activity.GetBoolean("salesact_byallstyle"),
                         activity.GetBoolean("salesact_byallassistyle"),
                         activity.GetBoolean("salesact_bydateset"),
@@ -794,7 +803,7 @@ namespace Cloud.Public.BusinessLogic.domain
                         ActivityParams.GetDecimal("P1003"),
                         ActivityParams.GetDecimal("P1004"),
                         ActivityParams.GetDecimal("P1005"),
-                        ActivityParams.GetBoolean("P1005"),
+                        ActivityParams.GetBoolean("P1006"),
                         activity.GetBoolean("salesact_bydateset"),
                         activity.GetBoolean("salesact_bytimeset"),
                         activity.GetDateTime("sales_begdate"),
@@ -878,7 +887,7 @@ namespace Cloud.Public.BusinessLogic.domain
                     break;
             }
             // A null return means the rule produced nothing. ExecSales skips it.
-            return act.ExecSales();
+            return act == null ? null : act.ExecSales();
         }
         /// <summary>
         /// 获取促销活动主款风格
@@ -905,8 +914,8 @@ namespace Cloud.Public.BusinessLogic.domain
         {
             DbArray SalesAssiStyleList = new DbArray();
             this.CheckStringParams("促销辅款式获取-活动编号", activity.GetString("salesact_id"));
-            // This checks the same byallstyle flag as the main style list, not byallassistyle.
-            if (activity.GetBoolean("byallstyle") == false)
+            // When byallassistyle is true, no style list is loaded and an empty list is passed on.
+            if (activity.GetBoolean("byallassistyle") == false)
             {
                 SalesAssiStyleList = da.GetSalesAssiStyleList(db, activity.GetString("salesact_id"), order_id);
             }
@@ -1079,7 +1088,7 @@ namespace Cloud.Public.BusinessLogic.domain
         /// <returns></returns>
         private DbArray HandleRooudingShareDecimalEqually(DbArray ordersublist, DbArray newordersublist,decimal spsums, decimal cxsums,decimal yhsums,DbObject orderinfo)
         {
-            // Running total of the unit prices already given to earlier lines. The last line takes
+            // Running total of the line sums already given to earlier lines. The last line takes
             // whatever remains.
             decimal share_total = 0;
             //最后一条为原原价与分摊的和 差为最后一条的分摊的金额
@@ -1119,16 +1128,16 @@ namespace Cloud.Public.BusinessLogic.domain
                             tail = Math.Floor(tail * number) / number;
                         }
                         //分摊为原始价格减去该条的折扣
-                        item.Set("exc_price", tail);
-                        // The ratio here is per unit against x_price. For example, a tail of 19.98
-                        // on an x_price of 29.97 gives about 0.6667.
-                        item.Set("exc_ratio", tail / item.GetDecimal("x_price"));
+                        item.Set("exc_price", tail / item.GetDecimal("nums"));
+                        // The ratio is the line sum against nums × x_price. For example, a tail of
+                        // 19.98 on one piece at an x_price of 29.97 gives about 0.6667.
+                        item.Set("exc_ratio", tail / (item.GetDecimal("nums") * item.GetDecimal("x_price")));
                         item.Set("spsums", tail);
                     }
                 }
                 // This is added after the possible overwrite, so the final total includes the
                 // adjusted last price.
-                share_total += item.GetDecimal("exc_price");
+                share_total += item.GetDecimal("spsums");
             }
           return newordersublist;
         }
