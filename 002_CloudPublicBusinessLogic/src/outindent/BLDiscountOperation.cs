@@ -370,10 +370,11 @@ GROUP BY a.styleid");
                             var new_arr_nobrand = arrnoBrand1.Where(x => x.GetString("dtype") == "有权限").Select(a => a.GetString("styleid")).ToArray();
                             var old_arr_nobrand = arrnoBrand1.Where(x => x.GetString("dtype") == "没权限").Select(a => a.GetString("styleid")).ToArray();
                             // arr_number can be empty here only because isnobrand was true. In
-                            // that case only the qualifying group is filtered by brand.
+                            // that case the lines are split by brand permission alone.
                             if (arr_number.Count == 0)
                             {
-                                arr_dis = arr_dis.Except(arr_dis.Where(x => old_arr_nobrand.Contains(x.GetString("styleid"))).ToArray()).ToList();
+                                arr_dis = arr.Where(x => !old_arr_nobrand.Contains(x.GetString("styleid"))).ToList();
+                                arr_dis_no = arr.Where(x => old_arr_nobrand.Contains(x.GetString("styleid"))).ToList();
                             }
                             else
                             {
