@@ -1348,8 +1348,8 @@ namespace Cloud.Public.BusinessLogic.refbill {
                     id = self.NewId,
                     bill = 1,
                     form_id = obj2.GetValue("id"),
-                    f_type = 0x3eb,
-                    t_type = 0x409,
+                    f_type = 0x3e9,
+                    t_type = 0x3eb,
                     num = 1
                 };
                 public2.AddFromRef(db, form);
@@ -1397,7 +1397,7 @@ namespace Cloud.Public.BusinessLogic.refbill {
                 }
                 // The style boxes are read back from what the inserts above produced for the new
                 // plan id. The order therefore matters: subs must be written before this read.
-                DbArray array2 = public2.GetIndepotStyle(db, new_indepotplan_id);
+                DbArray array2 = public2.GetIndepotplanStyle(db, new_indepotplan_id);
                 foreach (DbObject obj8 in array2)
                 {
                     var style = new {
@@ -1417,7 +1417,7 @@ namespace Cloud.Public.BusinessLogic.refbill {
                 }
                 // Totals are read after the style rows exist and then written onto the plan
                 // header. Running this before the inserts would store zeros or stale totals.
-                DbObject obj10 = public2.GetIndepotSummany(db, new_indepotplan_id);
+                DbObject obj10 = public2.GetIndepotplanSummany(db, new_indepotplan_id);
                 public2.UpdateIndepotplanSummany(db, new { znums = obj10.GetValue("znums"), spsums = obj10.GetValue("spsums"), jcsums = obj10.GetValue("jcsums"), xpsums = obj10.GetValue("xpsums"), jpsums = obj10.GetValue("jpsums") }, new_indepotplan_id);
                 BLStylePriceRefreshPublic @public = new BLStylePriceRefreshPublic(self.Params);
                 @public.RefreshPricePublic(db, plan.id, 0xF90CC);
