@@ -126,7 +126,7 @@ namespace Cloud.Public.BusinessLogic.stylematching
             DbObject data_boxid = da.GetindentBoxid(db, code, menuid, tabelname);
             // Only box numbers that start with "L" set the counter; any other value leaves it at
             // 0, so numbering starts at L00001.
-            string check=data_boxid.GetString("boxid").Substring(0, 1);        
+            string check=data_boxid.GetString("boxid").PadRight(1).Substring(0, 1);        
             int boxidmax = 0;
             if (check=="L")
                 boxidmax = Convert.ToInt32(data_boxid.GetString("boxid").Split('L')[1]);
@@ -248,15 +248,18 @@ discount,comment)values(
 
                 styledpsub.ForEach(obj =>
                 {
+                    bool deleted = false;
                     data_stylesub.ForEach(i =>
                     {
                         if (i.GetString("clothing_id") == obj.GetString("clothing_id"))
                         {
                             int tempnums = Convert.ToInt32(obj.GetString("nums")) * Convert.ToInt32(i.GetString("nums"));
                             snum += tempnums;
-                            // A DELETE and INSERT pair is appended for each document row that
-                            // matches the clothing_id.
-                            stb.AppendLine(string.Format("DELETE {2} WHERE code='{0}' AND clothing_id='{1}';", SqlText(code), SqlText(obj.GetString("dp_clothing_id")),tabelnamesub));
+                            // The existing rows are deleted once, then an INSERT is appended for
+                            // each document row that matches the clothing_id.
+                            if (!deleted)
+                                stb.AppendLine(string.Format("DELETE {2} WHERE code='{0}' AND clothing_id='{1}';", SqlText(code), SqlText(obj.GetString("dp_clothing_id")),tabelnamesub));
+                            deleted = true;
                             stb.AppendLine(string.Format(@"insert into {9}(id,code,style_code,clothing_id,nums,j_cost,j_price,x_price,
 discount,comment)values(
 '{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}',1,'{8}');", self.NewId,
