@@ -355,8 +355,8 @@ namespace Cloud.Public.BusinessLogic.system
                             }
 
                             // If the payment is still not paid, the gateway order is closed.
-                            // UnitedtradeClose reports success both for "closed" (5) and for
-                            // "close failed" (7), and either one stops the retry.
+                            // UnitedtradeClose reports success only for "closed" (5), which stops
+                            // the retry; "close failed" (7) lets the next pass query again.
                             CloudDataEntity temp_cde = this.UnitedtradeClose(db, logdb, param);
                             if (temp_cde.Success)
                             {
@@ -1127,7 +1127,7 @@ namespace Cloud.Public.BusinessLogic.system
                                 }
                                 else if (tradeStatus == "7")
                                 {
-                                    log_msg.status = 1;
+                                    log_msg.status = 0;
                                     log_msg.ApiResult = "关闭失败";
                                 }
                                 else
