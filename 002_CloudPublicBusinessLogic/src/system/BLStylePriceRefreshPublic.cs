@@ -740,7 +740,7 @@ namespace Cloud.Public.BusinessLogic.system
                     case "取最小发货价":
                         if (m2 == "按结算方取值")
                         {
-                            sql = da.GetMSellStyleMinPriceByMerchant(db, id, table_main, table_style, merchant_id, depot_id, discount_column);
+                            sql = da.GetMSellStyleMinPriceByMerchant(db, id, table_main, table_style, merchant_id, depot_id, price_column);
                             if (da.CheckTempTableByOutIndent(db, sql))
                                 da.UpdatePriceOperationPublic(db, temp_table, sql);
                             else flag = true;
@@ -935,7 +935,7 @@ namespace Cloud.Public.BusinessLogic.system
                     case "取最小发货价":
                         if (m2 == "按结算方取值")
                         {
-                            sql = da.GetMSellStyleMinPriceByMerchant(db, id, table_main, table_style, merchant_id, depot_id, discount_column);
+                            sql = da.GetMSellStyleMinPriceByMerchant(db, id, table_main, table_style, merchant_id, depot_id, price_column);
                             if (da.CheckTempTableByOutIndent(db, sql))
                                 da.UpdatePriceOperationPublic(db, temp_table, sql);
                             else flag = true;
@@ -1194,7 +1194,7 @@ namespace Cloud.Public.BusinessLogic.system
                     case "取最小发货价":
                         if (m2 == "按结算方取值")
                         {
-                            sql = da.GetMSellStyleMinPriceByMerchant(db, id, table_main, table_style, merchant_id, depot_id, discount_column);
+                            sql = da.GetMSellStyleMinPriceByMerchant(db, id, table_main, table_style, merchant_id, depot_id, price_column);
                             if (da.CheckTempTableByOutIndent(db, sql))
                                 da.UpdatePriceOperationPublic(db, temp_table, sql);
                             else flag = true;
@@ -1399,7 +1399,7 @@ namespace Cloud.Public.BusinessLogic.system
                     case "取最小发货价":
                         if (m2 == "按结算方取值")
                         {
-                            sql = da.GetMSellStyleMinPriceByMerchant(db, id, table_main, table_style, merchant_id, depot_id, discount_column);
+                            sql = da.GetMSellStyleMinPriceByMerchant(db, id, table_main, table_style, merchant_id, depot_id, price_column);
                             if (da.CheckTempTableByOutIndent(db, sql))
                                 da.UpdatePriceOperationPublic(db, temp_table, sql);
                             else flag = true;
@@ -2339,6 +2339,7 @@ WHERE a.edit_type = 0", new { depot_id = o.GetString("depot_id"), date = o.GetSt
                 temp_table = CreateTempTable(db, merchant_id, depot_id, table_main, table_style);
                 //根据差异筛选生成临时表
                 string temp_table1 = da.ScreenTempTableByTmBox(db, temp_table, base.Params.Get("tmbox_id").Value);
+                temp_table = temp_table1;
                 #region 临时表单价修改(完整性部分)
                 // This rule switch has no merchant-discount or system-discount cases. Those values
                 // fall through to default and leave flag false.
@@ -2499,8 +2500,8 @@ WHERE a.edit_type = 0", new { depot_id = o.GetString("depot_id"), date = o.GetSt
                     }
                     else
                     {
-                        // The checks look at temp_table1, but the edit wrappers act on temp_table,
-                        // which was not reassigned in this branch.
+                        // The checks look at temp_table1, and the edit wrappers act on temp_table,
+                        // which was pointed at temp_table1 in this branch.
                         if (da.CheckTempTable(db, temp_table1))
                             //修改临时表，根据单据实体上是否存在改价表更改价格
                             EditTempTableModifyPrice(db);
@@ -2568,9 +2569,9 @@ WHERE a.edit_type = 0", new { depot_id = o.GetString("depot_id"), date = o.GetSt
                 //更新款式价格ui
                 da.BackPrice(db, temp_table1, table_style);
                 //更新明细表相应的价格
-                da.BackSubPrice(db, temp_table1, table_sub, id);
+                da.BackSubPrice(db, temp_table1, table_sub, this.id);
                 //更新单据总价
-                da.BackSummany(db, table_main, table_style, id);
+                da.BackSummany(db, table_main, table_style, this.id);
                 #endregion
             }
             //差异发出商品成本数调整
