@@ -1028,13 +1028,15 @@ WHERE a.edit_type = 0", new { style_id = style });
                     {
                         // A zero x_price yields discount 1 instead of dividing by zero. The same
                         // guard appears in every derived discount in this class.
-                        discount = x_price == 0 ? 1 : Math.Ceiling(s_price) / x_price;
-                        s_price = Math.Ceiling(s_price);
+                        decimal factor = (decimal)Math.Pow(10, Price_round_Precision);
+                        discount = x_price == 0 ? 1 : Math.Ceiling(s_price * factor) / factor / x_price;
+                        s_price = Math.Ceiling(s_price * factor) / factor;
                     }
                     else if (Price_round_type == "只舍不入")
                     {
-                        discount = x_price == 0 ? 1 : Math.Floor(s_price) / x_price;
-                        s_price = Math.Floor(s_price);
+                        decimal factor = (decimal)Math.Pow(10, Price_round_Precision);
+                        discount = x_price == 0 ? 1 : Math.Floor(s_price * factor) / factor / x_price;
+                        s_price = Math.Floor(s_price * factor) / factor;
                     }
                     // For any other rounding type, discount and s_price keep their computed values
                     // and are only cut to six places here.
