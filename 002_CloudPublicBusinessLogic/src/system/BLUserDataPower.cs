@@ -21,13 +21,16 @@ namespace Cloud.Public.BusinessLogic.system
         /// <param name="userid">发起请求账号</param>
         public void ApplyUser(DbBase dbbase, string user_id, string userid)
         {
-            // Each apply object gets its own master connection from GetDbMaster, and no using
+            // Each apply object gets its own master connection from GetDbMaster, and the using
             // block disposes it here.
-            UserDataPowerApply apply = new UserDataPowerApply(self.GetDbMaster(), dbbase, user_id, userid);
-            apply.utype = (int)Params.UserType;
-            // The request's user type is used here, while the role and all-user paths take utype
-            // from each user row.
-            apply.AddTask(Params);
+            using (var dbm = self.GetDbMaster())
+            {
+                UserDataPowerApply apply = new UserDataPowerApply(dbm, dbbase, user_id, userid);
+                apply.utype = (int)Params.UserType;
+                // The request's user type is used here, while the role and all-user paths take utype
+                // from each user row.
+                apply.AddTask(Params);
+            }
         }
 
         /// <summary>
@@ -44,9 +47,12 @@ namespace Cloud.Public.BusinessLogic.system
             // queued.
             foreach (DbObject user in arr)
             {
-                UserDataPowerApply apply = new UserDataPowerApply(self.GetDbMaster(), db, user.GetString("user_id"), user.GetString("userid"));
-                apply.utype = user.GetInt32("utype");
-                apply.AddTask(Params);
+                using (var dbm = self.GetDbMaster())
+                {
+                    UserDataPowerApply apply = new UserDataPowerApply(dbm, db, user.GetString("user_id"), user.GetString("userid"));
+                    apply.utype = user.GetInt32("utype");
+                    apply.AddTask(Params);
+                }
             }
         }
 
@@ -62,9 +68,12 @@ namespace Cloud.Public.BusinessLogic.system
             var arr = da.getalluserlist(db);
             foreach (DbObject user in arr)
             {
-                UserDataPowerApply apply = new UserDataPowerApply(self.GetDbMaster(), db, user.GetString("user_id"), user.GetString("userid"));
-                apply.utype = user.GetInt32("utype");
-                apply.AddTask(Params);
+                using (var dbm = self.GetDbMaster())
+                {
+                    UserDataPowerApply apply = new UserDataPowerApply(dbm, db, user.GetString("user_id"), user.GetString("userid"));
+                    apply.utype = user.GetInt32("utype");
+                    apply.AddTask(Params);
+                }
             }
         }
 
