@@ -18,7 +18,7 @@ namespace Cloud.Public.BusinessLogic.tools
             string fields_type = string.Empty;
             for (int i = 0; i < dt.Columns.Count; i++)
             {
-                fields_type += "[" + dt.Columns[i].ColumnName + "] VARCHAR(333),";
+                fields_type += "[" + dt.Columns[i].ColumnName.Replace("]", "]]") + "] VARCHAR(333),";
             }
 
             using (DbBase db = self.GetDbBase())
