@@ -237,7 +237,14 @@ namespace Cloud.Public.BusinessLogic.tools
             {
                 var th = new System.Threading.Thread(() =>
                 {
-                    var r = doPost(self, args);
+                    try
+                    {
+                        var r = doPost(self, args);
+                    }
+                    catch (Exception ex)
+                    {
+                        LogHelper2.AddSysLog("异步调用错误", ex.ToString(), "", 1);
+                    }
                 });
                 th.Start();
             }
