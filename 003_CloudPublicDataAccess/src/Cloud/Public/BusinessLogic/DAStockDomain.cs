@@ -216,8 +216,8 @@ WHEN NOT MATCHED THEN INSERT(depot_id,style_id,color_id,size_id,{1},cr_date,cr_n
     VALUES(b.depot_id,b.style_id,b.color_id,b.size_id,{2},getdate(),@username)
 WHEN MATCHED THEN UPDATE SET {3},update_date=getdate(),update_name=@username;", sql,
 string.Join(",", p.Keys.ToList<string>().ConvertAll<string>(j => j).ToArray()),
-string.Join(",", p.Keys.ToList<string>().ConvertAll<string>(j => "b.nums").ToArray()),
-string.Join(",", p.Keys.ToList<string>().ConvertAll<string>(j => "a." + j + "=ISNULL(a." + j + ",0)+ISNULL(b.nums,0)").ToArray())
+string.Join(",", p.Keys.ToList<string>().ConvertAll<string>(j => "b." + j).ToArray()),
+string.Join(",", p.Keys.ToList<string>().ConvertAll<string>(j => j == "nums" ? "a." + j + "=ISNULL(a." + j + ",0)+ISNULL(b.nums,0)" : "a." + j + "=b." + j).ToArray())
 );
             db.Execute(sb.ToString(), where);
         }
@@ -239,8 +239,8 @@ WHEN NOT MATCHED THEN INSERT(depot_id,style_id,color_id,size_id,{1},cr_name,cr_d
     VALUES(b.depot_id,b.style_id,b.color_id,b.size_id,{2},@username,getdate())
 WHEN MATCHED THEN UPDATE SET {3},update_date=getdate(),update_name=@username;", sql,
 string.Join(",", p.Keys.ToList<string>().ConvertAll<string>(j => j).ToArray()),
-string.Join(",", p.Keys.ToList<string>().ConvertAll<string>(j => "b.nums").ToArray()),
-string.Join(",", p.Keys.ToList<string>().ConvertAll<string>(j => "a." + j + "=ISNULL(a." + j + ",0)-ISNULL(b.nums,0)").ToArray())
+string.Join(",", p.Keys.ToList<string>().ConvertAll<string>(j => j == "nums" ? "-ISNULL(b.nums,0)" : "b." + j).ToArray()),
+string.Join(",", p.Keys.ToList<string>().ConvertAll<string>(j => j == "nums" ? "a." + j + "=ISNULL(a." + j + ",0)-ISNULL(b.nums,0)" : "a." + j + "=b." + j).ToArray())
 );
             db.Execute(sb.ToString(), where);
         }
