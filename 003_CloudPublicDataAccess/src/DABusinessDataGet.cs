@@ -14,7 +14,7 @@ namespace Cloud.Public.DataAccess
         public void GetIndent(DbBase db, string temp, CloudParamEntity p)
         {
             StringBuilder sql = new StringBuilder();
-            sql.AppendLine(@"SELECT a.[id],a.[code],[setmerchant_id],[setdepot_id],[depot_id],[merchant_id],[set_date],[get_date],a.[comment],[chk_date],[chk_name],[chk_comment],[sure_date],[sure_name],[cr_date],[cr_name],[sure_comment],[selltype],b.style_id,b.color_id,b.size_id,b.nums,b.j_cost,b.j_price,b.x_price,b.discount,b.s_price,a.comment AS commentsub into @temp FROM [dbo].[u_indent] a INNER JOIN [dbo].[u_indentsub] b ON a.id=b.code WHERE a.d_type in (@filter_d_type)");
+            sql.AppendLine(@"SELECT a.[id],a.[code],[setmerchant_id],[setdepot_id],[depot_id],[merchant_id],[set_date],[get_date],a.[comment],[chk_date],[chk_name],[chk_comment],[sure_date],[sure_name],[cr_date],[cr_name],[sure_comment],[selltype],b.style_id,b.color_id,b.size_id,b.nums,b.j_cost,b.j_price,b.x_price,b.discount,b.s_price,a.comment AS commentsub into " + temp + @" FROM [dbo].[u_indent] a INNER JOIN [dbo].[u_indentsub] b ON a.id=b.code WHERE a.d_type in (@filter_d_type)");
             if (p.CheckParameter("filter_style")) sql.AppendFormat(" and exists({0})", p.GetStyle(1, "b.style_id"));
             if (p.CheckParameter("filter_getdpt")) sql.AppendFormat(" and exists({0})", p.GetGetdpt(1, "a.depot_id"));
             if (p.CheckParameter("filter_setdpt")) sql.AppendFormat(" and exists({0})", p.GetSetdpt(1, "a.setdepot_id"));
@@ -46,7 +46,7 @@ namespace Cloud.Public.DataAccess
         public void GetSell(DbBase db, string temp, CloudParamEntity p)
         {
             StringBuilder sql = new StringBuilder();
-            sql.AppendLine(@"SELECT a.[id],a.[code],[setmerchant_id],[setdepot_id],[depot_id],[merchant_id],[set_date],[get_date],a.[comment],[chk_date],[chk_name],[chk_comment],[sure_date],[sure_name],[cr_date],[cr_name],[sure_comment],[selltype],b.style_id,b.color_id,b.size_id,b.nums,b.j_cost,b.j_price,b.x_price,b.discount,b.s_price,a.comment AS commentsub into @temp FROM [dbo].[u_sell] a INNER JOIN [dbo].[u_sellsub] b ON a.id=b.code WHERE 1=1");
+            sql.AppendLine(@"SELECT a.[id],a.[code],[setmerchant_id],[setdepot_id],[depot_id],[merchant_id],[set_date],[get_date],a.[comment],[chk_date],[chk_name],[chk_comment],[sure_date],[sure_name],[cr_date],[cr_name],[sure_comment],[selltype],b.style_id,b.color_id,b.size_id,b.nums,b.j_cost,b.j_price,b.x_price,b.discount,b.s_price,a.comment AS commentsub into " + temp + @" FROM [dbo].[u_sell] a INNER JOIN [dbo].[u_sellsub] b ON a.id=b.code WHERE 1=1");
             if (p.CheckParameter("filter_style")) sql.AppendFormat(" and exists({0})", p.GetStyle(1, "b.style_id"));
             if (p.CheckParameter("filter_getdpt")) sql.AppendFormat(" and exists({0})", p.GetGetdpt(1, "a.depot_id"));
             if (p.CheckParameter("filter_setdpt")) sql.AppendFormat(" and exists({0})", p.GetSetdpt(1, "a.setdepot_id"));
@@ -74,9 +74,9 @@ namespace Cloud.Public.DataAccess
         public void GetStock(DbBase db, string temp, string temp2, CloudParamEntity p)
         {
             StringBuilder sql = new StringBuilder();
-            sql.AppendFormat(@"SELECT depot_id,style_id,color_id,size_id,k_num,p_num,kf_num,kx_num,zt_num into @temp FROM dbo.b_stock a(nolock) WHERE 1=1");
+            sql.AppendFormat(@"SELECT depot_id,style_id,color_id,size_id,k_num,p_num,kf_num,kx_num,zt_num into {0} FROM dbo.b_stock a(nolock) WHERE 1=1", temp);
             if (p.CheckParameter("filter_style")) sql.AppendFormat(" and exists({0})", p.GetStyle(1, "a.style_id"));
-            if (p.CheckParameter("filter_dbstyle")) sql.AppendFormat(" and exists(SELECT styleid FROM {0} b WHERE a.styleid=b.styleid)", temp2);
+            if (p.CheckParameter("filter_dbstyle")) sql.AppendFormat(" and exists(SELECT styleid FROM {0} b WHERE a.style_id=b.styleid)", temp2);
             if (p.CheckParameter("filter_date"))
             {
                 if (p.Get("filter_date").Value == "0") sql.AppendLine(" and a.crdate between @filter_begdate and @filter_enddate");
