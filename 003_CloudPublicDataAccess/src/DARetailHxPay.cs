@@ -117,6 +117,10 @@ namespace Cloud.Public.DataAccess
             { //根据门店编码
                 sql += " and a.id=@id ";
             }
+            else
+            {
+                sql += " and a.depotid=@id ";
+            }
             DbObject dt = db.QueryItem(sql, new { id });
             return dt;
 
