@@ -75,8 +75,8 @@ AND b.code = '1000';";
 FROM b_stylematchsub a(NOLOCK)
 LEFT JOIN b_style b(NOLOCK) ON a.style_id = b.id
 LEFT JOIN b_color c(NOLOCK) ON a.color_id = c.id
-LEFT JOIN b_stylesubc d(NOLOCK) ON b.id = d.style_id AND c.id = d.color_id
-WHERE a.code = @code and d.states = 1;";
+LEFT JOIN b_stylesubc d(NOLOCK) ON b.id = d.style_id AND c.id = d.color_id AND d.states = 1
+WHERE a.code = @code;";
                 return db.Query(sql, new
                 {
                     code = match.GetString(@"id"),
