@@ -40,7 +40,7 @@ where a.id = b.id and a.selection = 1");
 USING
 (
 	SELECT t1.id 
-	FROM dbo.b_merchant t1
+	FROM {0} t1
 	WHERE t1.helpid=@filter_helpid
 	) AS b ON a.id=b.id AND a.selection=0
 WHEN MATCHED 
@@ -74,7 +74,7 @@ where t1.id = t2.id and (t2.shut_py like @filter_search_style+'%' or t1.name lik
 USING
 (
 	SELECT t1.id 
-	FROM dbo.b_merchant t1
+	FROM {0} t1
 	WHERE t1.helpid=@filter_helpid
 	) AS b ON a.id=b.id AND a.selection=1
 WHEN MATCHED 
