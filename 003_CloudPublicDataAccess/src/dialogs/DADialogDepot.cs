@@ -94,7 +94,7 @@ LEFT JOIN dbo.b_merchant c ON b.parentid=c.id
 WHERE 1=1 and a.states = 1");
 
             // A missing or zero menuid falls back to p.MenuId, so callers may pass the screen id
-            // either way; the later Plat checks at lines 150 and 155 do not see this fallback.
+            // either way; the later Plat checks use this resolved value.
             int menuid = p.Get("menuid").ToInt32();
 
             if (menuid == 0)
@@ -160,12 +160,12 @@ WHERE 1=1 and a.states = 1");
             if (p.UserType == EnumUserType.Plat)
             {
                 // 调拨发起查询机构过滤答应方上级机构
-                if (p.Get("menuid").ToInt32() == (int)EnumMenuId.orderd008)
+                if (menuid == (int)EnumMenuId.orderd008)
                 {
                     builder.AppendFormat(" and exists({0} AND power.bymove=1)", p.GetMerchant(0, "a.merchant_id"));
                 }
                 // 平台 库存锁定
-                if (p.Get("menuid").ToInt32() == (int)EnumMenuId.orderd011)
+                if (menuid == (int)EnumMenuId.orderd011)
                 {
                     builder.AppendFormat(" and exists({0} AND power.bymove=1)", p.GetMerchant(0, "a.merchant_id"));
                 }
@@ -371,11 +371,9 @@ WHERE 1=1 and a.states = 1");
                 StringBuilder wsql_khyh_kqdbfh = new StringBuilder(base_sql.ToString());
                 wsql_khyh_kqdbfh.AppendLine(whereStr);
                 DbArray dt_khyh_kqdbfh = db.Query(wsql_khyh_kqdbfh.ToString(), new { merchant_id });
-                // This loop walks dt_khyh_tqdbfh, the rows of the first client query (own depots
-                // of type 10, 80, 81, 90 or 91), not dt_khyh_kqdbfh; the merchant_id-only result
-                // of line 343 is never read, so the tqdbfh_03, kqdbfh_03 and thfh_03 flags follow
-                // the narrower type filter.
-                foreach (DbObject dr_khyh in dt_khyh_tqdbfh)
+                // This loop walks dt_khyh_kqdbfh, the merchant_id-only result, so the tqdbfh_03,
+                // kqdbfh_03 and thfh_03 flags cover all of the client's own depots.
+                foreach (DbObject dr_khyh in dt_khyh_kqdbfh)
                 {
                     DbObject dr1 = new DbObject();
                     dr1.Set("depot_id", dr_khyh.GetString("id"));
