@@ -98,8 +98,8 @@ WHERE 1=1");
 			// Pages over the temp table named in MainTempTable, so updatePageQuery or
 			// getVipTempTable must run first.
 			pt.Sql = @"select * from "+pt.MainTempTable;
-			// code is the key the pager works on.
-			pt.PrimaryKey = "code";
+			// id is the key the pager works on; both temp tables have it.
+			pt.PrimaryKey = "id";
 			return ((DbFactory)db).PageQuery(pt,null);
 		}
 		
