@@ -173,7 +173,7 @@ where (t1.name_id like @filter_search_style+'%' or t1.name like @filter_search_s
 USING
 (
 	SELECT t1.id 
-	FROM dbo.b_merchant t1
+	FROM dbo.b_depot t1
 	WHERE t1.helpid=@filter_helpid
 	) AS b ON a.id=b.id AND a.selection=1
 WHEN MATCHED 
