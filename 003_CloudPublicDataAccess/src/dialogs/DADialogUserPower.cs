@@ -86,6 +86,7 @@ where t2.helpid like @filter_helpid+'%'
                         db.Execute(s.ToString(), new { filter_helpid = p.Get("filter_helpid").Value.PadLeft(k, '_') });
                     }
                 }
+                s.Clear();
                 if (p.CheckParameter("filter_search_code"))
                 {
                     s.AppendFormat(@"MERGE {0} AS a
@@ -151,6 +152,7 @@ where t2.helpid like @filter_helpid+'%'
                     db.Execute(s.ToString(), new { filter_helpid = p.Get("filter_helpid").Value.PadLeft(k, '_') });
                 }
             }
+            s.Clear();
             if (p.CheckParameter("filter_search_code"))
             {
                 s.AppendFormat(@"MERGE {0} AS a
