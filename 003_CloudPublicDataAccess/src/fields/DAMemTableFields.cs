@@ -1205,7 +1205,7 @@ namespace Cloud.Public.DataAccess.fields
                  new MemTableFieldEntity("salestype", MemTableFieldType.FString, 300),
                  new MemTableFieldEntity("get_address", MemTableFieldType.FString, 300),
                  new MemTableFieldEntity("get_name", MemTableFieldType.FString, 10),
-                 new MemTableFieldEntity("get_phone", MemTableFieldType.FString, 10),
+                 new MemTableFieldEntity("get_phone", MemTableFieldType.FString, 100),
                  new MemTableFieldEntity("exp_name", MemTableFieldType.FString, 10),
                  new MemTableFieldEntity("exp_number", MemTableFieldType.FString, 10),
              });
