@@ -152,7 +152,7 @@ USING
 	SELECT 4 AS d_type,a.depot_id,b.style_id,b.color_id,b.j_price,b.x_price,b.discount,b.s_price,a.code,
 		'1990-01-01' AS begdate,'2099-01-01' AS enddate 
 	FROM dbo.u_pricechangestytjdpt a,dbo.u_pricechangestytjcolor b
-	WHERE a.code=b.code AND a.code=@code
+	WHERE a.code=b.code AND a.code=@code AND a.depot_id=b.depot_id
 	) bb ON aa.d_type=bb.d_type AND aa.depot_id=bb.depot_id AND aa.style_id=bb.style_id	
 		AND aa.color_id=bb.color_id
 WHEN MATCHED THEN 
