@@ -204,14 +204,14 @@ namespace Cloud.Public.DataAccess.outindent
         {
             // Example: yssums 1000, yfsums 300, p_xysums 500, tzsums 200, fcsums 50 gives mqye 700
             // and mqkyye 700 + 500 - 150 = 1050. A znums of 400 then gives cyje 650. Here ysqwpje
-            // is fcsums - tzsums, so with these numbers it is -150. ISNULL turns a missing account
+            // is tzsums - fcsums, so with these numbers it is 150. ISNULL turns a missing account
             // or merchant row into zeros.
             string sSql = @"SELECT  ISNULL(ma.yssums, 0) - ISNULL(ma.yfsums, 0) mqye ,		--目前余额
                                     ISNULL(ma.yssums, 0) - ISNULL(ma.yfsums, 0) + ISNULL(m.p_xysums, 0)
                                     - ( ISNULL(ma.tzsums, 0) - ISNULL(ma.fcsums, 0) ) mqkyye ,		--目前可用余额
                                     ISNULL(m.p_djsums, 0) djje ,		--冻结金额
                                     ISNULL(m.p_xysums, 0) xyed ,		--信誉额度
-                                    ISNULL(ma.fcsums, 0) - ISNULL(ma.tzsums, 0) ysqwpje ,		--已申请未批金额
+                                    ( ISNULL(ma.tzsums, 0) - ISNULL(ma.fcsums, 0) ) ysqwpje ,		--已申请未批金额
                                     ISNULL(s.znums, 0) mqxqje ,		--目前需求金额
                                     ISNULL(ma.yssums, 0) - ISNULL(ma.yfsums, 0) + ISNULL(m.p_xysums, 0)
                                     - ( ISNULL(ma.tzsums, 0) - ISNULL(ma.fcsums, 0) ) - ISNULL(s.znums, 0) cyje		--差异金额
@@ -248,7 +248,7 @@ namespace Cloud.Public.DataAccess.outindent
         public DbArray GetQuotaDif(DbBase db, string bill_id)
         {
             // Same sums as GetSellDif but taken from u_quota. Here ysqwpje is tzsums - fcsums, so
-            // the same numbers give +150 rather than -150.
+            // the same numbers give +150 as well.
             string sSql = @"SELECT  ISNULL(ma.yssums, 0) - ISNULL(ma.yfsums, 0) mqye ,		--目前余额
                                     ISNULL(ma.yssums, 0) - ISNULL(ma.yfsums, 0) + ISNULL(m.p_xysums, 0)
                                     - ( ISNULL(ma.tzsums, 0) - ISNULL(ma.fcsums, 0) ) mqkyye ,		--目前可用余额
@@ -479,7 +479,7 @@ WHERE a.id=@vipuser_id AND DATEPART(mm,st_birthday)= DATEPART(mm,GETDATE()) AND 
             // compared as yyyy-mm-dd text, so time of day is ignored.
             string sSql = @"--校验周
 DECLARE @date DATETIME,@begdate DATETIME,@enddate DATETIME
-SELECT @date=CONVERT(VARCHAR(4),DATENAME(YEAR,GETDATE()))+'-'+CONVERT(VARCHAR(2),DATENAME(MONTH,a.st_birthday))+'-'+CONVERT(VARCHAR(2),DATENAME(DAY,a.st_birthday))
+SELECT @date=CONVERT(VARCHAR(4),DATENAME(YEAR,GETDATE()))+'-'+CONVERT(VARCHAR(2),DATEPART(MONTH,a.st_birthday))+'-'+CONVERT(VARCHAR(2),DATENAME(DAY,a.st_birthday))
 FROM vip_user a
 WHERE a.id=@vipuser_id
 SELECT @begdate=DATEADD(DAY,-CASE DATENAME(WEEKDAY,@date) WHEN '星期一' THEN 0 WHEN '星期二' THEN 1 WHEN '星期三' THEN 2 WHEN '星期四' THEN 3 WHEN '星期五' THEN 4 WHEN '星期六' THEN 5 ELSE 6 END,@date),@enddate=DATEADD(DAY,CASE DATENAME(WEEKDAY,@date) WHEN '星期一' THEN 6 WHEN '星期二' THEN 5 WHEN '星期三' THEN 4 WHEN '星期四' THEN 3 WHEN '星期五' THEN 2 WHEN '星期六' THEN 1 ELSE 0 END,@date)
