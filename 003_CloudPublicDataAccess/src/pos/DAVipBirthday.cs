@@ -30,7 +30,7 @@ SELECT @CurrentTime=dbo.func_IsLeapYear(a.st_birthday)
 FROM vip_user a
 WHERE a.id=@vipuser_id
 
-SELECT @CurrentTime=dbo.func_IsLeapYear(CONVERT(VARCHAR(4),DATENAME(YEAR,GETDATE()))+'-'+CONVERT(VARCHAR(2),DATENAME(MONTH,@CurrentTime))+'-1')
+SELECT @CurrentTime=dbo.func_IsLeapYear(CONVERT(VARCHAR(4),DATENAME(YEAR,GETDATE()))+'-'+CONVERT(VARCHAR(2),DATEPART(MONTH,@CurrentTime))+'-1')
 SELECT @StartTime=DATEADD(ms, -1, DATEADD(mm, DATEDIFF(m, 0, @CurrentTime), 0));
 SELECT @EndTime=DATEADD(ms, -3, DATEADD(mm, DATEDIFF(m, 0, @CurrentTime) + 1, 0));
 
@@ -58,7 +58,7 @@ FROM vip_user a
 INNER JOIN dbo.vip_type b ON a.viptype_id = b.id
 WHERE a.id = @vipuser_id AND b.states = 1
 
-SELECT @CurrentTime=dbo.func_IsLeapYear(CONVERT(VARCHAR(4),DATENAME(YEAR,GETDATE()))+'-'+CONVERT(VARCHAR(2),DATENAME(MONTH,@CurrentTime))+'-1')
+SELECT @CurrentTime=dbo.func_IsLeapYear(CONVERT(VARCHAR(4),DATENAME(YEAR,GETDATE()))+'-'+CONVERT(VARCHAR(2),DATEPART(MONTH,@CurrentTime))+'-1')
 SELECT @StartTime=DATEADD(ms, -1, DATEADD(mm, DATEDIFF(m, 0, @CurrentTime), 0));
 SELECT @EndTime=DATEADD(ms, -3, DATEADD(mm, DATEDIFF(m, 0, @CurrentTime) + 1, 0));
 
@@ -215,7 +215,7 @@ SELECT @CurrentTime=dbo.func_IsLeapYear(a.st_birthday)
 FROM vip_user a (NOLOCK)
 WHERE a.id=@vipuser_id
 
-SELECT @CurrentTime=dbo.func_IsLeapYear(CONVERT(VARCHAR(4),DATENAME(YEAR,GETDATE()))+'-'+CONVERT(VARCHAR(2),DATENAME(MONTH,@CurrentTime))+'-1')
+SELECT @CurrentTime=dbo.func_IsLeapYear(CONVERT(VARCHAR(4),DATENAME(YEAR,GETDATE()))+'-'+CONVERT(VARCHAR(2),DATEPART(MONTH,@CurrentTime))+'-1')
 SELECT @StartTime=DATEADD(ms, -1, DATEADD(mm, DATEDIFF(m, 0, @CurrentTime), 0));
 SELECT @EndTime=DATEADD(ms, -3, DATEADD(mm, DATEDIFF(m, 0, @CurrentTime) + 1, 0));
 
