@@ -422,7 +422,7 @@ FROM (
 ) AS k1
 GROUP BY k1.style_id
 
-UPDATE a SET a.discount = CASE WHEN ISNULL(b.style_id, '') = '' THEN CAST(ISNULL(c.j_cost, 0) / ISNULL(a.x_price,0) AS NUMERIC(18,6)) ELSE 
+UPDATE a SET a.discount = CASE WHEN ISNULL(b.style_id, '') = '' THEN (CASE WHEN ISNULL(a.x_price,0) = 0 THEN 0 ELSE CAST(ISNULL(c.j_cost, 0) / ISNULL(a.x_price,0) AS NUMERIC(18,6)) END) ELSE 
                                     (CASE WHEN ISNULL(a.x_price,0) = 0 THEN 0 ELSE 
                                                CAST(ISNULL(b.s_price,0) / ISNULL(a.x_price,0) AS NUMERIC(18,6)) END)
                           END,
@@ -610,14 +610,14 @@ FROM (
 ) AS k1
 GROUP BY k1.style_id", temp_table, table_main, table_style));
                         // The j_cost fallback inside this update only applies when #temp2 has no
-                        // row for the style. The INNER JOIN to #temp2 already drops such styles,
-                        // so in practice rows with a receipt are the ones updated.
+                        // row for the style. The LEFT JOIN to #temp2 keeps such styles, so they
+                        // are updated as well.
                         str.AppendLine(string.Format(
                         @"
 UPDATE a SET a.j_price = CASE WHEN ISNULL(c.id, '') = '' THEN ISNULL(e.j_price, 0) ELSE ISNULL(c.j_price, 0) END,
              a.x_price = CASE WHEN ISNULL(c.id, '') = '' THEN ISNULL(e." + px_price + @", 0) ELSE ISNULL(c.x_price, 0) END ,
              a.discount = CASE WHEN ISNULL(c.id, '') = '' THEN 
-                               CASE WHEN ISNULL(d.style_id, '') = '' THEN CAST(ISNULL(e.j_cost, 0) / ISNULL(e." + px_price + @",0) AS NUMERIC(18,6)) ELSE 
+                               CASE WHEN ISNULL(d.style_id, '') = '' THEN (CASE WHEN ISNULL(e." + px_price + @",0) = 0 THEN 0 ELSE CAST(ISNULL(e.j_cost, 0) / ISNULL(e." + px_price + @",0) AS NUMERIC(18,6)) END) ELSE 
                                         (CASE WHEN ISNULL(e." + px_price + @",0) = 0 THEN 0 ELSE 
                                                    CAST(ISNULL(d.s_price,0) / ISNULL(e." + px_price + @",0) AS NUMERIC(18,6)) END)
                           END ELSE ISNULL(c.discount, 0) END ,
@@ -626,7 +626,7 @@ UPDATE a SET a.j_price = CASE WHEN ISNULL(c.id, '') = '' THEN ISNULL(e.j_price, 
 FROM {0} AS a
 INNER JOIN {1} AS b ON a.cz_id = b.id
 LEFT JOIN {2} AS c ON b.id = c.code AND a.style_id = c.style_id
-INNER JOIN #temp2 AS d ON a.style_id = d.style_id
+LEFT JOIN #temp2 AS d ON a.style_id = d.style_id
 INNER JOIN b_style AS e ON a.style_id = e.id
 WHERE a.edit_type = 0 AND a.byref = 1", temp_table, cztable_main, cztable_style));
                     }
@@ -676,7 +676,7 @@ UPDATE a SET a.j_price = CASE WHEN ISNULL(c.id, '') = '' THEN ISNULL(e.j_price, 
 FROM {0} AS a
 INNER JOIN {1} AS b ON a.cz_id = b.id
 LEFT JOIN {2} AS c ON b.id = c.code AND a.style_id = c.style_id
-INNER JOIN #temp2 AS d ON a.style_id = d.style_id
+LEFT JOIN #temp2 AS d ON a.style_id = d.style_id
 INNER JOIN b_style AS e ON a.style_id = e.id
 WHERE a.edit_type = 0 AND a.byref = 1", temp_table, cztable_main, cztable_style));
                     }
@@ -801,7 +801,7 @@ FROM (
 ) AS k1
 GROUP BY k1.style_id
 
-UPDATE a SET a.discount = CASE WHEN ISNULL(b.style_id, '') = '' THEN CAST(ISNULL(c.j_cost, 0) / ISNULL(a.x_price,0) AS NUMERIC(18,6)) ELSE 
+UPDATE a SET a.discount = CASE WHEN ISNULL(b.style_id, '') = '' THEN (CASE WHEN ISNULL(a.x_price,0) = 0 THEN 0 ELSE CAST(ISNULL(c.j_cost, 0) / ISNULL(a.x_price,0) AS NUMERIC(18,6)) END) ELSE 
                                     (CASE WHEN ISNULL(a.x_price,0) = 0 THEN 0 ELSE 
                                                CAST(ISNULL(b.s_price,0) / ISNULL(a.x_price,0) AS NUMERIC(18,6)) END)
                           END,
@@ -2303,8 +2303,8 @@ WHERE a.id = @id
 IF OBJECT_ID('tempdb..#temp1') <> 0 DROP TABLE #temp1
 SELECT a.id,b.style_id,b.s_price,a.sure_date
 INTO #temp1
-FROM dbo.u_sell AS a (NOLOCK)
-INNER JOIN dbo.u_sellstyle AS b (NOLOCK) ON a.id = b.code
+FROM dbo.u_msell AS a (NOLOCK)
+INNER JOIN dbo.u_msellstyle AS b (NOLOCK) ON a.id = b.code
 INNER JOIN #temp AS c ON a.setdepot_id = c.depot_id AND b.style_id = c.style_id
 WHERE a.sure > 0
 
