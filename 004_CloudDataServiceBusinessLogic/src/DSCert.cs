@@ -193,7 +193,7 @@ namespace Cloud.DataService.BusinessLogic {
             if (posCert.GetInt32("sure") > 0) throw new ResultException("单据已登帐，不允许此操作！");
             if (posCert.GetDateTime("chk_date").Date > date.Date) throw new ResultException("登帐日期不能小于审核日期，不允许此操作！");
             //登帐
-            daCert.EditCert(db, new { state = 2, sure = 1, sure_user = this.Self.UserName, sure_userid = this.Self.UserId, etc_date = date, sure_comment = comment }, posCert.GetString("id"));
+            daCert.EditCert(db, new { state = 2, sure = 1, sure_user = this.Self.UserName, sure_userid = this.Self.UserId, sure_date = date, sure_comment = comment }, posCert.GetString("id"));
 
             //登帐日志
             LogHelper2.Add(this.Self.UserName, this.Self.MenuId, EnumLogType2.SURE, id, posCert.GetString("code"), date, JsonHelper.ModelToJson<DbObject>(posCert), "");
