@@ -137,8 +137,9 @@ select @upd_count=count(*) from #a
 set @upd_row=1
 while(@upd_row<=@upd_count)
 begin
+    set @upd_tmid=null set @sub_id=null
     select top 1 @upd_tmid=tmid ,@sub_id=a.id from u_borrowsub a inner join #a b on a.clothing_id=b.clothing_id where code=@u_borrow_id and b.xuhao=@upd_row and states=-1 and a.by_stock_out=1 
-    insert into #sale_sub values(@sub_id)
+    if @sub_id is not null insert into #sale_sub values(@sub_id)
     update u_borrowsub set states=1 from u_borrowsub where code=@u_borrow_id  and  tmid=@upd_tmid 
 	set @upd_row+=1
 end
@@ -196,6 +197,7 @@ begin
   select @tmid=tmid,@clothing_id=clothing_id from #main where xuhao=@row
   if not exists(select *from u_borrowsub where code=@u_borrow_id and tmid=@tmid and online_id='" + SqlQuote(online_id) + @"')
   begin
+  set @sub_id=null
   select top 1 @sub_id=id from u_borrowsub where code=@u_borrow_id and clothing_id=@clothing_id and online_id='" + SqlQuote(online_id) + @"' and tmid not in(select tmid from @@dblabel.dbo.tm_formlist where code='" + SqlQuote(id) + @"')
   update u_borrowsub set tmid=@tmid where  id=@sub_id 
   end
