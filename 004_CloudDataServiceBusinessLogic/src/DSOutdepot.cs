@@ -96,6 +96,7 @@ namespace Cloud.DataService.BusinessLogic
             DateTime date = item.GetDateTime("chk_date");
             DSFormPublic dp = new DSFormPublic();
             if (dp.CheckInventory(db, item.GetString("depot_id"), date)) { throw new ResultException("审核日期之后有盘点单审核，不允许此操作！"); }
+            if (dp.GetdepotLockDate(db, item.GetString("depot_id")) > date.Date) { throw new ResultException("发货地已锁帐，不允许此操作！"); }
 
             BLFormSureDomain f = new BLFormSureDomain(self.Params, db);
             f.ChkSureOutdepot(EnumFormSureType.UnChkOutdepotVirtual, id, date, "");
