@@ -724,9 +724,9 @@ new { vipuser_id = vipuser_id, viptype_id = obj_vipuser.GetString("viptype_id"),
                 Cloud.ALiYun.Entity.ManDao.ManDaoSmsSend SendSmsClass = new Cloud.ALiYun.Entity.ManDao.ManDaoSmsSend(self.Params);
                 Cloud.ALiYun.Entity.ManDao.ManDaoEntity sms_manDao = new ALiYun.Entity.ManDao.ManDaoEntity();
                 sms_manDao.mobile = obj_plat.GetString("mobtel");
-                // This provider is sent the custom content, not Fmt_Message, so an empty or
-                // unresolved template is sent as it is.
-                sms_manDao.content = content;
+                // This provider is sent the resolved message text, which falls back to the
+                // default wording when the custom content is empty or unresolved.
+                sms_manDao.content = Fmt_Message;
                 CloudDataEntity SmsResult = SendSmsClass.SendSms(db, sms_manDao);
                 send_sms_get = SmsResult.MessageInfo;
             }
