@@ -144,9 +144,8 @@ ORDER BY ISNULL(reject_states, 0)", new { id = orderonline_id });
                             {
                                 // 请求行分配完以后，不再分配。
                                 if (item.GetInt32("nums") == 0) break;
-                                // p_num on the stock row is never reduced after a match. If
-                                // several reject rows share a depot and item, each can claim that
-                                // same stock again.
+                                // p_num on the stock row is reduced after each match, so several
+                                // reject rows sharing a depot and item draw on what is left.
                                 if (rejectStock.GetString("depot_id") == reject_depot_id && rejectStock.GetString("clothing_id") == clothing_id && rejectStock.GetInt32("p_num") > 0)
                                 {
                                     DbObject dpt_item = new DbObject();
@@ -173,6 +172,7 @@ ORDER BY ISNULL(reject_states, 0)", new { id = orderonline_id });
                                     }
                                     // 分配完成的请求行数量直接扣除。
                                     item.Set("nums", item.GetInt32("nums") - dpt_item.GetInt32("nums"));
+                                    rejectStock.Set("p_num", rejectStock.GetInt32("p_num") - dpt_item.GetInt32("nums"));
                                 }
                             }
                         }
@@ -217,6 +217,7 @@ ORDER BY ISNULL(reject_states, 0)", new { id = orderonline_id });
                                         }
                                         // 分配完成的请求行数量直接扣除。
                                         item.Set("nums", item.GetInt32("nums") - dpt_item.GetInt32("nums"));
+                                        rejectStock.Set("p_num", rejectStock.GetInt32("p_num") - dpt_item.GetInt32("nums"));
                                     }
                                 }
                             }
@@ -247,6 +248,7 @@ ORDER BY ISNULL(reject_states, 0)", new { id = orderonline_id });
                     }
                     // 拆单路由成功，生成移动单
                     db.BeginTransaction();
+                    DbArray ols = new DbArray();
                     foreach (var item in dictSubs)
                     {
                         string ol_id = self.NewId;
@@ -309,8 +311,13 @@ ORDER BY ISNULL(reject_states, 0)", new { id = orderonline_id });
                         }
                         // 更新原单、发货单状态、路由日志信息
                         UpdateRouteInfo(db, da, outstockorder_id, ol_id, 1, result.MessageInfo, orderonline_id);
+                        ols.Add(new DbObject("id", ol_id));
                     }
                     db.Commit();
+                    foreach (var ol in ols)
+                    {
+                        OrderToWms(db, outstockorder_id, ol.GetString("id"));
+                    }
                 }
                 else
                 {
