@@ -414,8 +414,9 @@ namespace Cloud.Domain.BusinessLogic
                     dac.UpdateCustomerAccount(db, depot, customerId, -1 * depotBalance, username);
                 }
             }
-            // The amount passed here is the balance as it was before this movement, not yetotal.
-            dac.UpdateCustomerAccount(db, obj.depot_id, obj.customer_id, obj.balance, username);
+            // The amount passed here is this order's net flow. The voucher part of the movement
+            // was already applied per depot above, so the account ends at yetotal.
+            dac.UpdateCustomerAccount(db, obj.depot_id, obj.customer_id, obj.sums, username);
 
             /********************************************************************************************************************/
             /*                                        更新订单表收款方式表                                                       */
