@@ -2350,10 +2350,10 @@ WHERE (ISNULL(b.k_num,0)+ISNULL(a.nums,0))<0;");
             DAFormCheckCommon da = new DAFormCheckCommon();
             if (base.self.SystemParams.GetBoolean("P1001108")) {
                 var err = da.checkStockShare(db, item, item.depot_id);
-                // This overwrites exists. Any shortage throws, and the message lists every SKU
-                // that is short.
-                item.exists = err.IsEmpty() ? false : true;
-                if (item.exists) {
+                // This sets exists only on a shortage. Any shortage throws, and the message lists
+                // every SKU that is short.
+                item.exists = err.IsEmpty() ? item.exists : true;
+                if (!err.IsEmpty()) {
                     StringBuilder sb = new StringBuilder();
                     sb.Append(string.Format("共享库存不足,SKU编号：", new object[] { }));
                     foreach (var i in err) {
