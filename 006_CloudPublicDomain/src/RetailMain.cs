@@ -198,6 +198,11 @@ namespace Cloud.Public.Domain
 			cal_xpsums += x_price * nums;
 			cal_jcsums += j_cost * nums;
 			cal_jpsums += j_price * nums;
+			this.znums = cal_znums;
+			this.spsums = cal_spsums;
+			this.xpsums = cal_xpsums;
+			this.jcsums = cal_jcsums;
+			this.jpsums = cal_jpsums;
 
 			// Lines with the same style_id and the same s_price share one RetailStyle row; the
 			// same style at a different price gets its own row.

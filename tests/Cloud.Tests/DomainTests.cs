@@ -66,6 +66,8 @@ namespace Cloud.Tests
             Assert.Equal(3, retail.RetailSub.Count);
             Assert.Equal(2, retail.RetailStyle.Count);
             Assert.Equal(retail.RetailSub[0].style_code, retail.RetailSub[1].style_code);
+            Assert.Equal(4, retail.znums);
+            Assert.Equal(380m, retail.spsums);
             Assert.Equal("销售日期不能为空！", Assert.Throws<ResultException>(() => new RetailMain("r2", "d1", "m1", "v1", DateTime.MinValue, DateTime.Today, 0m, 0m, 0m, 0m)).Message);
         }
 
