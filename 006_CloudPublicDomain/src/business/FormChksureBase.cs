@@ -232,11 +232,11 @@ namespace Cloud.Public.Domain.business
 
 
             this.header = this.GetItem(db);
+            this.CheckData();
             // Runs after GetItem because it reads chk_date from the header. Only the date part is
             // compared: approval on the 5th allows posting on the 5th, but not on the 4th.
             this.CheckSureDate();
 
-            this.CheckData();
             this.CheckChksure(false);
             this.CheckSure(true);
             this.CheckOvsure(true);
@@ -303,7 +303,6 @@ namespace Cloud.Public.Domain.business
             // Closing requires approved and posted, not yet closed. It does not call CheckDate.
             this.states = EnumFormSureType.结案确认;
             this.CheckBill();
-            this.CheckData();
 
             this.header = this.GetItem(db);
 
