@@ -150,7 +150,7 @@ namespace Cloud.Public.Domain.productsales
             foreach (DbObject dbo in ordersublist)
             {
                 num += dbo.GetInt32("nums");
-                spsums += dbo.GetInt32("nums")* dbo.GetInt32("s_price");
+                spsums += dbo.GetInt32("nums")* dbo.GetDecimal("s_price");
             }
             return num;
         }
