@@ -183,7 +183,7 @@ namespace Cloud.Public.Domain.productsales
             decimal mainsnums = 0;
             decimal assisnums = 0;
             // These two calls consume OrderSubList, so after them it holds only the
-            // non-promotional lines. GetDiscountProduct works on that remainder.
+            // non-promotional lines. GetDiscountProduct works on that remainder for specified styles.
             listm = GetOrderMainSalesList();
             lista = GetOrderAssiSalesList();
             /*全款式*/
@@ -233,20 +233,11 @@ namespace Cloud.Public.Domain.productsales
             DbObject nums = GetOrderSubSales();
             tmpSales.Add("aprice", aprice);
             DbArray orderarray = new DbArray();
-            foreach (DbObject orderSub in OrderSubList)
-            {
-                // Every remaining line is repriced to the bundle price aprice, and the original
-                // price is kept in "spsums".
-                orderSub.Set("spsums", orderSub.GetDecimal("s_price"));
-                orderSub.Set("cxsums", aprice);
-                orderSub.Set("yhsums", orderSub.GetDecimal("s_price") - aprice);
-                orderSub.Set("s_price", aprice);
-            }
             if (discountWays == 1)
                 orderarray = OrderSubList;
             else if (discountWays == 2)
             {
-                foreach (DbObject item in OrderSubList)
+                foreach (DbObject item in listm)
                 {
                     if ((from r in this.listm where (r.GetString("style_id") == item.GetString("style_id") && r.GetString("color_id") == item.GetString("color_id")) select r).Count() > 0)
                         orderarray.Add(item);
@@ -261,7 +252,7 @@ namespace Cloud.Public.Domain.productsales
                     lists.Add(listm[i]);
                     lists.Add(lista[i]);
                 }
-                foreach (DbObject item in OrderSubList)
+                foreach (DbObject item in listm.Concat(lista))
                 {
                     if ((from r in lists where (r.GetString("style_id") == item.GetString("style_id") && r.GetString("color_id") == item.GetString("color_id")) select r).Count() > 0)
                         orderarray.Add(item);
@@ -269,6 +260,11 @@ namespace Cloud.Public.Domain.productsales
             }
             foreach (DbObject orderSub in orderarray)
             {
+                // Every participating line is repriced to the bundle price aprice, and the original
+                // price is kept in "spsums".
+                orderSub.Set("spsums", orderSub.GetDecimal("s_price"));
+                orderSub.Set("cxsums", aprice);
+                orderSub.Set("yhsums", orderSub.GetDecimal("s_price") - aprice);
                 orderSub.Set("s_price", aprice);
             }
             tmpSales.Add("APriceList", orderarray);
@@ -617,6 +613,7 @@ namespace Cloud.Public.Domain.productsales
                             {
                                 item.Set("nums", zxc);
                                 ExecMainList.Add(item);
+                                item = new DbObject(aitem);
                                 item.Set("nums", asd);
                                 ExecAssiList.Add(item);
                             }
@@ -625,6 +622,7 @@ namespace Cloud.Public.Domain.productsales
                         {
                             item.Set("nums", asd);
                             ExecMainList.Add(item);
+                            item = new DbObject(aitem);
                             item.Set("nums", zxc);
                             ExecAssiList.Add(item);
                         }
@@ -783,16 +781,16 @@ namespace Cloud.Public.Domain.productsales
                             if (aitem == OrderSubList.First())
                             {
                                 // The guard replaces a zero quantity with 1 to avoid dividing by
-                                // zero. It does not guard the exc_ratio division when the rounded
-                                // price comes out as 0.
-                                aitem.Set("exc_ratio", aitem.GetDecimal("s_price") / Math.Ceiling((((aitem.GetInt32("nums") - bitem.GetInt32("nums")) * aitem.GetDecimal("s_price") + bitem.GetDecimal("exc_sums")) / (aitem.GetDecimal("nums") == 0 ? 1 : aitem.GetDecimal("nums"))) * 100) / 100);
+                                // zero. It does not guard the exc_ratio division when the old
+                                // price is 0.
+                                aitem.Set("exc_ratio", Math.Ceiling((((aitem.GetInt32("nums") - bitem.GetInt32("nums")) * aitem.GetDecimal("s_price") + bitem.GetDecimal("exc_sums")) / (aitem.GetDecimal("nums") == 0 ? 1 : aitem.GetDecimal("nums"))) * 100) / 100 / aitem.GetDecimal("s_price"));
                                 aitem.Set("exc_sums", Math.Ceiling((((aitem.GetInt32("nums") - bitem.GetInt32("nums")) * aitem.GetDecimal("s_price") + bitem.GetDecimal("exc_sums")) / (aitem.GetDecimal("nums") == 0 ? 1 : aitem.GetDecimal("nums"))) * 100) / 100 * aitem.GetInt32("nums"));
                                 aitem.Set("exc_price", Math.Ceiling((((aitem.GetInt32("nums") - bitem.GetInt32("nums")) * aitem.GetDecimal("s_price") + bitem.GetDecimal("exc_sums")) / (aitem.GetDecimal("nums") == 0 ? 1 : aitem.GetDecimal("nums")))*100)/100);
                                 aitem.Set("s_price", Math.Ceiling((((aitem.GetInt32("nums") - bitem.GetInt32("nums")) * aitem.GetDecimal("s_price") + bitem.GetDecimal("exc_sums")) / (aitem.GetDecimal("nums") == 0 ? 1 : aitem.GetDecimal("nums"))) * 100) / 100);
                             }
                             else
                             {
-                                aitem.Set("exc_ratio", aitem.GetDecimal("s_price") / Math.Floor((((aitem.GetInt32("nums") - bitem.GetInt32("nums")) * aitem.GetDecimal("s_price") + bitem.GetDecimal("exc_sums")) / (aitem.GetDecimal("nums") == 0 ? 1 : aitem.GetDecimal("nums"))) * 100) / 100);
+                                aitem.Set("exc_ratio", Math.Floor((((aitem.GetInt32("nums") - bitem.GetInt32("nums")) * aitem.GetDecimal("s_price") + bitem.GetDecimal("exc_sums")) / (aitem.GetDecimal("nums") == 0 ? 1 : aitem.GetDecimal("nums"))) * 100) / 100 / aitem.GetDecimal("s_price"));
                                 aitem.Set("exc_sums", Math.Floor((((aitem.GetInt32("nums") - bitem.GetInt32("nums")) * aitem.GetDecimal("s_price") + bitem.GetDecimal("exc_sums")) / (aitem.GetDecimal("nums") == 0 ? 1 : aitem.GetDecimal("nums"))) * 100) / 100 * aitem.GetInt32("nums"));
                                 aitem.Set("exc_price", Math.Floor((((aitem.GetInt32("nums") - bitem.GetInt32("nums")) * aitem.GetDecimal("s_price") + bitem.GetDecimal("exc_sums")) / (aitem.GetDecimal("nums") == 0 ? 1 : aitem.GetDecimal("nums"))) * 100) / 100);
                                 aitem.Set("s_price", Math.Floor((((aitem.GetInt32("nums") - bitem.GetInt32("nums")) * aitem.GetDecimal("s_price") + bitem.GetDecimal("exc_sums")) / (aitem.GetDecimal("nums") == 0 ? 1 : aitem.GetDecimal("nums"))) * 100) / 100);
@@ -811,7 +809,7 @@ namespace Cloud.Public.Domain.productsales
                             {
                                 aitem.Set("exc_sums", bitem.GetDecimal("exc_sums"));
                                 aitem.Set("exc_price", bitem.GetDecimal("exc_price"));
-                                aitem.Set("exc_ratio", bitem.GetDecimal("exc_sums") / aitem.GetDecimal("nums") * aitem.GetDecimal("s_price"));
+                                aitem.Set("exc_ratio", bitem.GetDecimal("exc_sums") / aitem.GetDecimal("nums") / aitem.GetDecimal("s_price"));
                             }
                         }
                         // Every order line matched by clothing_id is flagged with exsales 9.
