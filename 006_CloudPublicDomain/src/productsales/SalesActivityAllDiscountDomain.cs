@@ -213,9 +213,10 @@ namespace Cloud.Public.Domain.productsales
         private DbArray GetSalesExecStyleList()
         {
             DbArray list = new DbArray();
+            HashSet<string> addedIds = new HashSet<string>();
             foreach(DbObject item in OrderSubList)
             {
-                if (MainList.Where(r=>r.GetString("clothing_id") == item.GetString("clothing_id")).Count()>0)
+                if (addedIds.Add(item.GetString("clothing_id")) && MainList.Where(r=>r.GetString("clothing_id") == item.GetString("clothing_id")).Count()>0)
                 {
                     list.AddRange(MainList.Where(r => r.GetString("clothing_id") == item.GetString("clothing_id")));
                 }
