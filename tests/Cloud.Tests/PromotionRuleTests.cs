@@ -167,10 +167,10 @@ namespace Cloud.Tests
         }
 
         [Fact]
-        public void UpXPieceGiveYPieceGivesOnceFromTwoPieces()
+        public void UpXPieceGiveYPieceGivesOnceFromTheThreshold()
         {
             DbArray order = Order();
-            ISalesDomain rule = new SalesActivityUpXPieceGiveYPieceDomian("a", "o", 5m, 3m, false, false, Day, Day, Day, Day, "", "", true, false, false, new DbArray(), new DbArray(), order, 1);
+            ISalesDomain rule = new SalesActivityUpXPieceGiveYPieceDomian("a", "o", 3m, 3m, false, false, Day, Day, Day, Day, "", "", true, false, false, new DbArray(), new DbArray(), order, 1);
             Assert.Equal(3, rule.ExecSales().GetInt32("givenums"));
             order.RemoveAt(1);
             order[0].Set("nums", 1);

@@ -216,7 +216,6 @@ namespace Cloud.Public.Domain.productsales
         {
             frequrncy = 0;
             //计算活动当前订单数
-            InitPiece = 2;
             foreach (DbObject mitem in mainlist)
             {
                 frequrncy += mitem.GetInt32("nums");
@@ -605,11 +604,10 @@ namespace Cloud.Public.Domain.productsales
             }
             else
             {
-                // Without step increases, the tier count is floored. Here the division is not
-                // floored, so the tier can be fractional. For example, with Piece 3,
-                // Increasing_piece 2 and 8 pieces, the tier is 1 + 5/2 = 3.5, which GetCxsums then
-                // scales linearly.
-                Result = 1 + (freq - Piece) / Increasing_piece;
+                // Without step increases, the tier count is floored. Here the extra steps are
+                // floored too, so only whole steps count. For example, with Piece 3,
+                // Increasing_piece 2 and 8 pieces, the tier is 1 + floor(5/2) = 3.
+                Result = 1 + Math.Floor((freq - Piece) / Increasing_piece);
             }
             return Result;
         }
@@ -690,11 +688,11 @@ namespace Cloud.Public.Domain.productsales
                         Assi = Math.Ceiling(ordermain.GetDecimal("nums") / 2);
                         if (OrderMainList.Count() <= OrderAssiList.Count())
                         {
-                            // MainList1 is one object that is added to both lists, so both entries
-                            // share the last nums and sums set on it.
+                            // Each list gets its own copy of the line, with its own nums and sums.
                             MainList1.Set("nums", Assi);
                             MainList1.Set("sums", ordermain.GetDecimal("sums") * Assi / MainList1.GetDecimal("nums"));
                             OrderMainList.Add(MainList1);
+                            MainList1 = new DbObject(ordermain);
                             MainList1.Set("nums", Main);
                             MainList1.Set("sums", MainList1.GetDecimal("sums") * Main / MainList1.GetDecimal("nums"));
                             OrderAssiList.Add(MainList1);
@@ -704,6 +702,7 @@ namespace Cloud.Public.Domain.productsales
                             MainList1.Set("nums", Main);
                             MainList1.Set("sums", MainList1.GetDecimal("sums") * Main / MainList1.GetDecimal("nums"));
                             OrderMainList.Add(MainList1);
+                            MainList1 = new DbObject(ordermain);
                             MainList1.Set("nums", Assi);
                             MainList1.Set("sums", MainList1.GetDecimal("sums") * Assi / MainList1.GetDecimal("nums"));
                             OrderAssiList.Add(MainList1);
@@ -715,9 +714,9 @@ namespace Cloud.Public.Domain.productsales
             {
                 decimal MainFrequncy, AssiFrequncy;
                 // The usable count is split evenly between the main and assistant side. An odd
-                // count gives fractional halves; for example, 5 becomes 2.5 each.
-                MainFrequncy = freq / 2;
-                AssiFrequncy = freq / 2;
+                // count gives the extra piece to the main side; for example, 5 becomes 3 and 2.
+                MainFrequncy = Math.Ceiling(freq / 2);
+                AssiFrequncy = Math.Floor(freq / 2);
                 DbObject item;
                 foreach (DbObject ordermain in mainlist)
                 {
@@ -729,6 +728,7 @@ namespace Cloud.Public.Domain.productsales
                         item.Set("nums", MainFrequncy > ordermain.GetInt32("nums") ? ordermain.GetInt32("nums") : MainFrequncy);
                         item.Set("sums", MainFrequncy > ordermain.GetInt32("nums") ? ordermain.GetDecimal("sums") : ordermain.GetDecimal("sums") * MainFrequncy / ordermain.GetInt32("nums"));
                         OrderMainList.Add(item);
+                        MainFrequncy -= item.GetDecimal("nums");
                     }
                 }
                 foreach (DbObject orderassi in assilist)
@@ -741,6 +741,7 @@ namespace Cloud.Public.Domain.productsales
                             item.Set("nums", AssiFrequncy > orderassi.GetInt32("nums") ? orderassi.GetInt32("nums") : AssiFrequncy);
                             item.Set("sums", AssiFrequncy > orderassi.GetInt32("nums") ? orderassi.GetDecimal("sums") : orderassi.GetDecimal("sums") * AssiFrequncy / orderassi.GetInt32("nums"));
                             OrderAssiList.Add(item);
+                            AssiFrequncy -= item.GetDecimal("nums");
                         }
                     }
                 }
