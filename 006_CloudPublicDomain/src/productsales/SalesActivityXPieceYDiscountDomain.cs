@@ -212,10 +212,10 @@ namespace Cloud.Public.Domain.productsales
                 }
                 else if (nums > piece)
                 {
-                    // Unlike GetSalesDisc, the step count here is not floored, so partial steps
-                    // count. For example, piece 3, Increasing_piece 2 and nums 4 take off half of
-                    // Increasing_discount.
-                    disc = discount - (nums - piece) / (Increasing_piece < 1 ? 1 : Increasing_piece) * this.Increasing_discount;  // 叠加折 = 原始折 - (输入款式数量 - 搭配款式数量) / 递增件数 * 递增折扣;
+                    // As in GetSalesDisc, the step count here is floored, so only full steps
+                    // count. For example, piece 3, Increasing_piece 2 and nums 4 keep the base
+                    // discount.
+                    disc = discount - Math.Floor((nums - piece) / (Increasing_piece < 1 ? 1 : Increasing_piece)) * this.Increasing_discount;  // 叠加折 = 原始折 - (输入款式数量 - 搭配款式数量) / 递增件数 * 递增折扣;
 
                     disc = disc > min_discount ? disc : min_discount;  // 叠加折 大于 最低折?叠加折:最低折;
                 }
@@ -257,12 +257,13 @@ namespace Cloud.Public.Domain.productsales
                 foreach (DbObject row in list)
                 {
                     row.Set("discount", discount);
-                    // s_price is replaced first, so spsums, cxsums and yhsums below are computed
-                    // from the already discounted price.
-                    row.Set("s_price", row.GetDecimal("s_price") * discount);
+                    // s_price is replaced first, so spsums holds the discounted price, while
+                    // cxsums and yhsums below are computed from the original price.
+                    decimal price = row.GetDecimal("s_price");
+                    row.Set("s_price", price * discount);
                     row.Set("spsums", row.GetDecimal("s_price"));
-                    row.Set("cxsums", Math.Round(row.GetDecimal("s_price") * discount, 2));
-                    row.Set("yhsums", row.GetDecimal("s_price") - Math.Round(row.GetDecimal("s_price") * discount, 2));
+                    row.Set("cxsums", Math.Round(price * discount, 2));
+                    row.Set("yhsums", price - Math.Round(price * discount, 2));
                 }
             }
             
