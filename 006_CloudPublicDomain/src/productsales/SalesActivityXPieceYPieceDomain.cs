@@ -217,8 +217,8 @@ namespace Cloud.Public.Domain.productsales
             return (freq);
         }
         /// <summary>
-        /// Turns an item count into free items. Example: InitPiece 3, Increasing_piece 2,
-        /// Increasing_givepiece 1 and 8 items give 1 + floor(5 / 2) = 3. Below InitPiece the result
+        /// Turns an item count into free items. Example: InitPiece 3, GivePiece 1, Increasing_piece 2,
+        /// Increasing_givepiece 1 and 8 items give 1 + floor(5 / 2) * 1 = 3. Below InitPiece the result
         /// is 0.
         /// </summary>
         private decimal GetGiveNums(decimal gears)
@@ -231,11 +231,11 @@ namespace Cloud.Public.Domain.productsales
             else if (Increasing_piece < 1 || Increasing_givepiece < 1)
             {
                 //如果递增件数或赠送件数其中一项为0，则为N件N件
-                result = Math.Floor(gears / InitPiece);
+                result = Math.Floor(gears / InitPiece) * GivePiece;
             }
             else
             {
-                result = 1 + Math.Floor((gears - InitPiece) / Increasing_piece);
+                result = GivePiece + Math.Floor((gears - InitPiece) / Increasing_piece) * Increasing_givepiece;
             }
             // A cap of 0 means unlimited. The property itself is overwritten, so any later call
             // sees int.MaxValue instead of 0.
