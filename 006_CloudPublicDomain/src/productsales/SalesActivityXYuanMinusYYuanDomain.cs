@@ -269,12 +269,12 @@ namespace Cloud.Public.Domain.productsales
 				{
 					if (item.GetString("clothing_id") == exitem.GetString("clothing_id"))
 					{
-						// The line's sums times its leftover nums (nums not covered by the
+						// The line's s_price times its leftover nums (nums not covered by the
 						// promotion line), plus the promotion line's sums, gives the new total. It
 						// is divided by the old sums to get the ratio. The old sums must be
 						// non-zero.
-						item.Set("ratio", (item.GetDecimal("sums") * (item.GetDecimal("nums") - exitem.GetDecimal("nums")) + exitem.GetDecimal("sums")) / (item.GetDecimal("sums")));
-						item.Set("sums", (item.GetDecimal("sums") * (item.GetDecimal("nums") - exitem.GetDecimal("nums")) + exitem.GetDecimal("sums")));
+						item.Set("ratio", (item.GetDecimal("s_price") * (item.GetDecimal("nums") - exitem.GetDecimal("nums")) + exitem.GetDecimal("sums")) / (item.GetDecimal("sums")));
+						item.Set("sums", (item.GetDecimal("s_price") * (item.GetDecimal("nums") - exitem.GetDecimal("nums")) + exitem.GetDecimal("sums")));
 						// Reads nums as an integer here, while the other steps read it as a
 						// decimal.
 						item.Set("s_price", item.GetDecimal("sums") / item.GetInt32("nums"));
