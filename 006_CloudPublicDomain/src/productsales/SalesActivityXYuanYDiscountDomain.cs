@@ -142,6 +142,7 @@ namespace Cloud.Public.Domain.productsales
                     if (sub.GetString("clothing_id") == main.GetString("clothing_id"))
                     {
                         list.Add(sub);
+                        break;
                     }
                 }
             }
@@ -154,9 +155,8 @@ namespace Cloud.Public.Domain.productsales
         decimal GetSalesOrderSums()
         {
             decimal sums = 0;
-            // Totals the sums of every MainList entry; when byallstyle is true these are
-            // MainStyleList's figures, not the order's own amounts.
-            foreach (var his in MainList)
+            // Totals the sums of the order lines whose clothing_id appears in MainList.
+            foreach (var his in GetSalesOrderList(MainList, OrderSubList))
             {
                 sums += his.GetDecimal("sums");
             }
@@ -228,12 +228,11 @@ namespace Cloud.Public.Domain.productsales
             // order lines in place; a nums of 0 throws on division.
             foreach (var item in ExecSalesList)
             {
-                // sums is discounted here and exc_sums multiplies it by disc again, so with disc
-                // 0.8 a sum of 100 becomes 80 and exc_sums becomes 64.
-                item.Set("sums", item.GetDecimal("sums") * disc);
-                item.Set("s_price", item.GetDecimal("sums") / item.GetDecimal("nums"));
-                item.Set("exc_price", item.GetDecimal("sums") / item.GetDecimal("nums"));
+                // sums keeps the original total and exc_sums holds it discounted once, so with
+                // disc 0.8 a sum of 100 gives exc_sums 80.
                 item.Set("exc_sums", item.GetDecimal("sums") * disc);
+                item.Set("s_price", item.GetDecimal("exc_sums") / item.GetDecimal("nums"));
+                item.Set("exc_price", item.GetDecimal("exc_sums") / item.GetDecimal("nums"));
                 item.Set("exc_nums", item.GetDecimal("nums"));
             }
 
@@ -280,10 +279,9 @@ namespace Cloud.Public.Domain.productsales
             {
                 foreach (var item1 in execSalesList)
                 {
-                    if (item.GetString("clothing_id") == item1.GetString("clothing_id"))
+                    if (ReferenceEquals(item, item1))
                     {
-                        // Every order line with the same clothing_id gets the executed price, even
-                        // lines that were never matched themselves.
+                        // Only the order line that was itself executed gets the executed price.
                         item.Set("s_price", item1.GetDecimal("exc_price"));
                         item.Set("sums", item1.GetDecimal("exc_sums"));
                     }
