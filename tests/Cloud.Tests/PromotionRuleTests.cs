@@ -112,10 +112,11 @@ namespace Cloud.Tests
         {
             // the order's 250 reaches 200: one piece.
             Assert.Equal(1, XYuanYPiece(200m, 1000m, 0m, 0m, 0m).ExecSales().GetInt32("givenums"));
+            Assert.Equal(1, XYuanYPiece(200m, 1000m, 0m, 0m, 0m).GetDiscountProduct().GetInt32("nums"));
             // below 300: none.
             Assert.Equal(0, XYuanYPiece(300m, 1000m, 0m, 0m, 0m).ExecSales().GetInt32("givenums"));
-            // 150 over 100 in steps of 50, one piece a step: 1 + 3.
-            Assert.Equal(4, XYuanYPiece(100m, 1000m, 50m, 1m, 0m).ExecSales().GetInt32("givenums"));
+            // 150 over 100 in steps of 50, one piece a step: 1 + 3, under a cap of 5.
+            Assert.Equal(4, XYuanYPiece(100m, 1000m, 50m, 1m, 5m).ExecSales().GetInt32("givenums"));
         }
 
         private static ISalesDomain XPieceMinusYYuan(decimal piece)

@@ -113,9 +113,6 @@ namespace Cloud.Public.Domain.productsales
                 if (count > 0)
                 {
                     list.Add(orderSub);
-                    // Matching lines are taken out of OrderSubList for good, so calling this again
-                    // finds nothing and later totals see only the remaining lines.
-                    OrderSubList.Remove(orderSub);
                 }
             }
             return list;
@@ -146,7 +143,7 @@ namespace Cloud.Public.Domain.productsales
                 }
                 foreach (var item in temp)
                 {
-                    subSuns += item.GetDecimal("s_price");
+                    subSuns += item.GetDecimal("s_price") * item.GetDecimal("nums");
                 }
                 // Both ends are inclusive, and a total below minPirce earns no gifts.
                 if (subSuns >= minPirce && subSuns <= maxPrice)
@@ -167,8 +164,8 @@ namespace Cloud.Public.Domain.productsales
             {
                 foreach (var orderSub in OrderSubList)
                 {
-                    // Only the unit price s_price is summed here, not price times quantity.
-                    subSuns += orderSub.GetDecimal("s_price");
+                    // The unit price s_price is multiplied by the quantity nums.
+                    subSuns += orderSub.GetDecimal("s_price") * orderSub.GetDecimal("nums");
                 }
                 if (subSuns >= minPirce && subSuns <= maxPrice)
                 {
@@ -307,9 +304,10 @@ namespace Cloud.Public.Domain.productsales
                 if (Increasing_Pirce > 0 && Increasing_piece > 0)
                 {
                     // Example: min 100, piece 1, step 50, step pieces 1 and total 230 give
-                    // 1+(int)(130/50*1)=1+2 = 3. The int cast truncates after the multiplication,
-                    // and there is no max_piece cap on this path.
-                    Freq = (int)piece + (int)((accordPrice - minPirce) / Increasing_Pirce * Increasing_piece);
+                    // 1+floor(130/50)*1=1+2 = 3. The steps are floored before the multiplication,
+                    // and max_piece caps the result.
+                    Freq = (int)piece + (int)(Math.Floor((accordPrice - minPirce) / Increasing_Pirce) * Increasing_piece);
+                    Freq = Freq > max_piece ? (int)max_piece : Freq;//统计影响，最大件数
                 }
                 else
                 {
