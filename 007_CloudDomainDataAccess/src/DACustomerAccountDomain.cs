@@ -319,7 +319,7 @@ DECLARE @CurrentTime DATETIME, @StartTime DATETIME, @EndTime DATETIME,@Number IN
 SELECT @CurrentTime=dbo.func_IsLeapYear(a.st_birthday)
 FROM vip_user a (NOLOCK)
 WHERE a.id=@vipuser_id
-SELECT @CurrentTime=dbo.func_IsLeapYear(CONVERT(VARCHAR(4),DATENAME(YEAR,GETDATE()))+'-'+CONVERT(VARCHAR(2),DATENAME(MONTH,@CurrentTime))+'-'+CONVERT(VARCHAR(2),DATENAME(DAY,@CurrentTime)))
+SELECT @CurrentTime=dbo.func_IsLeapYear(CONVERT(VARCHAR(4),DATENAME(YEAR,GETDATE()))+'-'+CONVERT(VARCHAR(2),DATEPART(MONTH,@CurrentTime))+'-'+CONVERT(VARCHAR(2),DATENAME(DAY,@CurrentTime)))
 SELECT @StartTime=DATEADD(ms, -1, DATEADD(mm, DATEDIFF(m, 0, @CurrentTime), 0));
 SELECT @EndTime=DATEADD(ms, -3, DATEADD(mm, DATEDIFF(m, 0, @CurrentTime) + 1, 0));
 
