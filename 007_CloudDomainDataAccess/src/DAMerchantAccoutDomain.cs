@@ -117,8 +117,8 @@ GROUP BY a.id,a.sure_date,c.merchant_id,d.merchant_id;";
             string strsql = @"WITH sub AS 
 (
 	SELECT a.id,a.ov_date,a.setmerchant_id,a.merchant_id,b.nums,b.s_price,b.get_s_price
-	FROM dbo.u_moveplan a,dbo.u_moveplansub b,dbo.u_msell c
-	WHERE a.id = b.code AND a.id=c.cz_id AND c.cz_id = @id
+	FROM dbo.u_moveplan a,dbo.u_moveplansub b
+	WHERE a.id = b.code AND a.id = @id AND EXISTS (SELECT 1 FROM dbo.u_msell c WHERE c.cz_id = a.id)
 	UNION ALL
 	SELECT a.id,a.ov_date,a.setmerchant_id,a.merchant_id,-1*b.nums AS sums,b.s_price,b.get_s_price
 	FROM dbo.u_moveplan a,dbo.u_msellsub b,dbo.u_msell c
