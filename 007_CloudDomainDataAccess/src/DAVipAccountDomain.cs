@@ -157,7 +157,7 @@ DECLARE @CurrentTime DATETIME, @StartTime DATETIME, @EndTime DATETIME,@Number IN
 SELECT @CurrentTime=dbo.func_IsLeapYear(a.st_birthday)
 FROM vip_user a (NOLOCK)
 WHERE a.id=@vipuser_id
-SELECT @CurrentTime=dbo.func_IsLeapYear(CONVERT(VARCHAR(4),DATENAME(YEAR,GETDATE()))+'-'+CONVERT(VARCHAR(2),DATENAME(MONTH,@CurrentTime))+'-'+CONVERT(VARCHAR(2),DATENAME(DAY,@CurrentTime)))
+SELECT @CurrentTime=dbo.func_IsLeapYear(CONVERT(VARCHAR(4),DATENAME(YEAR,GETDATE()))+'-'+CONVERT(VARCHAR(2),DATEPART(MONTH,@CurrentTime))+'-'+CONVERT(VARCHAR(2),DATENAME(DAY,@CurrentTime)))
 SELECT @StartTime=DATEADD(ms, -1, DATEADD(mm, DATEDIFF(m, 0, @CurrentTime), 0));
 SELECT @EndTime=DATEADD(ms, -3, DATEADD(mm, DATEDIFF(m, 0, @CurrentTime) + 1, 0));
 
@@ -400,7 +400,7 @@ SELECT n.id,n.vipuser_id,
 				AND n.s_month = n.n_month
 				AND n.jfxj = 1 AND jfcs>=@Number THEN n.fcalcsums * (n.vipcentum + n.dyjf)
 		  WHEN n.sfxzzk = 1
-				AND n.discount < n.xxzk THEN 0
+				AND (CASE WHEN n.by_fcalc_discount_check = 1 THEN n.fcalc_discount ELSE n.discount END) < n.xxzk THEN 0
           ELSE n.fcalcsums * n.vipcentum  END
 	  )
       ELSE
@@ -427,7 +427,7 @@ DECLARE @CurrentTime DATETIME, @StartTime DATETIME, @EndTime DATETIME,@Number IN
 SELECT @CurrentTime=dbo.func_IsLeapYear(a.st_birthday)
 FROM vip_user a (NOLOCK)
 WHERE a.id=@vipuser_id
-SELECT @CurrentTime=dbo.func_IsLeapYear(CONVERT(VARCHAR(4),DATENAME(YEAR,GETDATE()))+'-'+CONVERT(VARCHAR(2),DATENAME(MONTH,@CurrentTime))+'-'+CONVERT(VARCHAR(2),DATENAME(DAY,@CurrentTime)))
+SELECT @CurrentTime=dbo.func_IsLeapYear(CONVERT(VARCHAR(4),DATENAME(YEAR,GETDATE()))+'-'+CONVERT(VARCHAR(2),DATEPART(MONTH,@CurrentTime))+'-'+CONVERT(VARCHAR(2),DATENAME(DAY,@CurrentTime)))
 SELECT @StartTime=DATEADD(ms, -1, DATEADD(mm, DATEDIFF(m, 0, @CurrentTime), 0));
 SELECT @EndTime=DATEADD(ms, -3, DATEADD(mm, DATEDIFF(m, 0, @CurrentTime) + 1, 0));
 
@@ -645,7 +645,7 @@ SELECT n.id,n.vipuser_id,
 				AND n.s_month = n.n_month
 				AND n.jfxj = 1 AND jfcs>=@Number THEN n.fcalcsums * (n.vipcentum + n.dyjf)
 		  WHEN n.sfxzzk = 1
-				AND n.discount < n.xxzk THEN 0
+				AND (CASE WHEN n.by_fcalc_discount_check = 1 THEN n.fcalc_discount ELSE n.discount END) < n.xxzk THEN 0
           ELSE n.fcalcsums * n.vipcentum  END
 	  )
       ELSE
