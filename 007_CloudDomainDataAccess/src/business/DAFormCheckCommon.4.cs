@@ -442,7 +442,7 @@ SELECT a.*,b.s_name AS merchantname
 FROM #data AS a
 INNER JOIN dbo.b_merchant AS b ON a.merchant_id = b.id 
 ORDER BY a.st_year,a.st_month;");
-            // Only id, merchant_id and date are bound here, from the names of the anonymous
+            // id, merchant_id and date are bound here, with code taking the id value, from the names of the anonymous
             // object's members. @date is compared with enddate as a string, so its format must
             // sort the same way as the stored end dates, or return-rate seasons get no kt_spsums.
             // @date is also used for @min_date when the customer has no c_bt_mchaccount_result
@@ -451,7 +451,7 @@ ORDER BY a.st_year,a.st_month;");
             // When kt_spsums is null, the state check treats it as 0, so any non-zero amount on
             // this document marks the season -1.
             object[] paras ={ 
-                              new{id = id, merchant_id = merchant_id, date = date} 
+                              new{id = id, merchant_id = merchant_id, date = date, code = id} 
                              }; 
             //执行sql
             return db.Query(sql.ToString(), paras);
