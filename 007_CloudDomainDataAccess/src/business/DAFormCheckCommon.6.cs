@@ -248,7 +248,7 @@ FROM #data a inner join b_merchant b on a.merchant_id=b.id order by a.st_year,a.
 
             // These property names become the SQL parameters, so each name must match the @-name
             // used in the batch.
-            var p=new { id = id, merchant_id = merchant_id, date = date, selltype = selltype };
+            var p=new { id = id, code = id, merchant_id = merchant_id, date = date, selltype = selltype };
             // The anonymous object is wrapped in an array because Query takes a list of parameter
             // objects.
             return db.Query(sql, new[] {p});
@@ -350,10 +350,10 @@ where a.id=@id
             // Step 1 marks SKUs whose style is not in c_myn_oc_style as -1. Steps 2 and 3 only
             // touch rows still at 0. ok = shipped * backrate/100 - returned + quantity adjustments
             // - approval holds. Step 3 caps ok at the sum of unexpired shipped and adjustment
-            // quantities minus holds. Holds have no nums_enddate, so they fail the date test and
-            // drop out of that cap sum. Example: shipped 100 at backrate 30 gives 30. With 5
+            // quantities minus holds. Holds have no nums_enddate, so they are kept in that cap sum
+            // apart from the date test. Example: shipped 100 at backrate 30 gives 30. With 5
             // returned, an adjustment of +4 and a hold of 6, ok = 23. If only the adjustment is
-            // still unexpired, ok = min(23, 4) = 4. A bill of 10 is then -1, with cy_nums -6.
+            // still unexpired, ok = min(23, 4-6) = -2. A bill of 10 is then -1, with cy_nums -12.
             // Decimal results lose their fraction when stored into INT ok_nums. Holds count an
             // approval's quantity minus quantities already sent against it, and count nothing once
             // ov_sure=1. Only -1 rows are returned, so an empty result means every SKU passes.
@@ -495,7 +495,7 @@ FROM #mchsku a LEFT JOIN
                     WHEN aa.d_type=4 THEN -1*aa.bill_nums ELSE 0 END) AS ok_nums,
     aa.merchant_id,aa.clothing_id
     FROM #records aa 
-    WHERE aa.nums_enddate>=CAST(GETDATE() AS DATE)
+    WHERE (aa.nums_enddate>=CAST(GETDATE() AS DATE) OR aa.d_type=4)
     GROUP BY aa.merchant_id,aa.clothing_id
 )b ON (a.merchant_id=b.merchant_id AND a.clothing_id=b.clothing_id)
 WHERE a.states=0;
