@@ -112,7 +112,7 @@ FROM #mchsums aa INNER JOIN (
 		WHERE a.sure>0 
 		AND c.parentid=@merchant_id
 		AND a.sure_date <=GETDATE()
-		AND sty.sums_enddate<=GETDATE()
+		AND sty.sums_enddate>=GETDATE()
 		GROUP BY a.selltype,t.th_typename,a.salestype
 
 		UNION ALL
