@@ -526,7 +526,7 @@ AND NOT EXISTS (
     SELECT TOP 1 1 FROM (
          SELECT outstockorder_id 
          FROM dbo.u_order_online AS t1 
-         WHERE ISNULL(t1.states ,0) = -1
+         WHERE ISNULL(t1.states ,0) = -1 OR ISNULL(t1.sure ,0) = 0
     ) AS t1 WHERE a.id = t1.outstockorder_id
 )");
                             }
@@ -1648,7 +1648,7 @@ WHERE a.id = 2001";
         {
             var sql = new StringBuilder();
             // Returns true when at least one SKU needs more than it has in stock. An SKU with no
-            // b_stock row is excluded by the inner join, so it is never flagged.
+            // b_stock row is treated as having zero stock.
             sql.AppendLine(@"IF OBJECT_ID('tempdb..#temp') <> 0 DROP TABLE #temp
 SELECT a.depot_id,b.clothing_id,SUM(b.nums) AS nums 
 INTO #temp
@@ -1659,7 +1659,7 @@ GROUP BY a.depot_id,b.clothing_id
 
 SELECT TOP 1 1
 FROM #temp AS a
-INNER JOIN b_stock AS b(nolock) ON b.depot_id = a.depot_id AND b.clothing_id = a.clothing_id
+LEFT JOIN b_stock AS b(nolock) ON b.depot_id = a.depot_id AND b.clothing_id = a.clothing_id
 WHERE ISNULL(a.nums,0) - ISNULL(b.k_num,0) > 0");
             return db.ExistsSql(sql.ToString(), new { id = id });
         }
