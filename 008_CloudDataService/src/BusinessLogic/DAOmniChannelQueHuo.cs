@@ -341,7 +341,7 @@ GROUP BY a.depot_id,b.clothing_id
 
 SELECT TOP 1 1
 FROM #temp AS a
-INNER JOIN b_stock AS b(nolock) ON b.depot_id = a.depot_id AND b.clothing_id = a.clothing_id
+LEFT JOIN b_stock AS b(nolock) ON b.depot_id = a.depot_id AND b.clothing_id = a.clothing_id
 WHERE ISNULL(a.nums,0) - ISNULL(b.k_num,0) > 0");
 			return db.ExistsSql(sbSql.ToString(), new { id = id });
 		}
