@@ -55,9 +55,8 @@ where a.id = @setdepot_id";
         /// </summary>
         public bool existsRefQuota(DbFactory db, string cz_id)
         {
-            // The SQL names @id while the argument object only carries cz_id, so the parameter
-            // binding depends on how DbFactory maps names.
-            string p = "select * from u_quota where id = @id;";
+            // The SQL names @cz_id, matching the property carried by the argument object.
+            string p = "select * from u_quota where id = @cz_id;";
             return db.ExistsSql(p, new object[] { new { cz_id } });
         }
 
