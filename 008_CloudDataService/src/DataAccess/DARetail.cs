@@ -390,7 +390,7 @@ FROM #temp AS a,#temp_emplast AS b";
             sbsql.AppendLine(@"
 DECLARE @spsums NUMERIC(18,6),@skfs_sums NUMERIC(18,6)
 
-SELECT @skfs_sums=SUM(a.sums) 
+SELECT @skfs_sums=ISNULL(SUM(a.sums),0) 
 FROM dbo.u_retailskfs a
 WHERE a.code=@id
 
