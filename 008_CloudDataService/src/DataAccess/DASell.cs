@@ -138,7 +138,7 @@ where a.id = @depot_id";
         /// </summary>
         public bool existsRefQuota(DbFactory db, string cz_id)
         {
-            string p = "select * from u_quota where id = @id;";
+            string p = "select * from u_quota where id = @cz_id;";
             return db.ExistsSql(p, new object[] { new { cz_id } });
         }
 
@@ -161,7 +161,7 @@ WHERE id=@cz_id", new object[] { new { ov_name, ov_date, cz_id } });
         public void delItem(DbFactory db, string id, int reftype)
         {
             //更新u_form_ref
-            db.Execute("UPDATE u_form_ref SET refcount=ISNULL(refcount,0)-1 WHERE code=(SELECT cz_id FROM dbo.u_sell WHERE id=@id)", new object[] { new { id } });
+            db.Execute("UPDATE u_form_ref SET refcount=ISNULL(refcount,0)-1 WHERE code=(SELECT cz_id FROM dbo.u_sell WHERE id=@id) and reftype=@reftype", new object[] { new { id, reftype } });
             db.Execute(@"IF(SELECT refcount FROM u_form_ref WHERE code=(SELECT cz_id FROM dbo.u_sell WHERE id=@id) and reftype=@reftype)<=0
 BEGIN
 	DELETE FROM u_form_ref WHERE code=(SELECT cz_id FROM dbo.u_sell WHERE id=@id) and reftype=@reftype
