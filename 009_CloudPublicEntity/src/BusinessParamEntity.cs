@@ -100,7 +100,7 @@ namespace Cloud.Public.Entity
             BusinessParamEntity v = new BusinessParamEntity(id, EnumBusinessParam.ParamGlobal, EnumParamClass.ParamDefault, EnumParamType.ParamTypePublic, paramtext, EnumParamFieldType.ButtonEdit, grouptext, fieldname, defaultvalue);
             v.Comment = comment;
             v.FieldSize = 500;
-            v.FieldType = EnumParamFieldType.Text;
+            v.FieldType = EnumParamFieldType.ButtonEdit;
             v.Editing = editing;
             return v;
         }
