@@ -29,7 +29,7 @@ namespace Cloud.Public.Entity
         }
         public void AddCombobox(int id, string paramtext, EnumParamFieldType fieldtype, string grouptext, string fieldname, object defaultvalue, DbArray data)
         {
-            BusinessParamEntity param = new BusinessParamEntity(id, EnumBusinessParam.ParamGlobal, EnumParamClass.ParamDefault, EnumParamType.ParamTypePublic, paramtext, EnumParamFieldType.FloatNumber, grouptext, fieldname, defaultvalue);
+            BusinessParamEntity param = new BusinessParamEntity(id, EnumBusinessParam.ParamGlobal, EnumParamClass.ParamDefault, EnumParamType.ParamTypePublic, paramtext, fieldtype, grouptext, fieldname, defaultvalue);
             param.ParamBusiness = EnumBusinessParam.ParamDefault;
             param.ParamClass = EnumParamClass.ParamDefault;
             param.ParamType = EnumParamType.ParamTypePublic;
