@@ -159,7 +159,8 @@ namespace Cloud.Public.Entity
             // "$Ticeff_Endtime" must be replaced before "$Ticeff". "$Ticeff" is a prefix of it, so
             // the other order would leave the date text followed by a literal "_Endtime".
             msg = msg.Replace("$Ticeff_Endtime", _SmsEntity.Ticeff_Endtime.ToString("yyyy-MM-dd"));
-            msg = msg.Replace("$Ticeff", (null == _SmsEntity.Ticeff) ? "" : _SmsEntity.Ticeff.ToString());
+            if (null != _SmsEntity.Ticeff)
+                msg = msg.Replace("$Ticeff", _SmsEntity.Ticeff.ToString());
             msg = msg.Replace("$FcalcSums", _SmsEntity.FcalcSums.ToString());
             msg = msg.Replace("$VIPnums", _SmsEntity.VIPnums.ToString());
             msg = msg.Replace("$VIPsums", _SmsEntity.VIPsums.ToString());
