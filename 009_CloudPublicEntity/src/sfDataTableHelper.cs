@@ -27,6 +27,10 @@ namespace Cloud.Public.Entity
         /// <param name="s_price"></param>
         public static void AddTypeKeylistRow(DataTable dt, string value, double s_price)
         {
+            if (!dt.Columns.Contains("s_price"))
+            {
+                dt.Columns.Add(new DataColumn("s_price", typeof(double)));
+            }
             DataRow NewRow = dt.NewRow();
             NewRow["value"] = value;
             NewRow["s_price"] = s_price;
