@@ -619,15 +619,15 @@ WHERE a.userid = '0000' AND b.states = 1;";
             var _currMenuList = da.GetMenuList(0, appVersion);
 
 
-            if (self.MenuId == 1081023)
+            if (menuid == 1081023)
             {
                 result.Tag = (int)EnumFormType.returnClothingSaleWiseOrder;
             }
-            else if (self.MenuId == 1022004)
+            else if (menuid == 1022004)
             {
                 result.Tag = (int)EnumFormType.orderClothingInSale;
             }
-            else if (self.MenuId == 1023005)
+            else if (menuid == 1023005)
             {
                 result.Tag = (int)EnumFormType.orderClothingAssort;
             }
@@ -894,11 +894,11 @@ WHERE a.userid = '0000' AND b.states = 1;";
                     using (var redis = new RedisHelper())
                     {
                         //第一次登录时检测一遍店铺的独立库存开关
-                        if (!redis.ExistsKey("USER_LOGIN_DEPOT_STOCK_CONTROL"))
+                        if (!redis.ExistsKey("USER_LOGIN_DEPOT_STOCK_CONTROL:" + CloudHelper.BaseDB()))
                         {
                             // 应用选中门店独立库存
                             ApplyDepotParamsStockSet(db);
-                            redis.Set<DateTime>("USER_LOGIN_DEPOT_STOCK_CONTROL", base.GetDate, 31536000);
+                            redis.Set<DateTime>("USER_LOGIN_DEPOT_STOCK_CONTROL:" + CloudHelper.BaseDB(), base.GetDate, 31536000);
                         }
                     }
                 }
@@ -907,7 +907,7 @@ WHERE a.userid = '0000' AND b.states = 1;";
                     using (var redis = new RedisHelper())
                     {
                         ApplyDepotParamsStockSet(db);
-                        redis.Set<DateTime>("USER_LOGIN_DEPOT_STOCK_CONTROL", base.GetDate, 31536000);
+                        redis.Set<DateTime>("USER_LOGIN_DEPOT_STOCK_CONTROL:" + CloudHelper.BaseDB(), base.GetDate, 31536000);
                     }
                 }
 

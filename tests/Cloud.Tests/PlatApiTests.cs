@@ -210,6 +210,7 @@ namespace Cloud.Tests
         {
             CloudDataEntity res = Plat("plat.system.menu.formtype.get", "BLSystem", "GetMenuFormType", Param("", "menuid", "1020109"));
             Assert.Equal((int)EnumFormType.formIndepot, res.Tag);
+            Assert.Equal((int)EnumFormType.orderClothingInSale, Plat("plat.system.menu.formtype.get", "BLSystem", "GetMenuFormType", Param("", "menuid", "1022004")).Tag);
             Assert.Equal(4242, Plat("plat.system.menu.formtype.get", "BLSystem", "GetMenuFormType", Param("", "menuid", "4242")).Tag);
         }
 
