@@ -219,7 +219,7 @@ namespace Cloud.Plat.BusinessLogic
 
       List<CloudParameter> list = new List<CloudParameter>();
 
-      string dir = CloudHelper.LibraryDirectory() + "\\" + p["filename"].Value;
+      string dir = CloudHelper.LibraryDirectory() + "\\" + Path.GetFileName(p["filename"].Value);
 
       if (!File.Exists(dir))
       {
@@ -262,7 +262,7 @@ namespace Cloud.Plat.BusinessLogic
     {
       CloudDataEntity data = new CloudDataEntity();
 
-      string dir = CloudHelper.LibraryDirectory() + "\\" + p["filename"].Value;
+      string dir = CloudHelper.LibraryDirectory() + "\\" + Path.GetFileName(p["filename"].Value);
       string class_name = p["classname"].Value;
 
       if (File.Exists(dir))
