@@ -509,7 +509,7 @@ namespace Cloud.Plat.BusinessLogic
                     {
                         foreach (var k in userMenuList)
                         {
-                            string kv = "cloudstore.system.menus:" + CloudHelper.BaseDB() + ".user." + self.UserId + ":" + k.GetString("itemid");
+                            string kv = "cloudstore.system.menus:" + CloudHelper.BaseDB() + ".user." + user_id + ":" + k.GetString("itemid");
                             redis.SetObject(kv, k, 57600);
                         }
                     }
