@@ -364,8 +364,8 @@ WHERE ISNULL(nums,0) > ISNULL(k_num,0);", new { id = id });
             {
                 if (d.checkStockShare(db, id))
                 {
-                    // Shared stock shortage only raises a message; unlike the P1014 and P1009032
-                    // checks it does not throw here.
+                    // Shared stock shortage stops the posting: ShowRaiseMessage throws its message,
+                    // as the P1014 and P1009032 checks do.
                     this.self.ShowRaiseMessage("【系统控制】已启用共享库存，共享库存不足！");
                 }
             }
@@ -560,7 +560,7 @@ WHERE ISNULL(nums,0) > ISNULL(k_num,0);", new { id = id });
                 throw new ResultException("批发单据不允许反登账，不允许此操作！");
             }
             DbArray retailuse = d.getRetaildjUse(db, id);
-            // Use of a deposit slip only raises a message here rather than throwing as the payment
+            // Use of a deposit slip blocks the reversal: ShowRaiseMessage throws, as the payment
             // check below does.
             if (retailuse.Count > 0)
             {

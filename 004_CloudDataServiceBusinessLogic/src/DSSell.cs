@@ -553,8 +553,8 @@ namespace Cloud.DataService.BusinessLogic
             DbObject merchant = db.QueryItem("SELECT * FROM b_merchant WHERE id = @merchant_id", new { merchant_id = sum_dian.GetString("merchant_id") });
             decimal yfdjkj = 0;   //定金扣减
 
-            // A note rate above the merchant's djkj_scale only raises a message, and the amount
-            // stays 0, yet both entries are still written.
+            // A note rate above the merchant's djkj_scale stops here: ShowRaiseMessage throws, so
+            // no entries are written.
             if (sum_dian.GetDecimal("djkj_rate") > merchant.GetDecimal("djkj_scale"))
             {
                 base.self.ShowRaiseMessage("【订金扣减异常】单据的扣减比例 大于 结算方设置扣减比例，请重新审核登账该单据！");
