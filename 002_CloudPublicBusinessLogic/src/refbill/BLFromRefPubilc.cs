@@ -95,23 +95,23 @@ namespace Cloud.Public.BusinessLogic.refbill {
             switch (str2)
             {
                 case "0":
-                    num4 = 0x3ef;
+                    num4 = (int)EnumFormType.formIndentDH;
                     break;
 
                 case "1":
-                    num4 = 0x3f0;
+                    num4 = (int)EnumFormType.formIndentBH;
                     break;
 
                 case "2":
-                    num4 = 0x3f1;
+                    num4 = (int)EnumFormType.formIndentPH;
                     break;
 
                 case "3":
-                    num4 = 0x3f2;
+                    num4 = (int)EnumFormType.formIndentDX;
                     break;
 
                 case "4":
-                    num4 = 0x3f3;
+                    num4 = (int)EnumFormType.formIndentMD;
                     break;
             }
             // This records the order-to-quota pair, separately from the generic from-ref link
@@ -119,14 +119,14 @@ namespace Cloud.Public.BusinessLogic.refbill {
             public2.addIndentcz(db, new { quota.cz_id, quota.id });
             // formrefbill returns null when no link row exists yet for this source and type pair.
             // Only then is a new row with num 1 added; otherwise the existing row is updated.
-            DbObject obj4 = public2.formrefbill(db, indent.GetString("id"), 0x3f4, num4);
+            DbObject obj4 = public2.formrefbill(db, indent.GetString("id"), (int)EnumFormType.formQuota, num4);
             if (obj4 == null)
             {
                 var form = new {
                     id = self.NewId,
                     bill = 1,
                     form_id = indent.GetValue("id"),
-                    f_type = 0x3f4,
+                    f_type = (int)EnumFormType.formQuota,
                     t_type = num4,
                     num = 1
                 };
@@ -134,7 +134,7 @@ namespace Cloud.Public.BusinessLogic.refbill {
             }
             else
             {
-                public2.UptFromRef(db, indent.GetString("id"), 0x3f4);
+                public2.UptFromRef(db, indent.GetString("id"), (int)EnumFormType.formQuota);
             }
             // Line copy goes through a temp table. The order lines filtered by depot and
             // parameters are staged first, then inserted under the quota id, and then the quota
@@ -153,7 +153,7 @@ namespace Cloud.Public.BusinessLogic.refbill {
             {
                 string str3 = self.UserId;
                 DbObject obj5 = new DbObject();
-                // num4 only ever holds 0 or one of the 0x3ef..0x3f3 codes assigned above.
+                // num4 only ever holds 0 or one of the formIndentDH..formIndentMD codes assigned above.
                 if (num4 == 1)
                 {
                     obj5 = db.QueryItem("\r\nSELECT b.name AS emp_name,CASE\r\n    WHEN ISNULL(b.st_emer_phone, '') != '' THEN b.st_emer_phone\r\n    ELSE b.st_phone END AS st_phone \r\nFROM dbo.u_indent AS a\r\nINNER JOIN dbo.b_employe AS b ON a.vip_emp_id = b.id\r\nWHERE a.id = @id", new object[] { new { id = indent_id } });
@@ -309,24 +309,24 @@ namespace Cloud.Public.BusinessLogic.refbill {
             bill.UpdateCzcode(sell_id, quota.GetString("id"));
             // The pick counters all start at zero for the new sale.
             public2.insertSellPick(db, new { sell.id, pick = 0, getpick = 0, nopick = 0, editor_name = self.UserName, edit_date = self.GetDate });
-            // The sale is linked to its quota through the 0x3f5/0x3f4 pair. On repeat conversions
+            // The sale is linked to its quota through the formSell/formQuota pair. On repeat conversions
             // the existing link row is updated rather than duplicated.
-            DbObject obj4 = public2.formrefbill(db, quota.GetString("id"), 0x3f5, 0x3f4);
+            DbObject obj4 = public2.formrefbill(db, quota.GetString("id"), (int)EnumFormType.formSell, (int)EnumFormType.formQuota);
             if (obj4 == null)
             {
                 var form = new {
                     id = self.NewId,
                     bill = 1,
                     form_id = quota.GetValue("id"),
-                    f_type = 0x3f5,
-                    t_type = 0x3f4,
+                    f_type = (int)EnumFormType.formSell,
+                    t_type = (int)EnumFormType.formQuota,
                     num = 1
                 };
                 public2.AddFromRef(db, form);
             }
             else
             {
-                public2.UptFromRef(db, quota.GetString("id"), 0x3f5);
+                public2.UptFromRef(db, quota.GetString("id"), (int)EnumFormType.formSell);
             }
             // Without filter_ref_sub the sale keeps only its header, and its summary is not
             // rebuilt.
@@ -448,22 +448,22 @@ namespace Cloud.Public.BusinessLogic.refbill {
             };
             public2.AddMove(db, move);
             bill.UpdateCzcode(move_id, movePlan.GetString("id"));
-            DbObject obj4 = public2.formrefbill(db, movePlan.GetString("id"), 0x3f8, 0x3f6);
+            DbObject obj4 = public2.formrefbill(db, movePlan.GetString("id"), (int)EnumFormType.formMove, (int)EnumFormType.formMovePlan);
             if (obj4 == null)
             {
                 var form = new {
                     id = self.NewId,
                     bill = 1,
                     form_id = movePlan.GetValue("id"),
-                    f_type = 0x3f8,
-                    t_type = 0x3f6,
+                    f_type = (int)EnumFormType.formMove,
+                    t_type = (int)EnumFormType.formMovePlan,
                     num = 1
                 };
                 public2.AddFromRef(db, form);
             }
             else
             {
-                public2.UptFromRef(db, movePlan.GetString("id"), 0x3f8);
+                public2.UptFromRef(db, movePlan.GetString("id"), (int)EnumFormType.formMove);
             }
             if (self.Params.CheckParameter("filter_ref_sub"))
             {
@@ -539,22 +539,22 @@ namespace Cloud.Public.BusinessLogic.refbill {
             };
             public2.AddMoveSell(db, sell);
             bill.UpdateCzcode(msell_id, movePlan.GetString("id"));
-            DbObject obj4 = public2.formrefbill(db, movePlan.GetString("id"), 0x3f9, 0x3f7);
+            DbObject obj4 = public2.formrefbill(db, movePlan.GetString("id"), (int)EnumFormType.formMsell, (int)EnumFormType.formMsellPlan);
             if (obj4 == null)
             {
                 var form = new {
                     id = self.NewId,
                     bill = 1,
                     form_id = movePlan.GetValue("id"),
-                    f_type = 0x3f9,
-                    t_type = 0x3f7,
+                    f_type = (int)EnumFormType.formMsell,
+                    t_type = (int)EnumFormType.formMsellPlan,
                     num = 1
                 };
                 public2.AddFromRef(db, form);
             }
             else
             {
-                public2.UptFromRef(db, movePlan.GetString("id"), 0x3f9);
+                public2.UptFromRef(db, movePlan.GetString("id"), (int)EnumFormType.formMsell);
             }
             if (self.Params.CheckParameter("filter_ref_sub"))
             {
@@ -624,22 +624,22 @@ namespace Cloud.Public.BusinessLogic.refbill {
             // conversions.
             bill.UpdateCzcode(outindentchk_id, outIndentSQ.GetString("id"));
             public2.AddOutIndentChk(db, chk);
-            DbObject obj4 = public2.formrefbill(db, outIndentSQ.GetString("id"), 0x3fb, 0x3fa);
+            DbObject obj4 = public2.formrefbill(db, outIndentSQ.GetString("id"), (int)EnumFormType.formOutindentchk, (int)EnumFormType.formOutindentsq);
             if (obj4 == null)
             {
                 var form = new {
                     id = self.NewId,
                     bill = 1,
                     form_id = outIndentSQ.GetValue("id"),
-                    f_type = 0x3fb,
-                    t_type = 0x3fa,
+                    f_type = (int)EnumFormType.formOutindentchk,
+                    t_type = (int)EnumFormType.formOutindentsq,
                     num = 1
                 };
                 public2.AddFromRef(db, form);
             }
             else
             {
-                public2.UptFromRef(db, outIndentSQ.GetString("id"), 0x3fb);
+                public2.UptFromRef(db, outIndentSQ.GetString("id"), (int)EnumFormType.formOutindentchk);
             }
             if (self.Params.CheckParameter("filter_ref_sub"))
             {
@@ -708,22 +708,22 @@ namespace Cloud.Public.BusinessLogic.refbill {
             };
             public2.AddOutIndentSet(db, set);
             bill.UpdateCzcode(outindentset_id, outIndentChk.GetString("id"));
-            DbObject obj4 = public2.formrefbill(db, outIndentChk.GetString("id"), 0x3fc, 0x3fb);
+            DbObject obj4 = public2.formrefbill(db, outIndentChk.GetString("id"), (int)EnumFormType.formOutindentset, (int)EnumFormType.formOutindentchk);
             if (obj4 == null)
             {
                 var form = new {
                     id = self.NewId,
                     bill = 1,
                     form_id = outIndentChk.GetValue("id"),
-                    f_type = 0x3fc,
-                    t_type = 0x3fb,
+                    f_type = (int)EnumFormType.formOutindentset,
+                    t_type = (int)EnumFormType.formOutindentchk,
                     num = 1
                 };
                 public2.AddFromRef(db, form);
             }
             else
             {
-                public2.UptFromRef(db, outIndentChk.GetString("id"), 0x3fc);
+                public2.UptFromRef(db, outIndentChk.GetString("id"), (int)EnumFormType.formOutindentset);
             }
             if (self.Params.CheckParameter("filter_ref_sub"))
             {
@@ -790,22 +790,22 @@ namespace Cloud.Public.BusinessLogic.refbill {
                         sure = 1
                     };
                     public2.AddMake(db, make);
-                    DbObject obj3 = public2.formrefbill(db, obj2.GetString("id"), 0x409, 0x3ed);
+                    DbObject obj3 = public2.formrefbill(db, obj2.GetString("id"), (int)EnumFormType.formMake, (int)EnumFormType.formProducePlan);
                     if (obj3 == null)
                     {
                         var form = new {
                             id = self.NewId,
                             bill = 1,
                             form_id = obj2.GetValue("id"),
-                            f_type = 0x409,
-                            t_type = 0x3ed,
+                            f_type = (int)EnumFormType.formMake,
+                            t_type = (int)EnumFormType.formProducePlan,
                             num = 1
                         };
                         public2.AddFromRef(db, form);
                     }
                     else
                     {
-                        public2.UptFromRef(db, obj2.GetString("id"), 0x409);
+                        public2.UptFromRef(db, obj2.GetString("id"), (int)EnumFormType.formMake);
                     }
                     if (self.Params.CheckParameter("filter_ref_sub"))
                     {
@@ -893,22 +893,22 @@ namespace Cloud.Public.BusinessLogic.refbill {
                     sure = 1
                 };
                 public2.AddMake(db, make2);
-                DbObject obj9 = public2.formrefbill(db, plan.GetString("id"), 0x409, 0x3ed);
+                DbObject obj9 = public2.formrefbill(db, plan.GetString("id"), (int)EnumFormType.formMake, (int)EnumFormType.formProducePlan);
                 if (obj9 == null)
                 {
                     var form2 = new {
                         id = self.NewId,
                         bill = 1,
                         form_id = plan.GetValue("id"),
-                        f_type = 0x409,
-                        t_type = 0x3ed,
+                        f_type = (int)EnumFormType.formMake,
+                        t_type = (int)EnumFormType.formProducePlan,
                         num = 1
                     };
                     public2.AddFromRef(db, form2);
                 }
                 else
                 {
-                    public2.UptFromRef(db, plan.GetString("id"), 0x409);
+                    public2.UptFromRef(db, plan.GetString("id"), (int)EnumFormType.formMake);
                 }
                 if (self.Params.CheckParameter("filter_ref_sub"))
                 {
@@ -1001,22 +1001,22 @@ namespace Cloud.Public.BusinessLogic.refbill {
             };
             public2.AddIndepotPlan(db, plan);
             bill.UpdateCzcode(indepotplan_id, make.GetString("id"));
-            DbObject obj4 = public2.formrefbill(db, make.GetString("id"), 0x3eb, 0x409);
+            DbObject obj4 = public2.formrefbill(db, make.GetString("id"), (int)EnumFormType.formIndepotPlan, (int)EnumFormType.formMake);
             if (obj4 == null)
             {
                 var form = new {
                     id = self.NewId,
                     bill = 1,
                     form_id = make.GetValue("id"),
-                    f_type = 0x3eb,
-                    t_type = 0x409,
+                    f_type = (int)EnumFormType.formIndepotPlan,
+                    t_type = (int)EnumFormType.formMake,
                     num = 1
                 };
                 public2.AddFromRef(db, form);
             }
             else
             {
-                public2.UptFromRef(db, make.GetString("id"), 0x3eb);
+                public2.UptFromRef(db, make.GetString("id"), (int)EnumFormType.formIndepotPlan);
             }
             if (self.Params.CheckParameter("filter_ref_sub"))
             {
@@ -1109,22 +1109,22 @@ namespace Cloud.Public.BusinessLogic.refbill {
             // The new receipt is not passed to UpdateCzcode. Its source is recorded only through
             // cz_id/cz_code and the from-ref link row.
             public2.AddIndepot(db, indepot);
-            DbObject obj4 = public2.formrefbill(db, indepotPlan.GetString("id"), 0x3e9, 0x3eb);
+            DbObject obj4 = public2.formrefbill(db, indepotPlan.GetString("id"), (int)EnumFormType.formIndepot, (int)EnumFormType.formIndepotPlan);
             if (obj4 == null)
             {
                 var form = new {
                     id = self.NewId,
                     bill = 1,
                     form_id = indepotPlan.GetValue("id"),
-                    f_type = 0x3e9,
-                    t_type = 0x3eb,
+                    f_type = (int)EnumFormType.formIndepot,
+                    t_type = (int)EnumFormType.formIndepotPlan,
                     num = 1
                 };
                 public2.AddFromRef(db, form);
             }
             else
             {
-                public2.UptFromRef(db, indepotPlan.GetString("id"), 0x3e9);
+                public2.UptFromRef(db, indepotPlan.GetString("id"), (int)EnumFormType.formIndepot);
             }
             if (self.Params.CheckParameter("filter_ref_sub"))
             {
@@ -1226,24 +1226,24 @@ namespace Cloud.Public.BusinessLogic.refbill {
                 sure = 1
             };
             public2.AddOutdepot(db, outdepot);
-            // The issue is linked to its plan through the 0x3ea/0x3ec pair. An existing link row
+            // The issue is linked to its plan through the formOutdepot/formOutdepotPlan pair. An existing link row
             // is updated instead of a second one being added.
-            DbObject obj4 = public2.formrefbill(db, outdepotPlan.GetString("id"), 0x3ea, 0x3ec);
+            DbObject obj4 = public2.formrefbill(db, outdepotPlan.GetString("id"), (int)EnumFormType.formOutdepot, (int)EnumFormType.formOutdepotPlan);
             if (obj4 == null)
             {
                 var form = new {
                     id = self.NewId,
                     bill = 1,
                     form_id = outdepotPlan.GetValue("id"),
-                    f_type = 0x3ea,
-                    t_type = 0x3ec,
+                    f_type = (int)EnumFormType.formOutdepot,
+                    t_type = (int)EnumFormType.formOutdepotPlan,
                     num = 1
                 };
                 public2.AddFromRef(db, form);
             }
             else
             {
-                public2.UptFromRef(db, outdepotPlan.GetString("id"), 0x3ea);
+                public2.UptFromRef(db, outdepotPlan.GetString("id"), (int)EnumFormType.formOutdepot);
             }
             if (self.Params.CheckParameter("filter_ref_sub"))
             {
@@ -1338,18 +1338,18 @@ namespace Cloud.Public.BusinessLogic.refbill {
                 sure = 1
             };
             public2.AddIndepotPlan(db, plan);
-            // The link lookup is keyed on the source plan id with the pair 0x3e9/0x3eb. When no
+            // The link lookup is keyed on the source plan id with the pair formIndepot/formIndepotPlan. When no
             // link row is found, a new one is written with the f_type and t_type values given
             // below.
-            DbObject obj4 = public2.formrefbill(db, obj2.GetString("id"), 0x3e9, 0x3eb);
+            DbObject obj4 = public2.formrefbill(db, obj2.GetString("id"), (int)EnumFormType.formIndepot, (int)EnumFormType.formIndepotPlan);
             if (obj4 == null)
             {
                 var form = new {
                     id = self.NewId,
                     bill = 1,
                     form_id = obj2.GetValue("id"),
-                    f_type = 0x3e9,
-                    t_type = 0x3eb,
+                    f_type = (int)EnumFormType.formIndepot,
+                    t_type = (int)EnumFormType.formIndepotPlan,
                     num = 1
                 };
                 public2.AddFromRef(db, form);
@@ -1358,7 +1358,7 @@ namespace Cloud.Public.BusinessLogic.refbill {
             {
                 // An existing link row for this source and f_type is updated in place instead of a
                 // second row being added.
-                public2.UptFromRef(db, obj2.GetString("id"), 0x3e9);
+                public2.UptFromRef(db, obj2.GetString("id"), (int)EnumFormType.formIndepot);
             }
             if (self.Params.CheckParameter("filter_ref_sub"))
             {
