@@ -11,50 +11,50 @@ namespace Cloud.Public.BusinessLogic.refbill {
         public void QuotaRefIndent(DbBase db, string quota_id, string indent_id, string comment, string comment_kf, BaseBusiness self)
         {
             DASystemFormBill bill = new DASystemFormBill();
-            DAFromRefPublic public2 = new DAFromRefPublic();
-            DbObject indent = public2.GetIndent(db, indent_id);
+            DAFromRefPublic da = new DAFromRefPublic();
+            DbObject indent = da.GetIndent(db, indent_id);
             // The receiving depot defaults to the order's setdepot_id. A filter_form_setdpt
             // request parameter overrides it, and that value is used for the header, the sub-line
             // filter and the sender address below.
-            string str = indent.GetString("setdepot_id");
+            string setdepotId = indent.GetString("setdepot_id");
             if (self.Params.CheckParameter("filter_form_setdpt"))
             {
-                str = self.Get("filter_form_setdpt").Value;
+                setdepotId = self.Get("filter_form_setdpt").Value;
             }
-            int num2 = 0;
-            // d_type 0..4 maps to num2 2..6. Any other d_type leaves num2 at 0.
+            int indentType = 0;
+            // d_type 0..4 maps to indentType 2..6. Any other d_type leaves indentType at 0.
             if (indent.GetInt32("d_type") == 0)
             {
-                num2 = 2;
+                indentType = 2;
             }
             if (indent.GetInt32("d_type") == 1)
             {
-                num2 = 3;
+                indentType = 3;
             }
             if (indent.GetInt32("d_type") == 2)
             {
-                num2 = 4;
+                indentType = 4;
             }
             if (indent.GetInt32("d_type") == 3)
             {
-                num2 = 5;
+                indentType = 5;
             }
             if (indent.GetInt32("d_type") == 4)
             {
-                num2 = 6;
+                indentType = 6;
             }
             // The exchange rate source depends on the caller. Merchant users read getdjkj_rate,
             // everyone else reads getdjkj_rate2, both keyed on the order's depot_id.
-            decimal num3 = 0M;
+            decimal exchangeRate = 0M;
             if (self.UserType == EnumUserType.Merchant)
             {
-                num3 = public2.getdjkj_rate(db, new { depot_id = indent.GetString("depot_id") });
+                exchangeRate = da.getdjkj_rate(db, new { depot_id = indent.GetString("depot_id") });
             }
             else
             {
-                num3 = public2.getdjkj_rate2(db, new { depot_id = indent.GetString("depot_id") });
+                exchangeRate = da.getdjkj_rate2(db, new { depot_id = indent.GetString("depot_id") });
             }
-            // setexchange_idrate is filled only when num2 is 2, that is when d_type is 0. For
+            // setexchange_idrate is filled only when indentType is 2, that is when d_type is 0. For
             // example, d_type 0 with a rate of 0.95 stores 0.95, while d_type 1 stores 0.
             var quota = new {
                 id = quota_id,
@@ -65,7 +65,7 @@ namespace Cloud.Public.BusinessLogic.refbill {
                 cz_code = indent.GetValue("code"),
                 refstates = 0,
                 setmerchant_id = indent.GetString("setmerchant_id"),
-                setdepot_id = str,
+                setdepot_id = setdepotId,
                 merchant_id = indent.GetString("merchant_id"),
                 depot_id = indent.GetString("depot_id"),
                 set_date = indent.GetValue("set_date"),
@@ -83,58 +83,58 @@ namespace Cloud.Public.BusinessLogic.refbill {
                 isuse = 1,
                 isover = 0,
                 sure = 0,
-                setexchange_idrate = num2 == 2 ? num3 : 0M
+                setexchange_idrate = indentType == 2 ? exchangeRate : 0M
             };
             // The header must exist before UpdateCzcode and addIndentcz reference the quota id.
-            public2.AddQuota(db, quota);
+            da.AddQuota(db, quota);
             bill.UpdateCzcode(quota_id, indent.GetString("id"));
-            // d_type is compared as its string form. Values outside "0".."4" leave num4 at 0, and
-            // the link lookup then runs with t_type 0.
-            string str2 = indent.GetValue("d_type").ToString();
-            int num4 = 0;
-            switch (str2)
+            // d_type is compared as its string form. Values outside "0".."4" leave indentFormType
+            // at 0, and the link lookup then runs with t_type 0.
+            string dtype = indent.GetValue("d_type").ToString();
+            int indentFormType = 0;
+            switch (dtype)
             {
                 case "0":
-                    num4 = (int)EnumFormType.formIndentDH;
+                    indentFormType = (int)EnumFormType.formIndentDH;
                     break;
 
                 case "1":
-                    num4 = (int)EnumFormType.formIndentBH;
+                    indentFormType = (int)EnumFormType.formIndentBH;
                     break;
 
                 case "2":
-                    num4 = (int)EnumFormType.formIndentPH;
+                    indentFormType = (int)EnumFormType.formIndentPH;
                     break;
 
                 case "3":
-                    num4 = (int)EnumFormType.formIndentDX;
+                    indentFormType = (int)EnumFormType.formIndentDX;
                     break;
 
                 case "4":
-                    num4 = (int)EnumFormType.formIndentMD;
+                    indentFormType = (int)EnumFormType.formIndentMD;
                     break;
             }
             // This records the order-to-quota pair, separately from the generic from-ref link
             // written next.
-            public2.addIndentcz(db, new { quota.cz_id, quota.id });
+            da.addIndentcz(db, new { quota.cz_id, quota.id });
             // formrefbill returns null when no link row exists yet for this source and type pair.
             // Only then is a new row with num 1 added; otherwise the existing row is updated.
-            DbObject obj4 = public2.formrefbill(db, indent.GetString("id"), (int)EnumFormType.formQuota, num4);
-            if (obj4 == null)
+            DbObject fromRef = da.formrefbill(db, indent.GetString("id"), (int)EnumFormType.formQuota, indentFormType);
+            if (fromRef == null)
             {
                 var form = new {
                     id = self.NewId,
                     bill = 1,
                     form_id = indent.GetValue("id"),
                     f_type = (int)EnumFormType.formQuota,
-                    t_type = num4,
+                    t_type = indentFormType,
                     num = 1
                 };
-                public2.AddFromRef(db, form);
+                da.AddFromRef(db, form);
             }
             else
             {
-                public2.UptFromRef(db, indent.GetString("id"), (int)EnumFormType.formQuota);
+                da.UptFromRef(db, indent.GetString("id"), (int)EnumFormType.formQuota);
             }
             // Line copy goes through a temp table. The order lines filtered by depot and
             // parameters are staged first, then inserted under the quota id, and then the quota
@@ -142,8 +142,8 @@ namespace Cloud.Public.BusinessLogic.refbill {
             if (self.Params.CheckParameter("filter_ref_sub"))
             {
                 string getTempTable = self.GetTempTable;
-                public2.GetIndentSub(db, indent_id, quota.setdepot_id, getTempTable, self.Params);
-                public2.InsertQuotaSub(db, getTempTable, quota.id, self.Params);
+                da.GetIndentSub(db, indent_id, quota.setdepot_id, getTempTable, self.Params);
+                da.InsertQuotaSub(db, getTempTable, quota.id, self.Params);
                 BLRefreshSummary summary = new BLRefreshSummary();
                 summary.RefreshQuota(db, quota_id);
             }
@@ -151,53 +151,54 @@ namespace Cloud.Public.BusinessLogic.refbill {
             // depot. Otherwise they are copied from the order's own logistics row.
             if (self.Get("is_again").Value == "1")
             {
-                string str3 = self.UserId;
-                DbObject obj5 = new DbObject();
-                // num4 only ever holds 0 or one of the formIndentDH..formIndentMD codes assigned above.
-                if (num4 == 1)
+                string userCode = self.UserId;
+                DbObject employee = new DbObject();
+                // indentFormType only ever holds 0 or one of the formIndentDH..formIndentMD codes
+                // assigned above.
+                if (indentFormType == 1)
                 {
-                    obj5 = db.QueryItem("\r\nSELECT b.name AS emp_name,CASE\r\n    WHEN ISNULL(b.st_emer_phone, '') != '' THEN b.st_emer_phone\r\n    ELSE b.st_phone END AS st_phone \r\nFROM dbo.u_indent AS a\r\nINNER JOIN dbo.b_employe AS b ON a.vip_emp_id = b.id\r\nWHERE a.id = @id", new object[] { new { id = indent_id } });
+                    employee = db.QueryItem("\r\nSELECT b.name AS emp_name,CASE\r\n    WHEN ISNULL(b.st_emer_phone, '') != '' THEN b.st_emer_phone\r\n    ELSE b.st_phone END AS st_phone \r\nFROM dbo.u_indent AS a\r\nINNER JOIN dbo.b_employe AS b ON a.vip_emp_id = b.id\r\nWHERE a.id = @id", new object[] { new { id = indent_id } });
                 }
                 else
                 {
                     // The employee is matched by code, using the current user id as that code.
-                    obj5 = db.QueryItem("\r\nSELECT a.name AS emp_name,CASE\r\n    WHEN ISNULL(a.st_emer_phone, '') != '' THEN a.st_emer_phone\r\n    ELSE a.st_phone END AS st_phone\r\nFROM dbo.b_employe AS a\r\nWHERE a.code = @code", new object[] { new { code = str3 } });
+                    employee = db.QueryItem("\r\nSELECT a.name AS emp_name,CASE\r\n    WHEN ISNULL(a.st_emer_phone, '') != '' THEN a.st_emer_phone\r\n    ELSE a.st_phone END AS st_phone\r\nFROM dbo.b_employe AS a\r\nWHERE a.code = @code", new object[] { new { code = userCode } });
                 }
                 // The sender fields come from the depot chosen as setdepot_id, including a
                 // filter_form_setdpt override.
-                DbObject obj6 = db.QueryItem("select * from b_depot where id = @depot_id", new object[] { new { depot_id = quota.setdepot_id } });
+                DbObject setDepot = db.QueryItem("select * from b_depot where id = @depot_id", new object[] { new { depot_id = quota.setdepot_id } });
                 // exp_data must be valid JSON for the record to be built. Blank numeric fields
                 // fall back to 0 instead of failing the decimal parse, and a blank exp_number
                 // becomes an empty string.
-                DbObject obj7 = JsonHelper.JsonToDbObject(self.Get("exp_data").Value);
+                DbObject expData = JsonHelper.JsonToDbObject(self.Get("exp_data").Value);
                 db.Insert("u_logistics", new {
                     id = self.NewId,
                     code = quota_id,
                     create_date = self.GetDate,
-                    exp_fkfs = obj7.GetString("exp_fkfs"),
-                    exp_name = obj7.GetString("exp_name"),
-                    exptype = obj7.GetString("exp_type"),
-                    exp_number = string.IsNullOrWhiteSpace(obj7.GetString("exp_number")) ? "" : obj7.GetString("exp_number"),
-                    exp_rough_extra = string.IsNullOrWhiteSpace(obj7.GetString("exp_rough_extra")) ? 0M : obj7.GetDecimal("exp_rough_extra"),
-                    valins_pay = string.IsNullOrWhiteSpace(obj7.GetString("valins_pay")) ? 0M : obj7.GetDecimal("valins_pay"),
-                    collection = string.IsNullOrWhiteSpace(obj7.GetString("collection")) ? 0M : obj7.GetDecimal("collection"),
-                    comment = obj7.GetString("exp_comment"),
-                    set_name = obj6.GetString("s_name"),
-                    set_province = obj6.GetString("st_province"),
-                    set_city = obj6.GetString("set_city"),
-                    set_district = obj6.GetString("set_district"),
-                    set_mobile = obj6.GetString("set_mobile"),
-                    set_address = obj6.GetString("st_add"),
-                    get_company = obj7.GetString("get_company"),
-                    get_name = obj7.GetString("get_name"),
-                    get_province = obj7.GetString("get_province"),
-                    get_city = obj7.GetString("get_city"),
-                    get_region = obj7.GetString("get_region"),
-                    get_district = obj7.GetString("get_region"),
-                    get_phone = obj7.GetString("get_phone"),
-                    get_address = obj7.GetString("get_address"),
-                    emp_name = obj5.GetString("emp_name"),
-                    emp_phone = obj5.GetString("st_phone"),
+                    exp_fkfs = expData.GetString("exp_fkfs"),
+                    exp_name = expData.GetString("exp_name"),
+                    exptype = expData.GetString("exp_type"),
+                    exp_number = string.IsNullOrWhiteSpace(expData.GetString("exp_number")) ? "" : expData.GetString("exp_number"),
+                    exp_rough_extra = string.IsNullOrWhiteSpace(expData.GetString("exp_rough_extra")) ? 0M : expData.GetDecimal("exp_rough_extra"),
+                    valins_pay = string.IsNullOrWhiteSpace(expData.GetString("valins_pay")) ? 0M : expData.GetDecimal("valins_pay"),
+                    collection = string.IsNullOrWhiteSpace(expData.GetString("collection")) ? 0M : expData.GetDecimal("collection"),
+                    comment = expData.GetString("exp_comment"),
+                    set_name = setDepot.GetString("s_name"),
+                    set_province = setDepot.GetString("st_province"),
+                    set_city = setDepot.GetString("set_city"),
+                    set_district = setDepot.GetString("set_district"),
+                    set_mobile = setDepot.GetString("set_mobile"),
+                    set_address = setDepot.GetString("st_add"),
+                    get_company = expData.GetString("get_company"),
+                    get_name = expData.GetString("get_name"),
+                    get_province = expData.GetString("get_province"),
+                    get_city = expData.GetString("get_city"),
+                    get_region = expData.GetString("get_region"),
+                    get_district = expData.GetString("get_region"),
+                    get_phone = expData.GetString("get_phone"),
+                    get_address = expData.GetString("get_address"),
+                    emp_name = employee.GetString("emp_name"),
+                    emp_phone = employee.GetString("st_phone"),
                     update_date = self.GetDate,
                     editor_name = self.UserName
                 });
@@ -206,49 +207,49 @@ namespace Cloud.Public.BusinessLogic.refbill {
             {
                 // The order's logistics row is looked up by the order id in code, and the quota's
                 // by the quota id.
-                DbObject obj8 = db.QueryItem("SELECT * FROM u_logistics where code = @id", new object[] { new { id = indent_id } });
-                DbObject obj9 = db.QueryItem("SELECT * FROM u_logistics where code = @id", new object[] { new { id = quota_id } });
+                DbObject indentLogistics = db.QueryItem("SELECT * FROM u_logistics where code = @id", new object[] { new { id = indent_id } });
+                DbObject quotaLogistics = db.QueryItem("SELECT * FROM u_logistics where code = @id", new object[] { new { id = quota_id } });
                 // A quota that already has a logistics row is left untouched, so running the
                 // conversion again never adds a second row.
-                if (obj9.Count == 0)
+                if (quotaLogistics.Count == 0)
                 {
                     db.Insert("u_logistics", new {
                         id = self.NewId,
                         code = quota_id,
                         create_date = self.GetDate,
-                        exp_name = obj8.GetValue("exp_name"),
-                        exptype = obj8.GetValue("exptype"),
-                        exp_rough_extra = obj8.GetValue("exp_rough_extra"),
-                        valins_pay = obj8.GetValue("valins_pay"),
-                        collection = obj8.GetValue("collection"),
-                        set_company = obj8.GetValue("set_company"),
-                        set_name = obj8.GetValue("set_name"),
-                        set_province = obj8.GetString("set_province"),
-                        set_city = obj8.GetString("set_city"),
-                        set_district = obj8.GetString("set_district"),
-                        set_phone = obj8.GetString("set_phone"),
-                        set_mobile = obj8.GetValue("set_mobile"),
-                        set_address = obj8.GetString("set_address"),
-                        get_company = obj8.GetValue("get_company"),
-                        get_name = obj8.GetString("get_name"),
-                        get_province = obj8.GetString("get_province"),
-                        get_region = obj8.GetString("get_region"),
-                        get_city = obj8.GetString("get_city"),
-                        get_district = obj8.GetString("get_district"),
-                        get_phone = obj8.GetString("get_phone"),
-                        get_mobile = obj8.GetValue("get_mobile"),
-                        get_address = obj8.GetString("get_address"),
-                        exp_nums = obj8.GetValue("exp_nums"),
-                        exp_cartons = obj8.GetValue("exp_cartons"),
-                        exp_weight = obj8.GetValue("exp_weight"),
-                        exp_weight_sure = obj8.GetValue("exp_weight_sure"),
-                        exp_extra = obj8.GetValue("exp_extra"),
-                        exp_discount = obj8.GetValue("exp_discount"),
-                        exp_s_price = obj8.GetValue("exp_s_price"),
-                        exp_fkfs = obj8.GetValue("exp_fkfs"),
-                        exp_y_price = obj8.GetValue("exp_y_price"),
-                        exp_capacity = obj8.GetValue("exp_capacity"),
-                        comment = obj8.GetValue("comment"),
+                        exp_name = indentLogistics.GetValue("exp_name"),
+                        exptype = indentLogistics.GetValue("exptype"),
+                        exp_rough_extra = indentLogistics.GetValue("exp_rough_extra"),
+                        valins_pay = indentLogistics.GetValue("valins_pay"),
+                        collection = indentLogistics.GetValue("collection"),
+                        set_company = indentLogistics.GetValue("set_company"),
+                        set_name = indentLogistics.GetValue("set_name"),
+                        set_province = indentLogistics.GetString("set_province"),
+                        set_city = indentLogistics.GetString("set_city"),
+                        set_district = indentLogistics.GetString("set_district"),
+                        set_phone = indentLogistics.GetString("set_phone"),
+                        set_mobile = indentLogistics.GetValue("set_mobile"),
+                        set_address = indentLogistics.GetString("set_address"),
+                        get_company = indentLogistics.GetValue("get_company"),
+                        get_name = indentLogistics.GetString("get_name"),
+                        get_province = indentLogistics.GetString("get_province"),
+                        get_region = indentLogistics.GetString("get_region"),
+                        get_city = indentLogistics.GetString("get_city"),
+                        get_district = indentLogistics.GetString("get_district"),
+                        get_phone = indentLogistics.GetString("get_phone"),
+                        get_mobile = indentLogistics.GetValue("get_mobile"),
+                        get_address = indentLogistics.GetString("get_address"),
+                        exp_nums = indentLogistics.GetValue("exp_nums"),
+                        exp_cartons = indentLogistics.GetValue("exp_cartons"),
+                        exp_weight = indentLogistics.GetValue("exp_weight"),
+                        exp_weight_sure = indentLogistics.GetValue("exp_weight_sure"),
+                        exp_extra = indentLogistics.GetValue("exp_extra"),
+                        exp_discount = indentLogistics.GetValue("exp_discount"),
+                        exp_s_price = indentLogistics.GetValue("exp_s_price"),
+                        exp_fkfs = indentLogistics.GetValue("exp_fkfs"),
+                        exp_y_price = indentLogistics.GetValue("exp_y_price"),
+                        exp_capacity = indentLogistics.GetValue("exp_capacity"),
+                        comment = indentLogistics.GetValue("comment"),
                         update_date = self.GetDate,
                         editor_name = self.UserName
                     });
@@ -256,8 +257,8 @@ namespace Cloud.Public.BusinessLogic.refbill {
             }
             // Prices are refreshed after lines and logistics are in place, so the refresh sees the
             // final lines.
-            BLStylePriceRefreshPublic @public = new BLStylePriceRefreshPublic(self.Params);
-            @public.RefreshPricePublic(db, quota.id, 0xF9449);
+            BLStylePriceRefreshPublic priceRefresh = new BLStylePriceRefreshPublic(self.Params);
+            priceRefresh.RefreshPricePublic(db, quota.id, 0xF9449);
             // The log is keyed on the source order id and code, and carries the full quota header
             // as JSON.
             LogHelper2.Add(self.UserName, self.MenuId, EnumLogType2.参照生成, indent.GetString("id"), indent.GetString("code"), self.GetDate, "参照生成：" + JsonHelper.ModelToJson(quota), "");
@@ -270,11 +271,11 @@ namespace Cloud.Public.BusinessLogic.refbill {
         public void SellRefQuota(DbBase db, string sell_id, string quota_id, BaseBusiness self)
         {
             DASystemFormBill bill = new DASystemFormBill();
-            DAFromRefPublic public2 = new DAFromRefPublic();
+            DAFromRefPublic da = new DAFromRefPublic();
             // bypick is taken from the request and stored on the sale. getpiccount always starts
             // at 0.
-            bool flag = self.Get("bypick").ToBool();
-            DbObject quota = public2.GetQuota(db, quota_id);
+            bool bypick = self.Get("bypick").ToBool();
+            DbObject quota = da.GetQuota(db, quota_id);
             var sell = new {
                 id = sell_id,
                 bill = 0,
@@ -302,17 +303,17 @@ namespace Cloud.Public.BusinessLogic.refbill {
                 isuse = 1,
                 isover = 0,
                 sure = 0,
-                bypick = flag,
+                bypick = bypick,
                 getpiccount = 0
             };
-            public2.AddSell(db, sell);
+            da.AddSell(db, sell);
             bill.UpdateCzcode(sell_id, quota.GetString("id"));
             // The pick counters all start at zero for the new sale.
-            public2.insertSellPick(db, new { sell.id, pick = 0, getpick = 0, nopick = 0, editor_name = self.UserName, edit_date = self.GetDate });
-            // The sale is linked to its quota through the formSell/formQuota pair. On repeat conversions
-            // the existing link row is updated rather than duplicated.
-            DbObject obj4 = public2.formrefbill(db, quota.GetString("id"), (int)EnumFormType.formSell, (int)EnumFormType.formQuota);
-            if (obj4 == null)
+            da.insertSellPick(db, new { sell.id, pick = 0, getpick = 0, nopick = 0, editor_name = self.UserName, edit_date = self.GetDate });
+            // The sale is linked to its quota through the formSell/formQuota pair. On repeat
+            // conversions the existing link row is updated rather than duplicated.
+            DbObject fromRef = da.formrefbill(db, quota.GetString("id"), (int)EnumFormType.formSell, (int)EnumFormType.formQuota);
+            if (fromRef == null)
             {
                 var form = new {
                     id = self.NewId,
@@ -322,65 +323,65 @@ namespace Cloud.Public.BusinessLogic.refbill {
                     t_type = (int)EnumFormType.formQuota,
                     num = 1
                 };
-                public2.AddFromRef(db, form);
+                da.AddFromRef(db, form);
             }
             else
             {
-                public2.UptFromRef(db, quota.GetString("id"), (int)EnumFormType.formSell);
+                da.UptFromRef(db, quota.GetString("id"), (int)EnumFormType.formSell);
             }
             // Without filter_ref_sub the sale keeps only its header, and its summary is not
             // rebuilt.
             if (self.Params.CheckParameter("filter_ref_sub"))
             {
                 string getTempTable = self.GetTempTable;
-                public2.GetQuotaSub(db, quota_id, sell.setdepot_id, getTempTable, self.Params);
-                public2.InsertSellSub(db, getTempTable, sell.id, self.Params);
+                da.GetQuotaSub(db, quota_id, sell.setdepot_id, getTempTable, self.Params);
+                da.InsertSellSub(db, getTempTable, sell.id, self.Params);
                 BLRefreshSummary summary = new BLRefreshSummary();
                 summary.RefreshSell(db, sell_id);
             }
             // Logistics are copied from the quota only when the sale has no row yet. If the quota
             // itself has none, the copied fields come from an empty result.
-            DbObject obj5 = db.QueryItem("SELECT * FROM u_logistics where code = @id", new object[] { new { id = quota_id } });
-            DbObject obj6 = db.QueryItem("SELECT * FROM u_logistics where code = @id", new object[] { new { id = sell_id } });
-            if (obj6.Count == 0)
+            DbObject quotaLogistics = db.QueryItem("SELECT * FROM u_logistics where code = @id", new object[] { new { id = quota_id } });
+            DbObject sellLogistics = db.QueryItem("SELECT * FROM u_logistics where code = @id", new object[] { new { id = sell_id } });
+            if (sellLogistics.Count == 0)
             {
                 db.Insert("u_logistics", new {
                     id = self.NewId,
                     code = sell_id,
                     create_date = self.GetDate,
-                    exp_name = obj5.GetValue("exp_name"),
-                    exptype = obj5.GetValue("exptype"),
-                    exp_rough_extra = obj5.GetValue("exp_rough_extra"),
-                    valins_pay = obj5.GetValue("valins_pay"),
-                    collection = obj5.GetValue("collection"),
-                    set_company = obj5.GetValue("set_company"),
-                    set_name = obj5.GetValue("set_name"),
-                    set_province = obj5.GetString("set_province"),
-                    set_city = obj5.GetString("set_city"),
-                    set_district = obj5.GetString("set_district"),
-                    set_phone = obj5.GetString("set_phone"),
-                    set_mobile = obj5.GetValue("set_mobile"),
-                    set_address = obj5.GetString("set_address"),
-                    get_company = obj5.GetValue("get_company"),
-                    get_name = obj5.GetString("get_name"),
-                    get_province = obj5.GetString("get_province"),
-                    get_region = obj5.GetString("get_region"),
-                    get_city = obj5.GetString("get_city"),
-                    get_district = obj5.GetString("get_district"),
-                    get_phone = obj5.GetString("get_phone"),
-                    get_mobile = obj5.GetValue("get_mobile"),
-                    get_address = obj5.GetString("get_address"),
-                    exp_nums = obj5.GetValue("exp_nums"),
-                    exp_cartons = obj5.GetValue("exp_cartons"),
-                    exp_weight = obj5.GetValue("exp_weight"),
-                    exp_weight_sure = obj5.GetValue("exp_weight_sure"),
-                    exp_extra = obj5.GetValue("exp_extra"),
-                    exp_discount = obj5.GetValue("exp_discount"),
-                    exp_s_price = obj5.GetValue("exp_s_price"),
-                    exp_fkfs = obj5.GetValue("exp_fkfs"),
-                    exp_y_price = obj5.GetValue("exp_y_price"),
-                    exp_capacity = obj5.GetValue("exp_capacity"),
-                    comment = obj5.GetValue("comment"),
+                    exp_name = quotaLogistics.GetValue("exp_name"),
+                    exptype = quotaLogistics.GetValue("exptype"),
+                    exp_rough_extra = quotaLogistics.GetValue("exp_rough_extra"),
+                    valins_pay = quotaLogistics.GetValue("valins_pay"),
+                    collection = quotaLogistics.GetValue("collection"),
+                    set_company = quotaLogistics.GetValue("set_company"),
+                    set_name = quotaLogistics.GetValue("set_name"),
+                    set_province = quotaLogistics.GetString("set_province"),
+                    set_city = quotaLogistics.GetString("set_city"),
+                    set_district = quotaLogistics.GetString("set_district"),
+                    set_phone = quotaLogistics.GetString("set_phone"),
+                    set_mobile = quotaLogistics.GetValue("set_mobile"),
+                    set_address = quotaLogistics.GetString("set_address"),
+                    get_company = quotaLogistics.GetValue("get_company"),
+                    get_name = quotaLogistics.GetString("get_name"),
+                    get_province = quotaLogistics.GetString("get_province"),
+                    get_region = quotaLogistics.GetString("get_region"),
+                    get_city = quotaLogistics.GetString("get_city"),
+                    get_district = quotaLogistics.GetString("get_district"),
+                    get_phone = quotaLogistics.GetString("get_phone"),
+                    get_mobile = quotaLogistics.GetValue("get_mobile"),
+                    get_address = quotaLogistics.GetString("get_address"),
+                    exp_nums = quotaLogistics.GetValue("exp_nums"),
+                    exp_cartons = quotaLogistics.GetValue("exp_cartons"),
+                    exp_weight = quotaLogistics.GetValue("exp_weight"),
+                    exp_weight_sure = quotaLogistics.GetValue("exp_weight_sure"),
+                    exp_extra = quotaLogistics.GetValue("exp_extra"),
+                    exp_discount = quotaLogistics.GetValue("exp_discount"),
+                    exp_s_price = quotaLogistics.GetValue("exp_s_price"),
+                    exp_fkfs = quotaLogistics.GetValue("exp_fkfs"),
+                    exp_y_price = quotaLogistics.GetValue("exp_y_price"),
+                    exp_capacity = quotaLogistics.GetValue("exp_capacity"),
+                    comment = quotaLogistics.GetValue("comment"),
                     update_date = self.GetDate,
                     editor_name = self.UserName
                 });
@@ -396,8 +397,8 @@ namespace Cloud.Public.BusinessLogic.refbill {
         public void MoveRefMovePlan(DbBase db, string move_id, string moveplan_id, BaseBusiness self)
         {
             DASystemFormBill bill = new DASystemFormBill();
-            DAFromRefPublic public2 = new DAFromRefPublic();
-            DbObject movePlan = public2.GetMovePlan(db, moveplan_id);
+            DAFromRefPublic da = new DAFromRefPublic();
+            DbObject movePlan = da.GetMovePlan(db, moveplan_id);
             // Each check raises a message through ShowRaiseMessage. Nothing below assumes the
             // operation continues after a failed check.
             if (movePlan.GetInt32("sure") == 0)
@@ -408,7 +409,7 @@ namespace Cloud.Public.BusinessLogic.refbill {
             {
                 self.ShowRaiseMessage("通知单已结案，不允许此操作！");
             }
-            if (self.SystemParams.GetBoolean("P1007008") && public2.existsMove(db, moveplan_id))
+            if (self.SystemParams.GetBoolean("P1007008") && da.existsMove(db, moveplan_id))
             {
                 self.ShowRaiseMessage("【参数控制】通知单不允许重复生成调拨发货单！");
             }
@@ -446,10 +447,10 @@ namespace Cloud.Public.BusinessLogic.refbill {
                 sure = 0,
                 movewr_id = self.NewId
             };
-            public2.AddMove(db, move);
+            da.AddMove(db, move);
             bill.UpdateCzcode(move_id, movePlan.GetString("id"));
-            DbObject obj4 = public2.formrefbill(db, movePlan.GetString("id"), (int)EnumFormType.formMove, (int)EnumFormType.formMovePlan);
-            if (obj4 == null)
+            DbObject fromRef = da.formrefbill(db, movePlan.GetString("id"), (int)EnumFormType.formMove, (int)EnumFormType.formMovePlan);
+            if (fromRef == null)
             {
                 var form = new {
                     id = self.NewId,
@@ -459,23 +460,23 @@ namespace Cloud.Public.BusinessLogic.refbill {
                     t_type = (int)EnumFormType.formMovePlan,
                     num = 1
                 };
-                public2.AddFromRef(db, form);
+                da.AddFromRef(db, form);
             }
             else
             {
-                public2.UptFromRef(db, movePlan.GetString("id"), (int)EnumFormType.formMove);
+                da.UptFromRef(db, movePlan.GetString("id"), (int)EnumFormType.formMove);
             }
             if (self.Params.CheckParameter("filter_ref_sub"))
             {
                 string getTempTable = self.GetTempTable;
-                public2.GetMovePlanSub(db, moveplan_id, move.setdepot_id, getTempTable, self.Params);
-                public2.InsertMoveSub(db, getTempTable, move.id, self.Params);
+                da.GetMovePlanSub(db, moveplan_id, move.setdepot_id, getTempTable, self.Params);
+                da.InsertMoveSub(db, getTempTable, move.id, self.Params);
                 BLRefreshSummary summary = new BLRefreshSummary();
                 summary.RefreshMove(db, move_id);
             }
             // The price refresh runs whether or not lines were copied.
-            BLStylePriceRefreshPublic @public = new BLStylePriceRefreshPublic(self.Params);
-            @public.RefreshPricePublic(db, move.id, 0xF9833);
+            BLStylePriceRefreshPublic priceRefresh = new BLStylePriceRefreshPublic(self.Params);
+            priceRefresh.RefreshPricePublic(db, move.id, 0xF9833);
             LogHelper2.Add(self.UserName, self.MenuId, EnumLogType2.参照生成, movePlan.GetString("id"), movePlan.GetString("code"), self.GetDate, "参照生成：" + JsonHelper.ModelToJson(move), "");
         }
 
@@ -487,8 +488,8 @@ namespace Cloud.Public.BusinessLogic.refbill {
         public void MoveSellRefMovePlan(DbBase db, string msell_id, string moveplan_id, BaseBusiness self)
         {
             DASystemFormBill bill = new DASystemFormBill();
-            DAFromRefPublic public2 = new DAFromRefPublic();
-            DbObject movePlan = public2.GetMovePlan(db, moveplan_id);
+            DAFromRefPublic da = new DAFromRefPublic();
+            DbObject movePlan = da.GetMovePlan(db, moveplan_id);
             if (movePlan.GetInt32("sure") == 0)
             {
                 self.ShowRaiseMessage("通知单未登帐，不允许此操作！");
@@ -497,7 +498,7 @@ namespace Cloud.Public.BusinessLogic.refbill {
             {
                 self.ShowRaiseMessage("通知单已结案，不允许此操作！");
             }
-            if (self.SystemParams.GetBoolean("P1007008") && public2.existsMsellczItem(db, moveplan_id))
+            if (self.SystemParams.GetBoolean("P1007008") && da.existsMsellczItem(db, moveplan_id))
             {
                 self.ShowRaiseMessage("【参数控制】通知单不允许重复生成调拨发货单！");
             }
@@ -537,10 +538,10 @@ namespace Cloud.Public.BusinessLogic.refbill {
                 getxpsums = movePlan.GetValue("getxpsums"),
                 getjpsums = movePlan.GetValue("getjpsums")
             };
-            public2.AddMoveSell(db, sell);
+            da.AddMoveSell(db, sell);
             bill.UpdateCzcode(msell_id, movePlan.GetString("id"));
-            DbObject obj4 = public2.formrefbill(db, movePlan.GetString("id"), (int)EnumFormType.formMsell, (int)EnumFormType.formMsellPlan);
-            if (obj4 == null)
+            DbObject fromRef = da.formrefbill(db, movePlan.GetString("id"), (int)EnumFormType.formMsell, (int)EnumFormType.formMsellPlan);
+            if (fromRef == null)
             {
                 var form = new {
                     id = self.NewId,
@@ -550,22 +551,22 @@ namespace Cloud.Public.BusinessLogic.refbill {
                     t_type = (int)EnumFormType.formMsellPlan,
                     num = 1
                 };
-                public2.AddFromRef(db, form);
+                da.AddFromRef(db, form);
             }
             else
             {
-                public2.UptFromRef(db, movePlan.GetString("id"), (int)EnumFormType.formMsell);
+                da.UptFromRef(db, movePlan.GetString("id"), (int)EnumFormType.formMsell);
             }
             if (self.Params.CheckParameter("filter_ref_sub"))
             {
                 string getTempTable = self.GetTempTable;
-                public2.GetMovePlanSub(db, moveplan_id, sell.setdepot_id, getTempTable, self.Params);
-                public2.InsertMsellSub(db, getTempTable, sell.id, self.Params);
+                da.GetMovePlanSub(db, moveplan_id, sell.setdepot_id, getTempTable, self.Params);
+                da.InsertMsellSub(db, getTempTable, sell.id, self.Params);
                 BLRefreshSummary summary = new BLRefreshSummary();
                 summary.RefreshMsell(db, msell_id);
             }
-            BLStylePriceRefreshPublic @public = new BLStylePriceRefreshPublic(self.Params);
-            @public.RefreshPricePublic(db, sell.id, 0xF9835);
+            BLStylePriceRefreshPublic priceRefresh = new BLStylePriceRefreshPublic(self.Params);
+            priceRefresh.RefreshPricePublic(db, sell.id, 0xF9835);
             LogHelper2.Add(self.UserName, self.MenuId, EnumLogType2.参照生成, movePlan.GetString("id"), movePlan.GetString("code"), self.GetDate, "参照生成：" + JsonHelper.ModelToJson(sell), "");
         }
 
@@ -576,23 +577,23 @@ namespace Cloud.Public.BusinessLogic.refbill {
         public void OutIndentSqRefOutIndentChk(DbBase db, string outindentchk_id, string outindentsq_id, BaseBusiness self)
         {
             DASystemFormBill bill = new DASystemFormBill();
-            DAFromRefPublic public2 = new DAFromRefPublic();
+            DAFromRefPublic da = new DAFromRefPublic();
             // The CheckChkBill pre-check is skipped when system parameter P1006006 is on.
             if (!self.SystemParams.GetBoolean("P1006006"))
             {
-                public2.CheckChkBill(db, outindentsq_id);
+                da.CheckChkBill(db, outindentsq_id);
             }
-            DbObject obj2 = db.QueryItem("select id,sure from u_outindentsq where id = @id", new object[] { new { id = outindentsq_id } });
+            DbObject source = db.QueryItem("select id,sure from u_outindentsq where id = @id", new object[] { new { id = outindentsq_id } });
             // An empty result means the request was deleted between selection and conversion.
-            if (obj2.IsEmpty())
+            if (source.IsEmpty())
             {
                 self.ShowRaiseMessage("退货申请单已删除，不允许此操作！");
             }
-            if (obj2.GetInt32("sure") == 0)
+            if (source.GetInt32("sure") == 0)
             {
                 self.ShowRaiseMessage("退货申请单已反登帐，不允许此操作！");
             }
-            DbObject outIndentSQ = public2.GetOutIndentSQ(db, outindentsq_id);
+            DbObject outIndentSQ = da.GetOutIndentSQ(db, outindentsq_id);
             var chk = new {
                 id = outindentchk_id,
                 bill = 0,
@@ -623,9 +624,9 @@ namespace Cloud.Public.BusinessLogic.refbill {
             // Here UpdateCzcode runs before the header insert, the reverse of the other
             // conversions.
             bill.UpdateCzcode(outindentchk_id, outIndentSQ.GetString("id"));
-            public2.AddOutIndentChk(db, chk);
-            DbObject obj4 = public2.formrefbill(db, outIndentSQ.GetString("id"), (int)EnumFormType.formOutindentchk, (int)EnumFormType.formOutindentsq);
-            if (obj4 == null)
+            da.AddOutIndentChk(db, chk);
+            DbObject fromRef = da.formrefbill(db, outIndentSQ.GetString("id"), (int)EnumFormType.formOutindentchk, (int)EnumFormType.formOutindentsq);
+            if (fromRef == null)
             {
                 var form = new {
                     id = self.NewId,
@@ -635,21 +636,21 @@ namespace Cloud.Public.BusinessLogic.refbill {
                     t_type = (int)EnumFormType.formOutindentsq,
                     num = 1
                 };
-                public2.AddFromRef(db, form);
+                da.AddFromRef(db, form);
             }
             else
             {
-                public2.UptFromRef(db, outIndentSQ.GetString("id"), (int)EnumFormType.formOutindentchk);
+                da.UptFromRef(db, outIndentSQ.GetString("id"), (int)EnumFormType.formOutindentchk);
             }
             if (self.Params.CheckParameter("filter_ref_sub"))
             {
                 string getTempTable = self.GetTempTable;
-                public2.GetOutIndentSQSub(db, outindentsq_id, chk.setdepot_id, getTempTable, self.Params);
-                public2.InsertOutIndentChkSub(db, getTempTable, chk.id, self.Params);
+                da.GetOutIndentSQSub(db, outindentsq_id, chk.setdepot_id, getTempTable, self.Params);
+                da.InsertOutIndentChkSub(db, getTempTable, chk.id, self.Params);
                 // For approvals, prices are refreshed before the summary rebuild, and only when
                 // lines were copied.
-                BLStylePriceRefreshPublic @public = new BLStylePriceRefreshPublic(self.Params);
-                @public.RefreshPricePublic(db, chk.id, 0xF9C1B);
+                BLStylePriceRefreshPublic priceRefresh = new BLStylePriceRefreshPublic(self.Params);
+                priceRefresh.RefreshPricePublic(db, chk.id, 0xF9C1B);
                 BLRefreshSummary summary = new BLRefreshSummary();
                 summary.RefreshOutindentchk(db, outindentchk_id);
             }
@@ -663,21 +664,21 @@ namespace Cloud.Public.BusinessLogic.refbill {
         public void OutIndentChkRefOutIndentSet(DbBase db, string outindentset_id, string outindentchk_id, BaseBusiness self)
         {
             DASystemFormBill bill = new DASystemFormBill();
-            DAFromRefPublic public2 = new DAFromRefPublic();
+            DAFromRefPublic da = new DAFromRefPublic();
             if (!self.SystemParams.GetBoolean("P1006015"))
             {
-                public2.CheckSetBill(db, outindentchk_id);
+                da.CheckSetBill(db, outindentchk_id);
             }
-            DbObject obj2 = db.QueryItem("select id,sure from u_outindentchk where id = @id", new object[] { new { id = outindentchk_id } });
-            if (obj2.IsEmpty())
+            DbObject source = db.QueryItem("select id,sure from u_outindentchk where id = @id", new object[] { new { id = outindentchk_id } });
+            if (source.IsEmpty())
             {
                 self.ShowRaiseMessage("退货审批单已删除，不允许此操作！");
             }
-            if (obj2.GetInt32("sure") == 0)
+            if (source.GetInt32("sure") == 0)
             {
                 self.ShowRaiseMessage("退货审批单已反登帐，不允许此操作！");
             }
-            DbObject outIndentChk = public2.GetOutIndentChk(db, outindentchk_id);
+            DbObject outIndentChk = da.GetOutIndentChk(db, outindentchk_id);
             // d_type is copied from the approval so the settlement keeps the same return kind.
             var set = new {
                 id = outindentset_id,
@@ -706,10 +707,10 @@ namespace Cloud.Public.BusinessLogic.refbill {
                 isover = 0,
                 sure = 0
             };
-            public2.AddOutIndentSet(db, set);
+            da.AddOutIndentSet(db, set);
             bill.UpdateCzcode(outindentset_id, outIndentChk.GetString("id"));
-            DbObject obj4 = public2.formrefbill(db, outIndentChk.GetString("id"), (int)EnumFormType.formOutindentset, (int)EnumFormType.formOutindentchk);
-            if (obj4 == null)
+            DbObject fromRef = da.formrefbill(db, outIndentChk.GetString("id"), (int)EnumFormType.formOutindentset, (int)EnumFormType.formOutindentchk);
+            if (fromRef == null)
             {
                 var form = new {
                     id = self.NewId,
@@ -719,24 +720,24 @@ namespace Cloud.Public.BusinessLogic.refbill {
                     t_type = (int)EnumFormType.formOutindentchk,
                     num = 1
                 };
-                public2.AddFromRef(db, form);
+                da.AddFromRef(db, form);
             }
             else
             {
-                public2.UptFromRef(db, outIndentChk.GetString("id"), (int)EnumFormType.formOutindentset);
+                da.UptFromRef(db, outIndentChk.GetString("id"), (int)EnumFormType.formOutindentset);
             }
             if (self.Params.CheckParameter("filter_ref_sub"))
             {
                 string getTempTable = self.GetTempTable;
-                public2.GetOutIndentChkSub(db, outindentchk_id, set.setdepot_id, getTempTable, self.Params);
-                public2.InsertOutIndentSetSub(db, getTempTable, set.id, self.Params);
+                da.GetOutIndentChkSub(db, outindentchk_id, set.setdepot_id, getTempTable, self.Params);
+                da.InsertOutIndentSetSub(db, getTempTable, set.id, self.Params);
                 BLRefreshSummary summary = new BLRefreshSummary();
                 summary.RefreshOutindentset(db, outindentset_id);
             }
             // Here the refresh runs after the optional line copy, whether or not lines were
             // copied.
-            BLStylePriceRefreshPublic @public = new BLStylePriceRefreshPublic(self.Params);
-            @public.RefreshPricePublic(db, set.id, 0xF9C1C);
+            BLStylePriceRefreshPublic priceRefresh = new BLStylePriceRefreshPublic(self.Params);
+            priceRefresh.RefreshPricePublic(db, set.id, 0xF9C1C);
             LogHelper2.Add(self.UserName, self.MenuId, EnumLogType2.参照生成, outIndentChk.GetString("id"), outIndentChk.GetString("code"), self.GetDate, "参照生成：" + JsonHelper.ModelToJson(set), "");
         }
 
@@ -747,21 +748,21 @@ namespace Cloud.Public.BusinessLogic.refbill {
         /// </summary>
         public string MakeRefPlan(DbBase db, string plan_id, BaseBusiness self)
         {
-            DAFromRefPublic public2 = new DAFromRefPublic();
+            DAFromRefPublic da = new DAFromRefPublic();
             DASystemFormBill bill = new DASystemFormBill();
-            // str stays null if batch mode is on and GetPlanByBatch returns no rows, so callers
-            // receive null.
-            string str = null;
+            // firstMakeId stays null if batch mode is on and GetPlanByBatch returns no rows, so
+            // callers receive null.
+            string firstMakeId = null;
             if (self.Params.CheckParameter("filter_ref_batch_make"))
             {
-                foreach (DbObject obj2 in public2.GetPlanByBatch(db, plan_id))
+                foreach (DbObject batchPlan in da.GetPlanByBatch(db, plan_id))
                 {
                     string id = self.NewId;
                     // Only the first generated id is kept for the return value. Later documents in
                     // the batch are created but not returned.
-                    if (str == null)
+                    if (firstMakeId == null)
                     {
-                        str = id;
+                        firstMakeId = id;
                     }
                     // Generated production documents start posted (sure 1) and are not passed to
                     // UpdateCzcode.
@@ -769,18 +770,18 @@ namespace Cloud.Public.BusinessLogic.refbill {
                         id = id,
                         bill = 0,
                         code = bill.GetID(db, EnumFormType.Make, self.UserId, id),
-                        cz_id = obj2.GetValue("id"),
-                        cz_code = obj2.GetValue("code"),
+                        cz_id = batchPlan.GetValue("id"),
+                        cz_code = batchPlan.GetValue("code"),
                         refstates = 0,
-                        merchant_id = obj2.GetString("merchant_id"),
-                        depot_id = obj2.GetString("depot_id"),
-                        supplier_id = obj2.GetString("supplier_id"),
-                        set_date = obj2.GetValue("set_date"),
-                        get_date = obj2.GetValue("get_date"),
+                        merchant_id = batchPlan.GetString("merchant_id"),
+                        depot_id = batchPlan.GetString("depot_id"),
+                        supplier_id = batchPlan.GetString("supplier_id"),
+                        set_date = batchPlan.GetValue("set_date"),
+                        get_date = batchPlan.GetValue("get_date"),
                         sale_date = self.GetDate,
-                        comment = obj2.GetValue("comment"),
-                        selltype = obj2.GetValue("selltype"),
-                        salestype = obj2.GetValue("salestype"),
+                        comment = batchPlan.GetValue("comment"),
+                        selltype = batchPlan.GetValue("selltype"),
+                        salestype = batchPlan.GetValue("salestype"),
                         pricetype = 0,
                         c_type = 0,
                         dj_sdate = self.GetDate,
@@ -789,89 +790,89 @@ namespace Cloud.Public.BusinessLogic.refbill {
                         isuse = 1,
                         sure = 1
                     };
-                    public2.AddMake(db, make);
-                    DbObject obj3 = public2.formrefbill(db, obj2.GetString("id"), (int)EnumFormType.formMake, (int)EnumFormType.formProducePlan);
-                    if (obj3 == null)
+                    da.AddMake(db, make);
+                    DbObject fromRef = da.formrefbill(db, batchPlan.GetString("id"), (int)EnumFormType.formMake, (int)EnumFormType.formProducePlan);
+                    if (fromRef == null)
                     {
                         var form = new {
                             id = self.NewId,
                             bill = 1,
-                            form_id = obj2.GetValue("id"),
+                            form_id = batchPlan.GetValue("id"),
                             f_type = (int)EnumFormType.formMake,
                             t_type = (int)EnumFormType.formProducePlan,
                             num = 1
                         };
-                        public2.AddFromRef(db, form);
+                        da.AddFromRef(db, form);
                     }
                     else
                     {
-                        public2.UptFromRef(db, obj2.GetString("id"), (int)EnumFormType.formMake);
+                        da.UptFromRef(db, batchPlan.GetString("id"), (int)EnumFormType.formMake);
                     }
                     if (self.Params.CheckParameter("filter_ref_sub"))
                     {
                         // In batch mode lines are filtered by this document's supplier_id and
                         // depot_id, so each document gets only its own supplier's lines.
-                        DbArray array = public2.GetPlanSubByBatch(db, plan_id, make.supplier_id, make.depot_id, self.Params);
-                        DbObject obj4 = new DbObject();
-                        foreach (DbObject obj5 in array)
+                        DbArray lines = da.GetPlanSubByBatch(db, plan_id, make.supplier_id, make.depot_id, self.Params);
+                        DbObject styleIds = new DbObject();
+                        foreach (DbObject line in lines)
                         {
-                            obj4.Set(obj5.GetString("style_id"), self.NewId);
+                            styleIds.Set(line.GetString("style_id"), self.NewId);
                         }
-                        foreach (DbObject obj6 in array)
+                        foreach (DbObject line in lines)
                         {
                             var sub = new {
                                 id = self.NewId,
                                 p_id = id,
-                                style_id = obj4.GetValue(obj6.GetString("style_id")),
-                                clothing_id = obj6.GetValue("clothing_id"),
-                                nums = obj6.GetValue("nums"),
-                                j_cost = obj6.GetValue("j_cost"),
-                                j_price = obj6.GetValue("j_price"),
-                                x_price = obj6.GetValue("x_price"),
-                                discount = obj6.GetValue("discount"),
-                                s_price = obj6.GetValue("s_price"),
-                                comment = obj6.GetValue("comment")
+                                style_id = styleIds.GetValue(line.GetString("style_id")),
+                                clothing_id = line.GetValue("clothing_id"),
+                                nums = line.GetValue("nums"),
+                                j_cost = line.GetValue("j_cost"),
+                                j_price = line.GetValue("j_price"),
+                                x_price = line.GetValue("x_price"),
+                                discount = line.GetValue("discount"),
+                                s_price = line.GetValue("s_price"),
+                                comment = line.GetValue("comment")
                             };
-                            public2.AddMakeSub(db, sub);
+                            da.AddMakeSub(db, sub);
                         }
                         // Style boxes are read from the sub lines just inserted for this document
                         // id.
-                        DbArray array2 = public2.GetMakeStyle(db, id);
-                        foreach (DbObject obj7 in array2)
+                        DbArray styles = da.GetMakeStyle(db, id);
+                        foreach (DbObject styleRow in styles)
                         {
                             var style = new {
-                                id = obj7.GetString("id"),
+                                id = styleRow.GetString("id"),
                                 p_id = id,
-                                boxid = "L" + obj7.GetString("boxid").PadLeft(5, '0'),
-                                style_id = obj7.GetValue("style_id"),
-                                nums = obj7.GetValue("nums"),
-                                j_cost = obj7.GetValue("j_cost"),
-                                j_price = obj7.GetValue("j_price"),
-                                x_price = obj7.GetValue("x_price"),
-                                discount = obj7.GetValue("discount"),
-                                s_price = obj7.GetValue("s_price"),
-                                comment = obj7.GetValue("comment")
+                                boxid = "L" + styleRow.GetString("boxid").PadLeft(5, '0'),
+                                style_id = styleRow.GetValue("style_id"),
+                                nums = styleRow.GetValue("nums"),
+                                j_cost = styleRow.GetValue("j_cost"),
+                                j_price = styleRow.GetValue("j_price"),
+                                x_price = styleRow.GetValue("x_price"),
+                                discount = styleRow.GetValue("discount"),
+                                s_price = styleRow.GetValue("s_price"),
+                                comment = styleRow.GetValue("comment")
                             };
-                            public2.AddMakeStyle(db, style);
+                            da.AddMakeStyle(db, style);
                         }
                     }
                     // In batch mode the summary is updated even when no lines were copied.
-                    DbObject makeSummany = public2.GetMakeSummany(db, id);
-                    public2.UpdateMakeSummany(db, new { znums = makeSummany.GetValue("znums"), spsums = makeSummany.GetValue("spsums"), jcsums = makeSummany.GetValue("jcsums"), xpsums = makeSummany.GetValue("xpsums"), jpsums = makeSummany.GetValue("jpsums") }, id);
-                    BLStylePriceRefreshPublic @public = new BLStylePriceRefreshPublic(self.Params);
-                    @public.RefreshPricePublic(db, make.id, 0xF90D3);
-                    LogHelper2.Add(self.UserName, self.MenuId, EnumLogType2.参照生成, obj2.GetString("id"), obj2.GetString("code"), self.GetDate, "参照生成：" + JsonHelper.ModelToJson(make), "");
+                    DbObject makeSummany = da.GetMakeSummany(db, id);
+                    da.UpdateMakeSummany(db, new { znums = makeSummany.GetValue("znums"), spsums = makeSummany.GetValue("spsums"), jcsums = makeSummany.GetValue("jcsums"), xpsums = makeSummany.GetValue("xpsums"), jpsums = makeSummany.GetValue("jpsums") }, id);
+                    BLStylePriceRefreshPublic priceRefresh = new BLStylePriceRefreshPublic(self.Params);
+                    priceRefresh.RefreshPricePublic(db, make.id, 0xF90D3);
+                    LogHelper2.Add(self.UserName, self.MenuId, EnumLogType2.参照生成, batchPlan.GetString("id"), batchPlan.GetString("code"), self.GetDate, "参照生成：" + JsonHelper.ModelToJson(make), "");
                 }
             }
             else
             {
-                string str4 = self.NewId;
-                str = str4;
-                DbObject plan = public2.GetPlan(db, plan_id);
-                var make2 = new {
-                    id = str4,
+                string makeId = self.NewId;
+                firstMakeId = makeId;
+                DbObject plan = da.GetPlan(db, plan_id);
+                var make = new {
+                    id = makeId,
                     bill = 0,
-                    code = bill.GetID(db, EnumFormType.Make, self.UserId, str4),
+                    code = bill.GetID(db, EnumFormType.Make, self.UserId, makeId),
                     cz_id = plan.GetValue("id"),
                     cz_code = plan.GetValue("code"),
                     refstates = 0,
@@ -892,9 +893,9 @@ namespace Cloud.Public.BusinessLogic.refbill {
                     isuse = 1,
                     sure = 1
                 };
-                public2.AddMake(db, make2);
-                DbObject obj9 = public2.formrefbill(db, plan.GetString("id"), (int)EnumFormType.formMake, (int)EnumFormType.formProducePlan);
-                if (obj9 == null)
+                da.AddMake(db, make);
+                DbObject fromRef = da.formrefbill(db, plan.GetString("id"), (int)EnumFormType.formMake, (int)EnumFormType.formProducePlan);
+                if (fromRef == null)
                 {
                     var form2 = new {
                         id = self.NewId,
@@ -904,65 +905,65 @@ namespace Cloud.Public.BusinessLogic.refbill {
                         t_type = (int)EnumFormType.formProducePlan,
                         num = 1
                     };
-                    public2.AddFromRef(db, form2);
+                    da.AddFromRef(db, form2);
                 }
                 else
                 {
-                    public2.UptFromRef(db, plan.GetString("id"), (int)EnumFormType.formMake);
+                    da.UptFromRef(db, plan.GetString("id"), (int)EnumFormType.formMake);
                 }
                 if (self.Params.CheckParameter("filter_ref_sub"))
                 {
                     // In single mode lines are filtered by depot only, with no supplier filter.
-                    DbArray array3 = public2.GetPlanSub(db, plan_id, make2.depot_id, self.Params);
-                    DbObject obj10 = new DbObject();
-                    foreach (DbObject obj11 in array3)
+                    DbArray lines = da.GetPlanSub(db, plan_id, make.depot_id, self.Params);
+                    DbObject styleIds = new DbObject();
+                    foreach (DbObject line in lines)
                     {
-                        obj10.Set(obj11.GetString("style_id"), self.NewId);
+                        styleIds.Set(line.GetString("style_id"), self.NewId);
                     }
-                    foreach (DbObject obj12 in array3)
+                    foreach (DbObject line in lines)
                     {
                         var sub2 = new {
                             id = self.NewId,
-                            p_id = str4,
-                            style_id = obj10.GetValue(obj12.GetString("style_id")),
-                            clothing_id = obj12.GetValue("clothing_id"),
-                            nums = obj12.GetValue("nums"),
-                            j_cost = obj12.GetValue("j_cost"),
-                            j_price = obj12.GetValue("j_price"),
-                            x_price = obj12.GetValue("x_price"),
-                            discount = obj12.GetValue("discount"),
-                            s_price = obj12.GetValue("s_price"),
-                            comment = obj12.GetValue("comment")
+                            p_id = makeId,
+                            style_id = styleIds.GetValue(line.GetString("style_id")),
+                            clothing_id = line.GetValue("clothing_id"),
+                            nums = line.GetValue("nums"),
+                            j_cost = line.GetValue("j_cost"),
+                            j_price = line.GetValue("j_price"),
+                            x_price = line.GetValue("x_price"),
+                            discount = line.GetValue("discount"),
+                            s_price = line.GetValue("s_price"),
+                            comment = line.GetValue("comment")
                         };
-                        public2.AddMakeSub(db, sub2);
+                        da.AddMakeSub(db, sub2);
                     }
-                    DbArray array4 = public2.GetMakeStyle(db, str4);
-                    foreach (DbObject obj13 in array4)
+                    DbArray styles = da.GetMakeStyle(db, makeId);
+                    foreach (DbObject styleRow in styles)
                     {
                         var style2 = new {
-                            id = obj13.GetString("id"),
-                            p_id = str4,
-                            boxid = "L" + obj13.GetString("boxid").PadLeft(5, '0'),
-                            style_id = obj13.GetValue("style_id"),
-                            nums = obj13.GetValue("nums"),
-                            j_cost = obj13.GetValue("j_cost"),
-                            j_price = obj13.GetValue("j_price"),
-                            x_price = obj13.GetValue("x_price"),
-                            discount = obj13.GetValue("discount"),
-                            s_price = obj13.GetValue("s_price"),
-                            comment = obj13.GetValue("comment")
+                            id = styleRow.GetString("id"),
+                            p_id = makeId,
+                            boxid = "L" + styleRow.GetString("boxid").PadLeft(5, '0'),
+                            style_id = styleRow.GetValue("style_id"),
+                            nums = styleRow.GetValue("nums"),
+                            j_cost = styleRow.GetValue("j_cost"),
+                            j_price = styleRow.GetValue("j_price"),
+                            x_price = styleRow.GetValue("x_price"),
+                            discount = styleRow.GetValue("discount"),
+                            s_price = styleRow.GetValue("s_price"),
+                            comment = styleRow.GetValue("comment")
                         };
-                        public2.AddMakeStyle(db, style2);
+                        da.AddMakeStyle(db, style2);
                     }
                     // In single mode the summary is only updated when lines were copied.
-                    DbObject obj15 = public2.GetMakeSummany(db, str4);
-                    public2.UpdateMakeSummany(db, new { znums = obj15.GetValue("znums"), spsums = obj15.GetValue("spsums"), jcsums = obj15.GetValue("jcsums"), xpsums = obj15.GetValue("xpsums"), jpsums = obj15.GetValue("jpsums") }, str4);
+                    DbObject totals = da.GetMakeSummany(db, makeId);
+                    da.UpdateMakeSummany(db, new { znums = totals.GetValue("znums"), spsums = totals.GetValue("spsums"), jcsums = totals.GetValue("jcsums"), xpsums = totals.GetValue("xpsums"), jpsums = totals.GetValue("jpsums") }, makeId);
                 }
-                BLStylePriceRefreshPublic public4 = new BLStylePriceRefreshPublic(self.Params);
-                public4.RefreshPricePublic(db, make2.id, 0xF90D3);
-                LogHelper2.Add(self.UserName, self.MenuId, EnumLogType2.参照生成, plan.GetString("id"), plan.GetString("code"), self.GetDate, "参照生成：" + JsonHelper.ModelToJson(make2), "");
+                BLStylePriceRefreshPublic priceRefresh = new BLStylePriceRefreshPublic(self.Params);
+                priceRefresh.RefreshPricePublic(db, make.id, 0xF90D3);
+                LogHelper2.Add(self.UserName, self.MenuId, EnumLogType2.参照生成, plan.GetString("id"), plan.GetString("code"), self.GetDate, "参照生成：" + JsonHelper.ModelToJson(make), "");
             }
-            return str;
+            return firstMakeId;
         }
 
         /// <summary>
@@ -972,8 +973,8 @@ namespace Cloud.Public.BusinessLogic.refbill {
         public void IndentplanRefMake(DbBase db, string indepotplan_id, string make_id, BaseBusiness self)
         {
             DASystemFormBill bill = new DASystemFormBill();
-            DAFromRefPublic public2 = new DAFromRefPublic();
-            DbObject make = public2.GetMake(db, make_id);
+            DAFromRefPublic da = new DAFromRefPublic();
+            DbObject make = da.GetMake(db, make_id);
             var plan = new {
                 id = indepotplan_id,
                 bill = 0,
@@ -999,10 +1000,10 @@ namespace Cloud.Public.BusinessLogic.refbill {
                 isuse = 1,
                 sure = 1
             };
-            public2.AddIndepotPlan(db, plan);
+            da.AddIndepotPlan(db, plan);
             bill.UpdateCzcode(indepotplan_id, make.GetString("id"));
-            DbObject obj4 = public2.formrefbill(db, make.GetString("id"), (int)EnumFormType.formIndepotPlan, (int)EnumFormType.formMake);
-            if (obj4 == null)
+            DbObject fromRef = da.formrefbill(db, make.GetString("id"), (int)EnumFormType.formIndepotPlan, (int)EnumFormType.formMake);
+            if (fromRef == null)
             {
                 var form = new {
                     id = self.NewId,
@@ -1012,60 +1013,60 @@ namespace Cloud.Public.BusinessLogic.refbill {
                     t_type = (int)EnumFormType.formMake,
                     num = 1
                 };
-                public2.AddFromRef(db, form);
+                da.AddFromRef(db, form);
             }
             else
             {
-                public2.UptFromRef(db, make.GetString("id"), (int)EnumFormType.formIndepotPlan);
+                da.UptFromRef(db, make.GetString("id"), (int)EnumFormType.formIndepotPlan);
             }
             if (self.Params.CheckParameter("filter_ref_sub"))
             {
                 // The lines come from the production document, restricted to the plan's depot.
-                DbArray array = public2.GetMakeSub(db, make_id, plan.depot_id, self.Params);
-                DbObject obj5 = new DbObject();
-                foreach (DbObject obj6 in array)
+                DbArray lines = da.GetMakeSub(db, make_id, plan.depot_id, self.Params);
+                DbObject styleIds = new DbObject();
+                foreach (DbObject line in lines)
                 {
-                    obj5.Set(obj6.GetString("style_id"), self.NewId);
+                    styleIds.Set(line.GetString("style_id"), self.NewId);
                 }
-                foreach (DbObject obj7 in array)
+                foreach (DbObject line in lines)
                 {
                     var sub = new {
                         id = self.NewId,
                         p_id = indepotplan_id,
-                        style_id = obj5.GetValue(obj7.GetString("style_id")),
-                        clothing_id = obj7.GetValue("clothing_id"),
-                        nums = obj7.GetValue("nums"),
-                        j_cost = obj7.GetValue("j_cost"),
-                        j_price = obj7.GetValue("j_price"),
-                        x_price = obj7.GetValue("x_price"),
-                        discount = obj7.GetValue("discount"),
-                        s_price = obj7.GetValue("s_price"),
-                        comment = obj7.GetValue("comment")
+                        style_id = styleIds.GetValue(line.GetString("style_id")),
+                        clothing_id = line.GetValue("clothing_id"),
+                        nums = line.GetValue("nums"),
+                        j_cost = line.GetValue("j_cost"),
+                        j_price = line.GetValue("j_price"),
+                        x_price = line.GetValue("x_price"),
+                        discount = line.GetValue("discount"),
+                        s_price = line.GetValue("s_price"),
+                        comment = line.GetValue("comment")
                     };
-                    public2.AddIndepotPlanSub(db, sub);
+                    da.AddIndepotPlanSub(db, sub);
                 }
-                DbArray array2 = public2.GetIndepotplanStyle(db, indepotplan_id);
-                foreach (DbObject obj8 in array2)
+                DbArray styles = da.GetIndepotplanStyle(db, indepotplan_id);
+                foreach (DbObject styleRow in styles)
                 {
                     var style = new {
-                        id = obj8.GetString("id"),
+                        id = styleRow.GetString("id"),
                         p_id = indepotplan_id,
-                        boxid = "L" + obj8.GetString("boxid").PadLeft(5, '0'),
-                        style_id = obj8.GetValue("style_id"),
-                        nums = obj8.GetValue("nums"),
-                        j_cost = obj8.GetValue("j_cost"),
-                        j_price = obj8.GetValue("j_price"),
-                        x_price = obj8.GetValue("x_price"),
-                        discount = obj8.GetValue("discount"),
-                        s_price = obj8.GetValue("s_price"),
-                        comment = obj8.GetValue("comment")
+                        boxid = "L" + styleRow.GetString("boxid").PadLeft(5, '0'),
+                        style_id = styleRow.GetValue("style_id"),
+                        nums = styleRow.GetValue("nums"),
+                        j_cost = styleRow.GetValue("j_cost"),
+                        j_price = styleRow.GetValue("j_price"),
+                        x_price = styleRow.GetValue("x_price"),
+                        discount = styleRow.GetValue("discount"),
+                        s_price = styleRow.GetValue("s_price"),
+                        comment = styleRow.GetValue("comment")
                     };
-                    public2.AddIndepotPlanStyle(db, style);
+                    da.AddIndepotPlanStyle(db, style);
                 }
-                DbObject obj10 = public2.GetIndepotplanSummany(db, indepotplan_id);
-                public2.UpdateIndepotplanSummany(db, new { znums = obj10.GetValue("znums"), spsums = obj10.GetValue("spsums"), jcsums = obj10.GetValue("jcsums"), xpsums = obj10.GetValue("xpsums"), jpsums = obj10.GetValue("jpsums") }, indepotplan_id);
-                BLStylePriceRefreshPublic @public = new BLStylePriceRefreshPublic(self.Params);
-                @public.RefreshPricePublic(db, plan.id, 0xF90CC);
+                DbObject totals = da.GetIndepotplanSummany(db, indepotplan_id);
+                da.UpdateIndepotplanSummany(db, new { znums = totals.GetValue("znums"), spsums = totals.GetValue("spsums"), jcsums = totals.GetValue("jcsums"), xpsums = totals.GetValue("xpsums"), jpsums = totals.GetValue("jpsums") }, indepotplan_id);
+                BLStylePriceRefreshPublic priceRefresh = new BLStylePriceRefreshPublic(self.Params);
+                priceRefresh.RefreshPricePublic(db, plan.id, 0xF90CC);
             }
             LogHelper2.Add(self.UserName, self.MenuId, EnumLogType2.参照生成, make.GetString("id"), make.GetString("code"), self.GetDate, "参照生成：" + JsonHelper.ModelToJson(plan), "");
         }
@@ -1073,12 +1074,12 @@ namespace Cloud.Public.BusinessLogic.refbill {
         public void IndepotRefIndepotPlan(DbBase db, string indepot_id, string indepotplan_id, BaseBusiness self)
         {
             DASystemFormBill bill = new DASystemFormBill();
-            DAFromRefPublic public2 = new DAFromRefPublic();
+            DAFromRefPublic da = new DAFromRefPublic();
             // This looks up the code of the make document that the plan was generated from,
             // through the plan's cz_id. If no row matches, GetString on the empty result supplies
             // qa_notice_id.
-            string str = db.QueryItem("\r\nSELECT a.id,a.code AS make_code\r\nFROM u_make AS a\r\nINNER JOIN u_indepotplan AS b ON a.id = b.cz_id\r\nWHERE b.id = @id", new object[] { new { id = indepotplan_id } }).GetString("make_code");
-            DbObject indepotPlan = public2.GetIndepotPlan(db, indepotplan_id);
+            string makeCode = db.QueryItem("\r\nSELECT a.id,a.code AS make_code\r\nFROM u_make AS a\r\nINNER JOIN u_indepotplan AS b ON a.id = b.cz_id\r\nWHERE b.id = @id", new object[] { new { id = indepotplan_id } }).GetString("make_code");
+            DbObject indepotPlan = da.GetIndepotPlan(db, indepotplan_id);
             // Unlike the plan, set_date here is today's date formatted as "yyyy-MM-dd". The
             // receipt is dated when it is generated, not when the plan was dated.
             var indepot = new {
@@ -1104,13 +1105,13 @@ namespace Cloud.Public.BusinessLogic.refbill {
                 editor_name = self.UserName,
                 isuse = 1,
                 sure = 1,
-                qa_notice_id = str
+                qa_notice_id = makeCode
             };
             // The new receipt is not passed to UpdateCzcode. Its source is recorded only through
             // cz_id/cz_code and the from-ref link row.
-            public2.AddIndepot(db, indepot);
-            DbObject obj4 = public2.formrefbill(db, indepotPlan.GetString("id"), (int)EnumFormType.formIndepot, (int)EnumFormType.formIndepotPlan);
-            if (obj4 == null)
+            da.AddIndepot(db, indepot);
+            DbObject fromRef = da.formrefbill(db, indepotPlan.GetString("id"), (int)EnumFormType.formIndepot, (int)EnumFormType.formIndepotPlan);
+            if (fromRef == null)
             {
                 var form = new {
                     id = self.NewId,
@@ -1120,74 +1121,74 @@ namespace Cloud.Public.BusinessLogic.refbill {
                     t_type = (int)EnumFormType.formIndepotPlan,
                     num = 1
                 };
-                public2.AddFromRef(db, form);
+                da.AddFromRef(db, form);
             }
             else
             {
-                public2.UptFromRef(db, indepotPlan.GetString("id"), (int)EnumFormType.formIndepot);
+                da.UptFromRef(db, indepotPlan.GetString("id"), (int)EnumFormType.formIndepot);
             }
             if (self.Params.CheckParameter("filter_ref_sub"))
             {
                 // Lines are filtered by the receipt's own depot_id and the request parameters.
                 // Lines outside that depot are not copied.
-                DbArray array = public2.GetIndepotPlanSub(db, indepotplan_id, indepot.depot_id, self.Params);
+                DbArray lines = da.GetIndepotPlanSub(db, indepotplan_id, indepot.depot_id, self.Params);
                 // One new style-box id is made per distinct style_id, shared by every line of that
                 // style.
-                DbObject obj5 = new DbObject();
-                foreach (DbObject obj6 in array)
+                DbObject styleIds = new DbObject();
+                foreach (DbObject line in lines)
                 {
-                    obj5.Set(obj6.GetString("style_id"), self.NewId);
+                    styleIds.Set(line.GetString("style_id"), self.NewId);
                 }
-                foreach (DbObject obj7 in array)
+                foreach (DbObject line in lines)
                 {
                     // cost_price comes from the plan's j_cost. The cz_x_price, cz_discount and
                     // cz_s_price fields freeze the referenced prices next to the editable ones.
                     var sub = new {
                         id = self.NewId,
                         p_id = indepot_id,
-                        style_id = obj5.GetValue(obj7.GetString("style_id")),
-                        clothing_id = obj7.GetValue("clothing_id"),
-                        nums = obj7.GetValue("nums"),
-                        cost_price = obj7.GetValue("j_cost"),
-                        j_price = obj7.GetValue("j_price"),
-                        x_price = obj7.GetValue("x_price"),
-                        discount = obj7.GetValue("discount"),
-                        s_price = obj7.GetValue("s_price"),
-                        comment = obj7.GetValue("comment"),
-                        cz_x_price = obj7.GetValue("x_price"),
-                        cz_discount = obj7.GetValue("discount"),
-                        cz_s_price = obj7.GetValue("s_price")
+                        style_id = styleIds.GetValue(line.GetString("style_id")),
+                        clothing_id = line.GetValue("clothing_id"),
+                        nums = line.GetValue("nums"),
+                        cost_price = line.GetValue("j_cost"),
+                        j_price = line.GetValue("j_price"),
+                        x_price = line.GetValue("x_price"),
+                        discount = line.GetValue("discount"),
+                        s_price = line.GetValue("s_price"),
+                        comment = line.GetValue("comment"),
+                        cz_x_price = line.GetValue("x_price"),
+                        cz_discount = line.GetValue("discount"),
+                        cz_s_price = line.GetValue("s_price")
                     };
-                    public2.AddIndepotSub(db, sub);
+                    da.AddIndepotSub(db, sub);
                 }
                 // Style boxes are built from the sub lines just inserted, so this must follow the
                 // sub loop.
-                DbArray array2 = public2.GetIndepotStyle(db, indepot_id);
-                foreach (DbObject obj8 in array2)
+                DbArray styles = da.GetIndepotStyle(db, indepot_id);
+                foreach (DbObject styleRow in styles)
                 {
                     var style = new {
-                        id = obj8.GetString("id"),
+                        id = styleRow.GetString("id"),
                         p_id = indepot_id,
-                        boxid = "L" + obj8.GetString("boxid").PadLeft(5, '0'),
-                        style_id = obj8.GetValue("style_id"),
-                        nums = obj8.GetValue("nums"),
-                        j_cost = obj8.GetValue("j_cost"),
-                        j_price = obj8.GetValue("j_price"),
-                        x_price = obj8.GetValue("x_price"),
-                        discount = obj8.GetValue("discount"),
-                        s_price = obj8.GetValue("s_price"),
-                        comment = obj8.GetValue("comment")
+                        boxid = "L" + styleRow.GetString("boxid").PadLeft(5, '0'),
+                        style_id = styleRow.GetValue("style_id"),
+                        nums = styleRow.GetValue("nums"),
+                        j_cost = styleRow.GetValue("j_cost"),
+                        j_price = styleRow.GetValue("j_price"),
+                        x_price = styleRow.GetValue("x_price"),
+                        discount = styleRow.GetValue("discount"),
+                        s_price = styleRow.GetValue("s_price"),
+                        comment = styleRow.GetValue("comment")
                     };
-                    public2.AddIndepotStyle(db, style);
+                    da.AddIndepotStyle(db, style);
                 }
                 // Header totals are recomputed from the inserted lines. The five sums are copied
                 // one to one.
-                DbObject obj10 = public2.GetIndepotSummany(db, indepot_id);
-                public2.UpdateIndepotSummany(db, new { znums = obj10.GetValue("znums"), spsums = obj10.GetValue("spsums"), jcsums = obj10.GetValue("jcsums"), xpsums = obj10.GetValue("xpsums"), jpsums = obj10.GetValue("jpsums") }, indepot_id);
+                DbObject totals = da.GetIndepotSummany(db, indepot_id);
+                da.UpdateIndepotSummany(db, new { znums = totals.GetValue("znums"), spsums = totals.GetValue("spsums"), jcsums = totals.GetValue("jcsums"), xpsums = totals.GetValue("xpsums"), jpsums = totals.GetValue("jpsums") }, indepot_id);
                 // The price refresh only runs when lines were copied. Without filter_ref_sub the
                 // receipt has no lines to reprice.
-                BLStylePriceRefreshPublic @public = new BLStylePriceRefreshPublic(self.Params);
-                @public.RefreshPricePublic(db, indepot.id, 0xF90CD);
+                BLStylePriceRefreshPublic priceRefresh = new BLStylePriceRefreshPublic(self.Params);
+                priceRefresh.RefreshPricePublic(db, indepot.id, 0xF90CD);
             }
             LogHelper2.Add(self.UserName, self.MenuId, EnumLogType2.参照生成, indepotPlan.GetString("id"), indepotPlan.GetString("code"), self.GetDate, "参照生成：" + JsonHelper.ModelToJson(indepot), "");
         }
@@ -1199,8 +1200,8 @@ namespace Cloud.Public.BusinessLogic.refbill {
         public void OutdepotRefOutdepotPlan(DbBase db, string outdepot_id, string outdepotplan_id, BaseBusiness self)
         {
             DASystemFormBill bill = new DASystemFormBill();
-            DAFromRefPublic public2 = new DAFromRefPublic();
-            DbObject outdepotPlan = public2.GetOutdepotPlan(db, outdepotplan_id);
+            DAFromRefPublic da = new DAFromRefPublic();
+            DbObject outdepotPlan = da.GetOutdepotPlan(db, outdepotplan_id);
             var outdepot = new {
                 id = outdepot_id,
                 bill = 0,
@@ -1225,11 +1226,11 @@ namespace Cloud.Public.BusinessLogic.refbill {
                 isuse = 1,
                 sure = 1
             };
-            public2.AddOutdepot(db, outdepot);
-            // The issue is linked to its plan through the formOutdepot/formOutdepotPlan pair. An existing link row
-            // is updated instead of a second one being added.
-            DbObject obj4 = public2.formrefbill(db, outdepotPlan.GetString("id"), (int)EnumFormType.formOutdepot, (int)EnumFormType.formOutdepotPlan);
-            if (obj4 == null)
+            da.AddOutdepot(db, outdepot);
+            // The issue is linked to its plan through the formOutdepot/formOutdepotPlan pair. An
+            // existing link row is updated instead of a second one being added.
+            DbObject fromRef = da.formrefbill(db, outdepotPlan.GetString("id"), (int)EnumFormType.formOutdepot, (int)EnumFormType.formOutdepotPlan);
+            if (fromRef == null)
             {
                 var form = new {
                     id = self.NewId,
@@ -1239,62 +1240,62 @@ namespace Cloud.Public.BusinessLogic.refbill {
                     t_type = (int)EnumFormType.formOutdepotPlan,
                     num = 1
                 };
-                public2.AddFromRef(db, form);
+                da.AddFromRef(db, form);
             }
             else
             {
-                public2.UptFromRef(db, outdepotPlan.GetString("id"), (int)EnumFormType.formOutdepot);
+                da.UptFromRef(db, outdepotPlan.GetString("id"), (int)EnumFormType.formOutdepot);
             }
             if (self.Params.CheckParameter("filter_ref_sub"))
             {
-                DbArray array = public2.GetOutdepotPlanSub(db, outdepotplan_id, outdepot.depot_id, self.Params);
-                DbObject obj5 = new DbObject();
-                foreach (DbObject obj6 in array)
+                DbArray lines = da.GetOutdepotPlanSub(db, outdepotplan_id, outdepot.depot_id, self.Params);
+                DbObject styleIds = new DbObject();
+                foreach (DbObject line in lines)
                 {
-                    obj5.Set(obj6.GetString("style_id"), self.NewId);
+                    styleIds.Set(line.GetString("style_id"), self.NewId);
                 }
-                foreach (DbObject obj7 in array)
+                foreach (DbObject line in lines)
                 {
                     var sub = new {
                         id = self.NewId,
                         p_id = outdepot_id,
-                        style_id = obj5.GetValue(obj7.GetString("style_id")),
-                        clothing_id = obj7.GetValue("clothing_id"),
-                        nums = obj7.GetValue("nums"),
-                        cost_price = obj7.GetValue("j_cost"),
-                        j_price = obj7.GetValue("j_price"),
-                        x_price = obj7.GetValue("x_price"),
-                        discount = obj7.GetValue("discount"),
-                        s_price = obj7.GetValue("s_price"),
-                        comment = obj7.GetValue("comment"),
-                        cz_x_price = obj7.GetValue("x_price"),
-                        cz_discount = obj7.GetValue("discount"),
-                        cz_s_price = obj7.GetValue("s_price")
+                        style_id = styleIds.GetValue(line.GetString("style_id")),
+                        clothing_id = line.GetValue("clothing_id"),
+                        nums = line.GetValue("nums"),
+                        cost_price = line.GetValue("j_cost"),
+                        j_price = line.GetValue("j_price"),
+                        x_price = line.GetValue("x_price"),
+                        discount = line.GetValue("discount"),
+                        s_price = line.GetValue("s_price"),
+                        comment = line.GetValue("comment"),
+                        cz_x_price = line.GetValue("x_price"),
+                        cz_discount = line.GetValue("discount"),
+                        cz_s_price = line.GetValue("s_price")
                     };
-                    public2.AddOutdepotSub(db, sub);
+                    da.AddOutdepotSub(db, sub);
                 }
-                DbArray array2 = public2.GetOutdepotStyle(db, outdepot_id);
-                foreach (DbObject obj8 in array2)
+                DbArray styles = da.GetOutdepotStyle(db, outdepot_id);
+                foreach (DbObject styleRow in styles)
                 {
                     var style = new {
-                        id = obj8.GetString("id"),
+                        id = styleRow.GetString("id"),
                         p_id = outdepot_id,
-                        boxid = "L" + obj8.GetString("boxid").PadLeft(5, '0'),
-                        style_id = obj8.GetValue("style_id"),
-                        nums = obj8.GetValue("nums"),
-                        j_cost = obj8.GetValue("j_cost"),
-                        j_price = obj8.GetValue("j_price"),
-                        x_price = obj8.GetValue("x_price"),
-                        discount = obj8.GetValue("discount"),
-                        s_price = obj8.GetValue("s_price"),
-                        comment = obj8.GetValue("comment")
+                        boxid = "L" + styleRow.GetString("boxid").PadLeft(5, '0'),
+                        style_id = styleRow.GetValue("style_id"),
+                        nums = styleRow.GetValue("nums"),
+                        j_cost = styleRow.GetValue("j_cost"),
+                        j_price = styleRow.GetValue("j_price"),
+                        x_price = styleRow.GetValue("x_price"),
+                        discount = styleRow.GetValue("discount"),
+                        s_price = styleRow.GetValue("s_price"),
+                        comment = styleRow.GetValue("comment")
                     };
-                    public2.AddOutdepotStyle(db, style);
+                    da.AddOutdepotStyle(db, style);
                 }
-                DbObject obj10 = public2.GetOutdepotSummany(db, outdepot_id);
-                public2.UpdateOutdepotSummany(db, new { znums = obj10.GetValue("znums"), spsums = obj10.GetValue("spsums"), jcsums = obj10.GetValue("jcsums"), xpsums = obj10.GetValue("xpsums"), jpsums = obj10.GetValue("jpsums") }, outdepot_id);
-                BLStylePriceRefreshPublic @public = new BLStylePriceRefreshPublic(self.Params);
-                @public.RefreshPricePublic(db, outdepot.id, 0xF90CF);
+                DbObject totals = da.GetOutdepotSummany(db, outdepot_id);
+                da.UpdateOutdepotSummany(db, new { znums = totals.GetValue("znums"), spsums = totals.GetValue("spsums"), jcsums = totals.GetValue("jcsums"), xpsums = totals.GetValue("xpsums"), jpsums = totals.GetValue("jpsums") }, outdepot_id);
+                BLStylePriceRefreshPublic priceRefresh = new BLStylePriceRefreshPublic(self.Params);
+                priceRefresh.RefreshPricePublic(db, outdepot.id, 0xF90CF);
             }
             LogHelper2.Add(self.UserName, self.MenuId, EnumLogType2.参照生成, outdepotPlan.GetString("id"), outdepotPlan.GetString("code"), self.GetDate, "参照生成：" + JsonHelper.ModelToJson(outdepot), "");
         }
@@ -1306,29 +1307,29 @@ namespace Cloud.Public.BusinessLogic.refbill {
         public void IndepotRefIndepotPlanToNewIndepotPlan(DbBase db, string new_indepotplan_id, string indepotplan_id, BaseBusiness self)
         {
             DASystemFormBill bill = new DASystemFormBill();
-            DAFromRefPublic public2 = new DAFromRefPublic();
+            DAFromRefPublic da = new DAFromRefPublic();
             // The row read here is the source plan itself. The new plan copies its cz_id and
             // cz_code rather than its id and code, so both plans point back to the same upstream
             // document.
-            DbObject obj2 = db.QueryItem("\r\nSELECT id, a.cz_id, cz_code, selltype, salestype, code, set_date, get_date, depot_id, merchant_id, supplier_id, comment, refstates\r\nFROM dbo.u_indepotplan AS a\r\nWHERE a.id = @id;", new object[] { new { ID = indepotplan_id } });
+            DbObject sourcePlan = db.QueryItem("\r\nSELECT id, a.cz_id, cz_code, selltype, salestype, code, set_date, get_date, depot_id, merchant_id, supplier_id, comment, refstates\r\nFROM dbo.u_indepotplan AS a\r\nWHERE a.id = @id;", new object[] { new { ID = indepotplan_id } });
             // set_date is always today's date as a "yyyy-MM-dd" string, never the source plan's
             // date. get_date, comment and the sale types are carried over unchanged.
             var plan = new {
                 id = new_indepotplan_id,
                 bill = 0,
                 code = bill.GetID(db, EnumFormType.IndepotPlan, self.UserId, new_indepotplan_id),
-                cz_id = obj2.GetValue("cz_id"),
-                cz_code = obj2.GetValue("cz_code"),
+                cz_id = sourcePlan.GetValue("cz_id"),
+                cz_code = sourcePlan.GetValue("cz_code"),
                 refstates = 0,
-                merchant_id = obj2.GetString("merchant_id"),
-                depot_id = obj2.GetString("depot_id"),
-                supplier_id = obj2.GetString("supplier_id"),
+                merchant_id = sourcePlan.GetString("merchant_id"),
+                depot_id = sourcePlan.GetString("depot_id"),
+                supplier_id = sourcePlan.GetString("supplier_id"),
                 set_date = self.GetDate.ToString("yyyy-MM-dd"),
-                get_date = obj2.GetValue("get_date"),
+                get_date = sourcePlan.GetValue("get_date"),
                 sale_date = self.GetDate,
-                comment = obj2.GetValue("comment"),
-                selltype = obj2.GetValue("selltype"),
-                salestype = obj2.GetValue("salestype"),
+                comment = sourcePlan.GetValue("comment"),
+                selltype = sourcePlan.GetValue("selltype"),
+                salestype = sourcePlan.GetValue("salestype"),
                 pricetype = 0,
                 c_type = 0,
                 dj_sdate = self.GetDate,
@@ -1337,94 +1338,94 @@ namespace Cloud.Public.BusinessLogic.refbill {
                 isuse = 1,
                 sure = 1
             };
-            public2.AddIndepotPlan(db, plan);
-            // The link lookup is keyed on the source plan id with the pair formIndepot/formIndepotPlan. When no
-            // link row is found, a new one is written with the f_type and t_type values given
-            // below.
-            DbObject obj4 = public2.formrefbill(db, obj2.GetString("id"), (int)EnumFormType.formIndepot, (int)EnumFormType.formIndepotPlan);
-            if (obj4 == null)
+            da.AddIndepotPlan(db, plan);
+            // The link lookup is keyed on the source plan id with the pair
+            // formIndepot/formIndepotPlan. When no link row is found, a new one is written with the
+            // f_type and t_type values given below.
+            DbObject fromRef = da.formrefbill(db, sourcePlan.GetString("id"), (int)EnumFormType.formIndepot, (int)EnumFormType.formIndepotPlan);
+            if (fromRef == null)
             {
                 var form = new {
                     id = self.NewId,
                     bill = 1,
-                    form_id = obj2.GetValue("id"),
+                    form_id = sourcePlan.GetValue("id"),
                     f_type = (int)EnumFormType.formIndepot,
                     t_type = (int)EnumFormType.formIndepotPlan,
                     num = 1
                 };
-                public2.AddFromRef(db, form);
+                da.AddFromRef(db, form);
             }
             else
             {
                 // An existing link row for this source and f_type is updated in place instead of a
                 // second row being added.
-                public2.UptFromRef(db, obj2.GetString("id"), (int)EnumFormType.formIndepot);
+                da.UptFromRef(db, sourcePlan.GetString("id"), (int)EnumFormType.formIndepot);
             }
             if (self.Params.CheckParameter("filter_ref_sub"))
             {
                 // Sub-line copy runs only when the caller sent filter_ref_sub. Otherwise the new
                 // plan keeps only its header, and no summary or price refresh happens.
-                DbArray array = public2.GetIndepotPlanSub(db, indepotplan_id, plan.depot_id, self.Params);
+                DbArray lines = da.GetIndepotPlanSub(db, indepotplan_id, plan.depot_id, self.Params);
                 // This maps each distinct style_id to one fresh id, so all size/colour lines of a
                 // style share a single style-box id. If the same style appears twice, the later
                 // Set overwrites the key, so only one id survives per style.
-                DbObject obj5 = new DbObject();
-                foreach (DbObject obj6 in array)
+                DbObject styleIds = new DbObject();
+                foreach (DbObject line in lines)
                 {
-                    obj5.Set(obj6.GetString("style_id"), self.NewId);
+                    styleIds.Set(line.GetString("style_id"), self.NewId);
                 }
-                foreach (DbObject obj7 in array)
+                foreach (DbObject line in lines)
                 {
                     // cost_price takes the source j_cost. The cz_* fields keep the source prices
                     // so later edits can be compared with what was copied.
                     var sub = new {
                         id = self.NewId,
                         p_id = new_indepotplan_id,
-                        style_id = obj5.GetValue(obj7.GetString("style_id")),
-                        clothing_id = obj7.GetValue("clothing_id"),
-                        nums = obj7.GetValue("nums"),
-                        cost_price = obj7.GetValue("j_cost"),
-                        j_price = obj7.GetValue("j_price"),
-                        x_price = obj7.GetValue("x_price"),
-                        discount = obj7.GetValue("discount"),
-                        s_price = obj7.GetValue("s_price"),
-                        comment = obj7.GetValue("comment"),
-                        cz_x_price = obj7.GetValue("x_price"),
-                        cz_discount = obj7.GetValue("discount"),
-                        cz_s_price = obj7.GetValue("s_price")
+                        style_id = styleIds.GetValue(line.GetString("style_id")),
+                        clothing_id = line.GetValue("clothing_id"),
+                        nums = line.GetValue("nums"),
+                        cost_price = line.GetValue("j_cost"),
+                        j_price = line.GetValue("j_price"),
+                        x_price = line.GetValue("x_price"),
+                        discount = line.GetValue("discount"),
+                        s_price = line.GetValue("s_price"),
+                        comment = line.GetValue("comment"),
+                        cz_x_price = line.GetValue("x_price"),
+                        cz_discount = line.GetValue("discount"),
+                        cz_s_price = line.GetValue("s_price")
                     };
-                    public2.AddIndepotPlanSub(db, sub);
+                    da.AddIndepotPlanSub(db, sub);
                 }
                 // The style boxes are read back from what the inserts above produced for the new
                 // plan id. The order therefore matters: subs must be written before this read.
-                DbArray array2 = public2.GetIndepotplanStyle(db, new_indepotplan_id);
-                foreach (DbObject obj8 in array2)
+                DbArray styles = da.GetIndepotplanStyle(db, new_indepotplan_id);
+                foreach (DbObject styleRow in styles)
                 {
                     var style = new {
-                        id = obj8.GetString("id"),
+                        id = styleRow.GetString("id"),
                         p_id = new_indepotplan_id,
-                        boxid = "L" + obj8.GetString("boxid").PadLeft(5, '0'),
-                        style_id = obj8.GetValue("style_id"),
-                        nums = obj8.GetValue("nums"),
-                        j_cost = obj8.GetValue("j_cost"),
-                        j_price = obj8.GetValue("j_price"),
-                        x_price = obj8.GetValue("x_price"),
-                        discount = obj8.GetValue("discount"),
-                        s_price = obj8.GetValue("s_price"),
-                        comment = obj8.GetValue("comment")
+                        boxid = "L" + styleRow.GetString("boxid").PadLeft(5, '0'),
+                        style_id = styleRow.GetValue("style_id"),
+                        nums = styleRow.GetValue("nums"),
+                        j_cost = styleRow.GetValue("j_cost"),
+                        j_price = styleRow.GetValue("j_price"),
+                        x_price = styleRow.GetValue("x_price"),
+                        discount = styleRow.GetValue("discount"),
+                        s_price = styleRow.GetValue("s_price"),
+                        comment = styleRow.GetValue("comment")
                     };
-                    public2.AddIndepotPlanStyle(db, style);
+                    da.AddIndepotPlanStyle(db, style);
                 }
                 // Totals are read after the style rows exist and then written onto the plan
                 // header. Running this before the inserts would store zeros or stale totals.
-                DbObject obj10 = public2.GetIndepotplanSummany(db, new_indepotplan_id);
-                public2.UpdateIndepotplanSummany(db, new { znums = obj10.GetValue("znums"), spsums = obj10.GetValue("spsums"), jcsums = obj10.GetValue("jcsums"), xpsums = obj10.GetValue("xpsums"), jpsums = obj10.GetValue("jpsums") }, new_indepotplan_id);
-                BLStylePriceRefreshPublic @public = new BLStylePriceRefreshPublic(self.Params);
-                @public.RefreshPricePublic(db, plan.id, 0xF90CC);
+                DbObject totals = da.GetIndepotplanSummany(db, new_indepotplan_id);
+                da.UpdateIndepotplanSummany(db, new { znums = totals.GetValue("znums"), spsums = totals.GetValue("spsums"), jcsums = totals.GetValue("jcsums"), xpsums = totals.GetValue("xpsums"), jpsums = totals.GetValue("jpsums") }, new_indepotplan_id);
+                BLStylePriceRefreshPublic priceRefresh = new BLStylePriceRefreshPublic(self.Params);
+                priceRefresh.RefreshPricePublic(db, plan.id, 0xF90CC);
             }
             // The log text starts with a different prefix from the other conversions, so this path
             // can be told apart in the log.
-            LogHelper2.Add(self.UserName, self.MenuId, EnumLogType2.参照生成, obj2.GetString("id"), obj2.GetString("code"), self.GetDate, "差异-参照生成：" + JsonHelper.ModelToJson(plan), "");
+            LogHelper2.Add(self.UserName, self.MenuId, EnumLogType2.参照生成, sourcePlan.GetString("id"), sourcePlan.GetString("code"), self.GetDate, "差异-参照生成：" + JsonHelper.ModelToJson(plan), "");
         }
     }
 }
