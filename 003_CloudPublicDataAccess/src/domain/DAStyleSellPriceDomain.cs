@@ -131,8 +131,8 @@ WHERE a.code=c.merchant_id AND a.brand_id=b.brand_id
                 }
                 if (param.MenuId == 1022002)
                 {
-                    string str1 = param.SystemParams.GetString("P1007013");
-                    switch (str1)
+                    string p1007013 = param.SystemParams.GetString("P1007013");
+                    switch (p1007013)
                     {
                         case "订货折扣":
                             sellprice.discount = item.GetDecimal("p_dh_dis");

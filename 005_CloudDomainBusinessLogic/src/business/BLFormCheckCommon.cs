@@ -355,7 +355,7 @@ namespace Cloud.Domain.BusinessLogic.business
             br.RefreshMsell(db, id);
 
             DbObject obj = da.getMsellset(db, id);
-            DbObject obj1 = da.getMsellsetGetspsums(db, id);
+            DbObject getspsums = da.getMsellsetGetspsums(db, id);
 
             string temptable = da.setMsellset(db, id);
 
@@ -380,7 +380,7 @@ namespace Cloud.Domain.BusinessLogic.business
 
             rt.byref = obj.GetBoolean("byref");
             // The amount comes from the separate receiving-amount query, not from the header.
-            rt.spsums = obj1.GetDecimal("getspsums");
+            rt.spsums = getspsums.GetDecimal("getspsums");
             rt.depot_id = obj.GetString("setdepot_id");
             rt.parentid = obj.GetString("parentid");
             rt.merchant_id = obj.GetString("merchant_id");
@@ -441,7 +441,7 @@ namespace Cloud.Domain.BusinessLogic.business
 
             DbObject obj = da.getMsellPlan(db, id);
             //获取金额
-            DbObject obj1 = da.getMsellPlanGetspsums(db, id);
+            DbObject getspsums = da.getMsellPlanGetspsums(db, id);
             string temptable = da.setMsellPlan(db, id);
 
             FormCheckCommon rt = GetDomain(obj, temptable);
@@ -453,7 +453,7 @@ namespace Cloud.Domain.BusinessLogic.business
 
             rt.id = id;
             rt.djsums = decimal.Zero;
-            rt.spsums = obj1.GetDecimal("getspsums");
+            rt.spsums = getspsums.GetDecimal("getspsums");
             rt.depot_id = obj.GetString("setdepot_id");
             rt.parentid = obj.GetString("parentid");
             rt.merchant_id = obj.GetString("merchant_id");
@@ -551,12 +551,12 @@ namespace Cloud.Domain.BusinessLogic.business
                 {
                     rt.exists = true;
                     rt.tag = 10006;
-                    DbObject obj1 = db.QueryItem("SELECT TOP 1 * FROM b_depot WHERE id = @setdepot_id", new { setdepot_id = obj.GetString("setdepot_id") });
+                    DbObject setDepot = db.QueryItem("SELECT TOP 1 * FROM b_depot WHERE id = @setdepot_id", new { setdepot_id = obj.GetString("setdepot_id") });
                     DbObject temp = new DbObject();
                     temp.Set("id", id);
                     temp.Set("code", obj.GetString("code"));
-                    temp.Set("setdepot_id", obj1.GetString("id"));
-                    temp.Set("setdepot_name", obj1.GetString("s_name"));
+                    temp.Set("setdepot_id", setDepot.GetString("id"));
+                    temp.Set("setdepot_name", setDepot.GetString("s_name"));
                     temp.Set("Outindent", "1");
                     temp.Set("system_param", "P1006022");
                     rt.data = JsonHelper.ModelToJson<DbObject>(temp);
@@ -573,12 +573,12 @@ namespace Cloud.Domain.BusinessLogic.business
                 {
                     rt.exists = true;
                     rt.tag = 10006;
-                    DbObject obj1 = db.QueryItem("SELECT TOP 1 * FROM b_depot WHERE id = @setdepot_id", new { setdepot_id = obj.GetString("setdepot_id") });
+                    DbObject setDepot = db.QueryItem("SELECT TOP 1 * FROM b_depot WHERE id = @setdepot_id", new { setdepot_id = obj.GetString("setdepot_id") });
                     DbObject temp = new DbObject();
                     temp.Set("id", id);
                     temp.Set("code", obj.GetString("code"));
-                    temp.Set("setdepot_id", obj1.GetString("id"));
-                    temp.Set("setdepot_name", obj1.GetString("s_name"));
+                    temp.Set("setdepot_id", setDepot.GetString("id"));
+                    temp.Set("setdepot_name", setDepot.GetString("s_name"));
                     temp.Set("Outindent", "1");
                     temp.Set("system_param", "P1006019");
                     rt.data = JsonHelper.ModelToJson<DbObject>(temp);
@@ -1344,12 +1344,12 @@ GROUP BY CONVERT(VARCHAR(10), tt.sure_date,126)", new { merchant_id = merchantid
                 {
                     rt.exists = true;
                     rt.tag = 10006;
-                    DbObject obj1 = db.QueryItem("SELECT TOP 1 * FROM b_depot WHERE id = @setdepot_id", new { setdepot_id = obj.GetString("setdepot_id") });
+                    DbObject setDepot = db.QueryItem("SELECT TOP 1 * FROM b_depot WHERE id = @setdepot_id", new { setdepot_id = obj.GetString("setdepot_id") });
                     DbObject temp = new DbObject();
                     temp.Set("id", id);
                     temp.Set("code", obj.GetString("code"));
-                    temp.Set("setdepot_id", obj1.GetString("id"));
-                    temp.Set("setdepot_name", obj1.GetString("s_name"));
+                    temp.Set("setdepot_id", setDepot.GetString("id"));
+                    temp.Set("setdepot_name", setDepot.GetString("s_name"));
                     temp.Set("Outindent", "2");
                     temp.Set("system_param", "P1006023");
                     rt.data = JsonHelper.ModelToJson<DbObject>(temp);
@@ -1366,12 +1366,12 @@ GROUP BY CONVERT(VARCHAR(10), tt.sure_date,126)", new { merchant_id = merchantid
                 {
                     rt.exists = true;
                     rt.tag = 10006;
-                    DbObject obj1 = db.QueryItem("SELECT TOP 1 * FROM b_depot WHERE id = @setdepot_id", new { setdepot_id = obj.GetString("setdepot_id") });
+                    DbObject setDepot = db.QueryItem("SELECT TOP 1 * FROM b_depot WHERE id = @setdepot_id", new { setdepot_id = obj.GetString("setdepot_id") });
                     DbObject temp = new DbObject();
                     temp.Set("id", id);
                     temp.Set("code", obj.GetString("code"));
-                    temp.Set("setdepot_id", obj1.GetString("id"));
-                    temp.Set("setdepot_name", obj1.GetString("s_name"));
+                    temp.Set("setdepot_id", setDepot.GetString("id"));
+                    temp.Set("setdepot_name", setDepot.GetString("s_name"));
                     temp.Set("Outindent", "2");
                     temp.Set("system_param", "P1006021");
                     rt.data = JsonHelper.ModelToJson<DbObject>(temp);

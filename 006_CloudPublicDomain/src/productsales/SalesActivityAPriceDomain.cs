@@ -597,36 +597,36 @@ namespace Cloud.Public.Domain.productsales
                         // An odd quantity is split with the extra piece on the side that is
                         // behind. A line of 5 puts 3 on the side being filled and 2 on the other
                         // side.
-                        decimal asd = Math.Floor(aitem.GetDecimal("nums") / 2), zxc = Math.Ceiling(aitem.GetDecimal("nums") / 2);
+                        decimal lowerHalf = Math.Floor(aitem.GetDecimal("nums") / 2), upperHalf = Math.Ceiling(aitem.GetDecimal("nums") / 2);
                         if (ExecMainList.Count() == ExecAssiList.Count())
                         {
-                            if (asd == zxc)
+                            if (lowerHalf == upperHalf)
                             {
                                 // The same item object is added to both lists. Setting "nums"
                                 // again therefore changes the entry already added, because both
                                 // lists hold one shared object.
-                                item.Set("nums", zxc);
+                                item.Set("nums", upperHalf);
                                 ExecMainList.Add(item);
                                 ExecAssiList.Add(item);
                             }
-                            else if (asd < zxc)
+                            else if (lowerHalf < upperHalf)
                             {
-                                item.Set("nums", zxc);
+                                item.Set("nums", upperHalf);
                                 ExecMainList.Add(item);
                                 item = new DbObject(aitem);
-                                item.Set("nums", asd);
+                                item.Set("nums", lowerHalf);
                                 ExecAssiList.Add(item);
                             }
                         }
                         else
                         {
-                            item.Set("nums", asd);
+                            item.Set("nums", lowerHalf);
                             ExecMainList.Add(item);
                             item = new DbObject(aitem);
-                            item.Set("nums", zxc);
+                            item.Set("nums", upperHalf);
                             ExecAssiList.Add(item);
                         }
-                        ExecNumsaa = ExecNumsaa - Convert.ToInt32(asd);
+                        ExecNumsaa = ExecNumsaa - Convert.ToInt32(lowerHalf);
                     }
                     aitem.Set("exc_price", aitem.GetDecimal("s_price") * sprice / Ysums);
                 }

@@ -552,14 +552,14 @@ namespace Cloud.Public.Domain.productsales
                         // An odd count splits unevenly. When the lists are balanced the main side
                         // takes the larger half, otherwise the smaller. For example, 5 pieces
                         // split 3/2 or 2/3.
-                        decimal num1 = Math.Floor(row.GetDecimal("nums") / 2);
-                        decimal num2 = Math.Ceiling(row.GetDecimal("nums") / 2);
+                        decimal lowerHalf = Math.Floor(row.GetDecimal("nums") / 2);
+                        decimal upperHalf = Math.Ceiling(row.GetDecimal("nums") / 2);
 
                         if (ExecListMain.Count() == ExecListAssi.Count())
                         {
-                            if (num1 == num2)  // 中和当前：主设数 <= 搭配数
+                            if (lowerHalf == upperHalf)  // 中和当前：主设数 <= 搭配数
                             {
-                                temp.Set("nums", num2);
+                                temp.Set("nums", upperHalf);
 
                                 // The same temp object goes into both lists, so a later change to
                                 // nums on one list shows on the other. ExecSalesDisc also adds its
@@ -567,27 +567,27 @@ namespace Cloud.Public.Domain.productsales
                                 ExecListMain.Add(temp);
                                 ExecListAssi.Add(temp);
                             }
-                            else if (num1 < num2)   // 小于当前：接着按6：4
+                            else if (lowerHalf < upperHalf)   // 小于当前：接着按6：4
                             {
-                                temp.Set("nums", num2);
+                                temp.Set("nums", upperHalf);
                                 ExecListMain.Add(temp);
                                 temp = new DbObject(temp);
-                                temp.Set("nums", num1);
+                                temp.Set("nums", lowerHalf);
                                 ExecListAssi.Add(temp);
                             }
                         }
                         else
                         {
-                            temp.Set("nums", num1);
+                            temp.Set("nums", lowerHalf);
                             ExecListMain.Add(temp);
                             temp = new DbObject(temp);
-                            temp.Set("nums", num2);
+                            temp.Set("nums", upperHalf);
                             ExecListAssi.Add(temp);
                         }
 
                         // Only the smaller half is counted against frequency. For example, a row
                         // of 5 reduces frequency by 2.
-                        frequency -= Convert.ToInt32(num1);// 小数减扣
+                        frequency -= Convert.ToInt32(lowerHalf);// 小数减扣
                     }
                 }
 
