@@ -517,9 +517,8 @@ namespace Cloud.Public.BusinessLogic.domain
             decimal activity_cxsums = 0;
             int activity_givenums = 0;
             decimal activity_yhsums = 0;
-            int act_num = 0;
             // Every write from here to the commit belongs to one transaction. Each failed write
-            // rolls back, adds to act_num and returns null.
+            // rolls back and returns null.
             db.BeginTransaction();
             //执行促销
             foreach (DbObject dt in activitylist)
@@ -542,7 +541,6 @@ namespace Cloud.Public.BusinessLogic.domain
                 if (AddOrderSalesact(db, da, exc_activity, id, order_id, ref salesact_id) < 1)
                 {
                     db.Rollback();
-                    act_num++;
                     return null;
                 }
 
@@ -553,7 +551,6 @@ namespace Cloud.Public.BusinessLogic.domain
                     if (AddOrderSalesactsub(db, da, act, salesact_id, order_id, (int)dt.GetInt32("salesact_boxid")) < 1)
                     {
                         db.Rollback();
-                        act_num++;
                         return null;
                     }
                 }
@@ -571,7 +568,6 @@ namespace Cloud.Public.BusinessLogic.domain
             if (AddOrderSalespro(db, da, sales, salespro_id, order_id, id) < 1)
             {
                 db.Rollback();
-                act_num++;
                 return null;
             }
             //按数量均摊 重算消数量
@@ -594,7 +590,6 @@ namespace Cloud.Public.BusinessLogic.domain
                     if (EditOrderSub(db, da, item, order_id, orderinfo) < 1)
                     {
                         db.Rollback();
-                        act_num++;
                         return null;
                     }
                 }
@@ -603,14 +598,10 @@ namespace Cloud.Public.BusinessLogic.domain
             if (EditOrder(db, da, sales, order_id, orderinfo) < 1)
             {
                 db.Rollback();
-                act_num++;
                 return null;
             }
             //没有异常时提交
-            if (act_num < 1)
-            {
-                db.Commit();
-            }
+            db.Commit();
             // The footer refresh runs after the commit.
             BLRefreshSummary blrefresh = new BLRefreshSummary();
             blrefresh.RefreshOrderFooter(db, order_id);
