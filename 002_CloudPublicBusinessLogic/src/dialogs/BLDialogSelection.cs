@@ -287,7 +287,7 @@ where a.id = b.data_id
                 //客户档案
                 if (menuid == 1000031)
                 {
-                    db.Execute("update power_cstmer" + this.self.UserId + " set selection = 0;");
+                    daSelection.ClearUsercstmer(db, this.self.Params);
 
                     foreach (DbObject itemObj in task)
                     {

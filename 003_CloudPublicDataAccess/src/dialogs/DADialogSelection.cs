@@ -48,5 +48,11 @@ namespace Cloud.Public.DataAccess.dialogs
             string Sql = @"update power_jms" + p.UserId + @" set selection=0;";
             ((DbFactory)db).Execute(Sql, null);
         }
+        // 清除某一个用户的cstmer数据
+        public void ClearUsercstmer(DbPower db, CloudParamEntity p)
+        {
+            string Sql = @"update power_cstmer" + p.UserId + @" set selection=0;";
+            ((DbFactory)db).Execute(Sql, null);
+        }
     }
 }
