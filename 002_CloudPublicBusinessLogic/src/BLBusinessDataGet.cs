@@ -74,11 +74,12 @@ namespace Cloud.Public.BusinessLogic
 
             if (p.CheckParameter("filter_formtype"))
             {
-                sb.AddWhere(" and " + p["filter_formtype"].Value);
+                sb.AddWhere(" and a.formtype = @filter_formtype");
             }
 
             sb.Execute(new
             {
+                filter_formtype = p.Get("filter_formtype").Value,
                 filter_begdate = p.Get("filter_begdate").Value,
                 filter_enddate = p.Get("filter_enddate").Value
             });
@@ -165,11 +166,12 @@ namespace Cloud.Public.BusinessLogic
 
             if (p.CheckParameter("filter_formtype"))
             {
-                sb.AddWhere(" AND " + p["filter_formtype"].Value);
+                sb.AddWhere(" AND a.selltype = @filter_formtype");
             }
 
             sb.Execute(new
             {
+                filter_formtype = p.Get("filter_formtype").Value,
                 filter_begdate = p.Get("filter_begdate").Value,
                 filter_enddate = p.Get("filter_enddate").Value
             });
@@ -524,7 +526,7 @@ namespace Cloud.Public.BusinessLogic
 
                 if (p.CheckParameter("filter_jxc_type"))
                 {
-                    sb.AddWhere(" and " + p.Get("filter_jxc_type").Value);
+                    sb.AddWhere(" and a.formtype = @filter_jxc_type");
                 }
             }
             else if (p.CheckParameter("filter_date"))
@@ -534,6 +536,7 @@ namespace Cloud.Public.BusinessLogic
 
             sb.Execute(new
             {
+                filter_jxc_type = p.Get("filter_jxc_type").Value,
                 filter_begdate = p.Get("filter_begdate").Value,
                 filter_enddate = p.Get("filter_enddate").Value
             });
@@ -621,11 +624,12 @@ namespace Cloud.Public.BusinessLogic
 
             if (p.CheckParameter("filter_formtype"))
             {
-                sb.AddWhere(" AND " + p["filter_formtype"].Value);
+                sb.AddWhere(" AND a.selltype = @filter_formtype");
             }
 
             sb.Execute(new
             {
+                filter_formtype = p.Get("filter_formtype").Value,
                 filter_begdate = p.Get("filter_begdate").Value,
                 filter_enddate = p.Get("filter_enddate").Value
             });

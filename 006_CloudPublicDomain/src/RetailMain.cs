@@ -211,8 +211,9 @@ namespace Cloud.Public.Domain
 				var styles = RetailStyle.Where(j => j.style_id == style_id && j.s_price == s_price);
 				foreach (var item in styles)
 				{
-					// Returns the first matching row's id; that row's own nums and prices stay as
-					// first created.
+					// Adds this line's nums to the first matching row and returns its id; that row's
+					// prices stay as first created.
+					item.nums += nums;
 					return item.id;
 				}
 				// never run here

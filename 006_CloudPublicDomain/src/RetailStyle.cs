@@ -20,7 +20,7 @@ namespace Cloud.Public.Domain
 		/// <summary>
 		/// 数量
 		/// </summary>
-		public int nums { get; private set; }
+		public int nums { get; internal set; }
 		public decimal j_cost { get; private set; }
 		public decimal j_price { get; private set; }
 		public decimal x_price { get; private set; }

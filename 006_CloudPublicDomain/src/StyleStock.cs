@@ -10,11 +10,7 @@ namespace Cloud.Public.Domain
 	/// </summary>
 	public class StyleStockTransactionRecord : BaseBusiness
 	{
-		public string id
-		{
-			// Reads a new id from the base each time the property is read.
-			get { return base.self.NewId; }
-		}
+		public string id { get; private set; }
 		public DateTime sure_date { get; private set; }
 		public StyleStockTransactionType formtype { get; private set; }
 		public string bill_id { get; private set; }
@@ -47,6 +43,8 @@ namespace Cloud.Public.Domain
 			int kc_nums
 		)
 		{
+			// The id is taken once, so every read of it gives the same record.
+			this.id = base.self.NewId;
 			this.sure_date = sure_date;
 			this.formtype = formtype;
 			this.bill_id = bill_id;

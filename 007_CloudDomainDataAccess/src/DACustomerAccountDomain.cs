@@ -21,7 +21,7 @@ namespace Cloud.Domain.DataAccess
         }
         public DbObject GetEmploye(DbFactory db, string employe_id)
         {
-            string sql = "select * from u_order where id=@employe_id";
+            string sql = "select * from b_employe where id=@employe_id";
             return db.QueryItem(sql, new { employe_id });
         }
         public string CreateTMP( DbFactory db,string fields_type)

@@ -174,13 +174,13 @@ GROUP BY a.id;";
         public DbObject getOvsureQuota2(DbFactory db, string id)
         {
             // The rows are the same as in getOvsureQuota, but here the filter is on the quota id,
-            // so every sale drawn from the quota is subtracted. If a quota has several sales, the
-            // quota lines come back once for each sale before the sales are subtracted.
+            // so every sale drawn from the quota is subtracted. The quota lines come back once,
+            // whether the quota has several sales or none.
             string strsql = @"WITH sub AS 
 (
 	SELECT a.id,a.ov_date,a.merchant_id,b.nums*b.s_price AS sums 
-	FROM dbo.u_quota a,dbo.u_quotasub b,dbo.u_sell c
-	WHERE a.id = b.code AND a.id=c.cz_id AND a.id=@id
+	FROM dbo.u_quota a,dbo.u_quotasub b
+	WHERE a.id = b.code AND a.id=@id
 	UNION ALL
 	SELECT a.id,a.ov_date,a.merchant_id,-1*b.nums*b.s_price AS sums 
 	FROM dbo.u_quota a,dbo.u_sellsub b,dbo.u_sell c

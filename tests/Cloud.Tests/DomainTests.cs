@@ -3,6 +3,7 @@ using System.Linq;
 using Cloud.Public;
 using Cloud.Public.Domain;
 using Cloud.Public.Domain.merchantsums;
+using Cloud.Public.Domain.stocktransport;
 using Cloud.Public.Domain.vip;
 using SqlServerStandIn;
 using Xunit;
@@ -24,6 +25,10 @@ namespace Cloud.Tests
             Assert.Equal(13, stock.p_num);
             Assert.Equal(new[] { StyleStockTransactionIO.In, StyleStockTransactionIO.Out }, stock.StockTranRecords.Select(r => r.io_type));
             Assert.Equal(new[] { 13, 9 }, stock.StockTranRecords.Select(r => r.kc_nums));
+            Assert.Equal(stock.StockTranRecords[0].id, stock.StockTranRecords[0].id);
+            DbObject row = new DbObject();
+            row.Set("discount", 0.8m);
+            Assert.Equal(0.8m, new StockTransportRecords(row, StyleStockTransactionType.formOutdepotOut, StyleStockTransactionIO.Out).discount);
             Assert.Equal("款式id不能为空！", Assert.Throws<ResultException>(() => new StyleStock("id", "d", "", "c", "z", 0, 0, 0, 0, 0, false)).Message);
         }
 
@@ -66,6 +71,7 @@ namespace Cloud.Tests
             Assert.Equal(3, retail.RetailSub.Count);
             Assert.Equal(2, retail.RetailStyle.Count);
             Assert.Equal(retail.RetailSub[0].style_code, retail.RetailSub[1].style_code);
+            Assert.Equal(3, retail.RetailStyle[0].nums);
             Assert.Equal(4, retail.znums);
             Assert.Equal(380m, retail.spsums);
             Assert.Equal("销售日期不能为空！", Assert.Throws<ResultException>(() => new RetailMain("r2", "d1", "m1", "v1", DateTime.MinValue, DateTime.Today, 0m, 0m, 0m, 0m)).Message);

@@ -135,6 +135,8 @@ namespace Cloud.Tests
             Assert.Equal(30m, result.GetDecimal("yhsums"));
             Assert.Equal(30m, XPieceMinusYYuan(2m).GetDiscountProduct().GetDecimal("yhsums"));
             Assert.Null(XPieceMinusYYuan(4m).ExecSales());
+            // bundled from the order's own lines, the three pieces make one pair, below two.
+            Assert.Null(new SalesActivityXPieceMinusYYuanDomain("a", "o", 2m, 30m, 0m, 0m, 0m, true, false, false, Day, Day, Day, Day, "", "", true, false, false, new DbArray(), new DbArray(), Order(), 1).ExecSales());
         }
 
         private static ISalesDomain XYuanMinusYYuan(decimal amount)

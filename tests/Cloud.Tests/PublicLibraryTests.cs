@@ -8,6 +8,7 @@ using Cloud.Public.BusinessLogic.domain;
 using Cloud.Public.BusinessLogic.report;
 using Cloud.Public.BusinessLogic.system;
 using Cloud.Public.BusinessLogic.tools;
+using Cloud.Public.Domain;
 using Cloud.Public.Entity;
 using SqlServerStandIn;
 using Xunit;
@@ -160,6 +161,43 @@ namespace Cloud.Tests
                     stock.FromQuota(db, "q1");
                     redis.Remove(key);
                 }
+            }
+        }
+
+        [Fact]
+        public void StockAndLedgerTypeFiltersAreParameters()
+        {
+            CloudParamEntity p = Param("", "filter_formtype", "5", "filter_jxc", "1", "filter_jxc_type", "2");
+            using (DbBase db = Db())
+            {
+                new BLBusinessDataGet().GetStockRecords(db, p);
+                Assert.Equal("5", Sent("FROM dbo.b_stock_records").Values["@filter_formtype"]);
+                new BLBusinessDataGet().GetMerchantAccountReords(db, p);
+                Assert.Equal("2", Sent("FROM dbo.s_merchant_account_records").Values["@filter_jxc_type"]);
+            }
+        }
+
+        [Fact]
+        public void BoxDeleteRemovesItsLabels()
+        {
+            StandIn.Rows("select id from u_tmbox where cz_id", new { id = "b1" });
+            using (DbBase db = Db())
+            {
+                new Cloud.Public.BusinessLogic.form.BLFormTmBoxPublic().Del(db, "r1");
+                Assert.Equal("b1", Sent("tm_formlist").Values["@code"]);
+            }
+        }
+
+        [Fact]
+        public void RetailBillKeepsTheIdItsLinesCarry()
+        {
+            RetailMain retail = new RetailMain("r1", "d1", "m1", "v1", DateTime.Today, DateTime.Today, 0m, 0m, 0m, 0m);
+            retail.AddSub("s1", "k1", "z1", 1, 50m, 100m, 100m, 100m, 1m, 100m, "");
+            using (DbBase db = Db())
+            {
+                new BLRetailDomain().Add(db, retail);
+                Assert.Equal("r1", Sent("INSERT INTO u_retail (").Values["@id"]);
+                Assert.Equal("r1", Sent("INSERT INTO u_retailstyle (").Values["@code"]);
             }
         }
 

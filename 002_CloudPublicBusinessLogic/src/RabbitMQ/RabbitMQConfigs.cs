@@ -272,6 +272,7 @@ namespace Cloud.Public.BusinessLogic.RabbitMQ
             { EnumQueneType.F100_MOVEPLAN_BATCH_SURE, "business.rabbitMQ.moveplansure.do" },
             { EnumQueneType.F100_QUOTA_BATCH_SURE, "business.rabbitMQ.quotasure.do" },
             { EnumQueneType.F100_NEXT_CUSTOMERORDER_CHANGE, "business.rabbitMQ.customerorder.tonext.do" }, 
+            { EnumQueneType.F100_SEAT_CHANGE, "business.rabbitMQ.seat.tonext.do" },
             { EnumQueneType.F100_QUOTA_BATCH_REFINDENT, "business.rabbitMQ.quotarefindent.do" },
             { EnumQueneType.F100_STYLE_CHANGE_TO_GY,"business.rabbitMQ.styletogy.do"},
             { EnumQueneType.F100_OUTSTOCKORDER_TO_NEXT,"business.rabbitMQ.outstock.order.tonext.do"},

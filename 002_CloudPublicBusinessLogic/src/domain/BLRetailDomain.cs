@@ -85,9 +85,9 @@ namespace Cloud.Public.BusinessLogic.domain
             DARetailDomain daretail = new DARetailDomain();
             DataAccess.system.DASystemFormBill dbill = new DataAccess.system.DASystemFormBill();
 
-            // The new id is generated once and passed both to the header row and to the
-            // bill-number generator, so the header and its form_id are tied to the same id.
-            string ID = self.NewId;
+            // The bill's own id, which its child rows already carry, is passed both to the header
+            // row and to the bill-number generator, so the header and its form_id are tied to it.
+            string ID = data.id;
             // sto_type and closed always start at 0 for a new bill; the totals are copied from the
             // caller as given and are not recomputed from the lines here.
             daretail.add(db, new { id = ID, sto_type = 0, form_id = dbill.GetID(db,

@@ -31,8 +31,9 @@ namespace Cloud.Public.DataAccess.form {
         public void DelLabel(DbFactory db, string id) {
             SqlBuilderEntity sql = new SqlBuilderEntity(db);
             sql.Sql.AppendLine(@"
-        delete from @@dblabel.dbo.tm_formlist where code =" + id + @"
+        delete from @@dblabel.dbo.tm_formlist where code = @code
        ");
+            sql.Execute(new { code = id });
         }
 
         //根据退貨单id，获取该退貨单对应的主id(批量删除)

@@ -559,7 +559,7 @@ namespace Cloud.Public.Domain.productsales
             else
             {
                 //优惠商品列表存在，且订单数量匹配时
-                if (mainlist == ordersublist && ordersublist == assilist)
+                if (JsonHelper.ModelTofastJSON(mainlist) == JsonHelper.ModelTofastJSON(assilist))
                 {
                     foreach (DbObject MainList in mainlist)
                     {

@@ -47,12 +47,11 @@ namespace Cloud.Public.Domain.stocktransport
 			this.depot_id = obj.GetString("depot_id");
 			this.clothing_id = obj.GetString("clothing_id");
 			this.nums = obj.GetInt32("nums");
-			// The price columns are read through GetInt32 and stored in the decimal fields.
-			this.j_cost = obj.GetInt32("j_cost");
-			this.j_price = obj.GetInt32("j_price");
-			this.x_price = obj.GetInt32("x_price");
-			this.discount = obj.GetInt32("discount");
-			this.s_price = obj.GetInt32("s_price");
+			this.j_cost = obj.GetDecimal("j_cost");
+			this.j_price = obj.GetDecimal("j_price");
+			this.x_price = obj.GetDecimal("x_price");
+			this.discount = obj.GetDecimal("discount");
+			this.s_price = obj.GetDecimal("s_price");
 		}
 	}
 }

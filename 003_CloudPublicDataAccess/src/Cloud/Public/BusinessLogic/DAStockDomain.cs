@@ -248,11 +248,11 @@ string.Join(",", p.Keys.ToList<string>().ConvertAll<string>(j => j == "nums" ? "
         private void UpdateStockRecords(DbBase db, string sql, Object where)
         {
             StringBuilder sb = new StringBuilder();
-            sb.AppendFormat(@"INSERT INTO b_stock_records(bill_id, depot_id, clothing_id nums, 
+            sb.AppendFormat(@"INSERT INTO b_stock_records(bill_id, depot_id, clothing_id, nums, 
 x_price, discount, s_price,cr_date, cr_name,formtype,io_type)
-SELECT id as bill_id,depot_id,clothing_id,nums,x_price,discount,s_price,
+SELECT tb.id as bill_id,tb.depot_id,c.id AS clothing_id,tb.nums,tb.x_price,tb.discount,tb.s_price,
     getdate() as cr_date,@username as cr_name,@formtype as formtype,@io_type as io_type
-FROM ({0}) AS tb;", sql);
+FROM ({0}) AS tb INNER JOIN b_clothing c ON c.style_id=tb.style_id AND c.color_id=tb.color_id AND c.size_id=tb.size_id;", sql);
             db.Execute(sb.ToString(), where);
         }
 
