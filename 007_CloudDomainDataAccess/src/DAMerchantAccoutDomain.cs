@@ -173,9 +173,9 @@ GROUP BY a.id;";
 
         public DbObject getOvsureQuota2(DbFactory db, string id)
         {
-            // The rows are the same as in getOvsureQuota, but here the filter is on the quota id,
-            // so every sale drawn from the quota is subtracted. The quota lines come back once,
-            // whether the quota has several sales or none.
+            // Unlike getOvsureQuota, the filter is on the quota id, so every sale drawn from the
+            // quota is subtracted. The quota lines come back once, whether the quota has several
+            // sales or none.
             string strsql = @"WITH sub AS 
 (
 	SELECT a.id,a.ov_date,a.merchant_id,b.nums*b.s_price AS sums 

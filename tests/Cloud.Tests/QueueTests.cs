@@ -29,7 +29,7 @@ namespace Cloud.Tests
         }
 
         [Fact]
-        public void SeatChangeIsQueuedWithItsHandler()
+        public void SeatChangeReachesItsQueue()
         {
             ConnectionFactory factory = new ConnectionFactory { HostName = ConfigHelper.GetValue("RabbitMQ_HostName") };
             using (RedisHelper redis = new RedisHelper())
