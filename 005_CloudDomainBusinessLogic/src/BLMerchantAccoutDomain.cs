@@ -518,9 +518,9 @@ namespace Cloud.Domain.BusinessLogic
         }
 
         /// <summary>
-        /// Serialises only the write step within this instance. The read in GetMerchantAccout
-        /// happens outside the lock, so two postings for one merchant can both read the same old
-        /// balances, and the later write overwrites the earlier one.
+        /// Serialises the write step within this instance. Postings through other instances or
+        /// processes are kept apart by the lock that the read in GetMerchantAccout takes on the
+        /// account row, which holds until the caller's transaction ends.
         /// </summary>
         private void UpdateAccount(DbFactory db, MerchantAccout item)
         {

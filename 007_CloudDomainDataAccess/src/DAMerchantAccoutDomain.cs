@@ -6,11 +6,12 @@ namespace Cloud.Domain.DataAccess
     public class DAMerchantAccoutDomain
     {
         /// <summary>
-        /// QueryItem returns one row for the merchant's balance.
+        /// QueryItem returns one row for the merchant's balance. The row (or its absence) stays
+        /// locked until the caller's transaction ends, so a second posting waits for the first.
         /// </summary>
         public DbObject getMerchantAccount(DbFactory db, string merchant_id)
         {
-            string strsql = "select * from s_merchant_account where merchant_id=@merchant_id";
+            string strsql = "select * from s_merchant_account with (updlock, holdlock) where merchant_id=@merchant_id";
             return db.QueryItem(strsql, new object[] { new { merchant_id = merchant_id } });
         }
 

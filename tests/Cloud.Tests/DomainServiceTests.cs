@@ -182,6 +182,21 @@ namespace Cloud.Tests
         }
 
         [Fact]
+        public void ReturnApprovalChecksGoOnWithoutAReturnType()
+        {
+            CloudParamEntity p = Param();
+            p.SystemParams = new DbObject { { "P1006018", true }, { "P1006020", true } };
+            StandIn.Rows("FROM u_outindentchk a", new { merchant_id = "m1", selltype = "正常退货" });
+            StandIn.Rows("c_bt_noreturn_stylec", new { id = "l1" });
+            StandIn.Rows("--结算方+年份+季节", new { states = -1 });
+            using (DbBase db = Db())
+            {
+                // the bill holds a style excluded from returns and the merchant has no return type.
+                Assert.Equal(10007, new BLFormCheckCommon(p).GetOutindentchk(db, "b1", Today).tag);
+            }
+        }
+
+        [Fact]
         public void FormCheckDomainReadsTheDepotLock()
         {
             using (DbBase db = Db())

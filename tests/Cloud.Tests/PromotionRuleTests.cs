@@ -91,6 +91,10 @@ namespace Cloud.Tests
             Assert.Equal(40m, Price(result, "c2"));
             Assert.Equal(50m, result.GetDecimal("yhsums"));
             Assert.Equal(100m, Price(XPieceYDiscount(4m).ExecSales(), "c1"));
+            // bundled: c1 as the main style against any order line pairs its two pieces.
+            DbObject bundle = new SalesActivityXPieceYDiscountDomain("a", "o", 2m, 0.8m, 0m, 0m, 0.5m, true, true, false, false, false, "", "", "", "", "", "", new DbArray { Line("c1", "s1", 2, 100m) }, new DbArray(), Order(), 1).ExecSales();
+            Assert.Equal(80m, Price(bundle, "c1"));
+            Assert.Equal(50m, Price(bundle, "c2"));
         }
 
         [Fact]

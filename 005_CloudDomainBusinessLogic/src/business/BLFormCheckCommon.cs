@@ -678,10 +678,10 @@ namespace Cloud.Domain.BusinessLogic.business
                     }
                     DbObject mdata = da.GetMchReturnType(db, merchantid);//获取客户在价格方案里设置的退货类型
                     string returntypename = mdata.GetString("return_typename");
-                    // The allowance check runs when the bill holds styles excluded from returns,
-                    // or when the merchant has a return type set and the bill's selltype is not on
-                    // the exception list.
-                    if (chkHasNoType || (!isNoReturnSelltype && !string.IsNullOrEmpty(returntypename)))
+                    // The allowance check runs when the merchant has a return type set and the
+                    // bill holds styles excluded from returns or its selltype is not on the
+                    // exception list. Without a return type the checks below still run.
+                    if ((chkHasNoType || !isNoReturnSelltype) && !string.IsNullOrEmpty(returntypename))
                     {
                         string merchantname = chkdatas.GetString("merchantname");
                         string depotname = chkdatas.GetString("depotname");
@@ -689,9 +689,7 @@ namespace Cloud.Domain.BusinessLogic.business
                         //没有设置无退货类型 或者 排除的例外的[无退货类型]
                         if (string.IsNullOrEmpty(returntypename))
                         {
-                            // Reached only when chkHasNoType is true but no return type is set.
-                            // The return-type allowance is skipped, and the P1006020 and P1006014
-                            // checks below are skipped as well.
+                            // Not reached: the condition above asks for a return type.
                             return rt;
                         }
                         // Dates are compared by day only, after cutting both to yyyy-MM-dd, so a

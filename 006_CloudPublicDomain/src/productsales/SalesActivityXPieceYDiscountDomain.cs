@@ -328,8 +328,6 @@ namespace Cloud.Public.Domain.productsales
             // AssiList and GetSalesGear sets ExecRoute.
             AssembleStyleList();
 
-            // If combination is true but neither the shared-list nor the both-unrestricted case
-            // holds, the gear stays 0 and ExecRoute is not set.
             int frequency = GetSalesGear();
 
             // A gear of 0 means no qualifying pieces, and the caller gets null instead of a
@@ -422,7 +420,7 @@ namespace Cloud.Public.Domain.productsales
             else
             {
                 //传统的做法，主设和搭配是同一个列表
-                if (MainList == OrderSubList && AssiList == OrderSubList)
+                if (JsonHelper.ModelTofastJSON(MainList) == JsonHelper.ModelTofastJSON(AssiList))
                 {
                     foreach (DbObject row in MainList)
                     {
@@ -435,7 +433,7 @@ namespace Cloud.Public.Domain.productsales
 
                     ExecRoute = 2;
                 }
-                else if (byallstyle.Equals(false) && byallassistyle.Equals(false))
+                else
                 {
                     int mFrequency = 0;
                     int aFrequency = 0;
